@@ -1,0 +1,10 @@
+public enum LegacyValueFormat {
+    OptionHardcoded,
+    Text,
+    Decimal,
+    Decimal_plus_80h,
+    Decimal_with_format,
+    Option,
+    Flags,
+    DateTime
+}

@@ -1,0 +1,179 @@
+/*
+ * Builds the main window. The constructor runs timed setup steps, picks the build mode from the
+ * length of a decoded UI resource, restores the serial and network connection settings into the
+ * controls, and in Normal mode wires the command tree's events. settings is the shared
+ * Settings.Default instance, so its values come from the user-scoped store. ResolveAssembly
+ * supplies libraries by simple name, either from data read out of the running assembly's file or
+ * from the Json.NET bytes kept in embeddedAssemblies.
+ */
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.IO;
+using System.Windows.Forms;
+using System.Diagnostics;
+using Mono.Cecil;
+using System.Drawing;
+using System.Reflection;
+using System.Threading;
+using System.Collections;
+
+public sealed partial class MainForm : System.Windows.Forms.Form {
+public MainForm() {
+
+Trace.WriteLine(ResourceStrings.bgf(-408507685));
+ake();
+string initLabel = ResourceStrings.bgf(-408507698);
+System.Action initStep = akg;
+AppEnvironment.MeasureTime(initLabel, initStep);
+aiu.Visible = false;
+string uiText = string.Empty;
+AppEnvironment.MeasureTime(ResourceStrings.bgf(-408507734), new System.Action(delegate () {
+uiText = bwq.GetString(QuaviTo.Properties.Resources.UI);
+}));
+// A UI text longer than 100 characters switches to Generated mode and covers the form below y=35
+// with the yellow overlay. Otherwise adz keeps the value it already held.
+if (uiText.Length > 100) {
+adz = BuildMode.Generated;
+this.Controls.Add(overlayPanel);
+overlayPanel.BringToFront();
+aiu.Visible = true;
+}
+else {
+aiu.Visible = true;
+}
+Host = this;
+string versionText = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString(3);
+agr.Text = versionText;
+try {
+// A parse failure is ignored and leaves StatusCode unchanged.
+AppEnvironment.StatusCode = int.Parse(versionText.Replace(ResourceStrings.bgf(-408507584), string.Empty));
+}
+catch { }
+if (adz == BuildMode.Normal) {
+ajw();
+try {
+ajx();
+this.aji(settings.advanced_mode);
+}
+catch { }
+}
+// Index 4 of this list is 19200, which is chosen when no baud was saved (baud 0).
+aht.Items.AddRange(new object[] { 115200, 9600, 57600, 38400, 19200 });
+akc();
+try {
+if (settings.baud != 0) {
+aht.SelectedItem = settings.baud;
+}
+else {
+aht.SelectedIndex = 4;
+}
+// An empty saved port selects the first entry. If the list is empty, SelectedIndex 0 throws, and
+// the catch then skips the remaining restores.
+if (!string.IsNullOrEmpty(settings.port)) {
+ahs.SelectedItem = settings.port;
+}
+else {
+ahs.SelectedIndex = 0;
+}
+ahv.Checked = settings.keep_comport_open;
+if (adz == BuildMode.Normal) {
+// In Normal mode the saved connection kind checks ahr or ahq. Generated mode always checks ahr,
+// and Design mode checks neither.
+if (settings.comport_connection) {
+ahr.Checked = true;
+}
+else {
+ahq.Checked = true;
+}
+}
+else if (adz == BuildMode.Generated) {
+ahr.Checked = true;
+}
+ahw.Text = settings.tcp_ip;
+ahx.Text = settings.tcp_port.ToString();
+aie.Text = settings.tcp_psw;
+}
+catch { }
+aka();
+agh.Visible = false;
+if (adz == BuildMode.Normal) {
+age.Text = string.Empty;
+CollectionHelpers.acj(ahj, ResourceStrings.bgf(-408507746));
+CollectionHelpers.acj(ahi, ResourceStrings.bgf(-408508041));
+CollectionHelpers.acj(aix, ResourceStrings.bgf(-408494159));
+aey.TabPages.Remove(aez);
+ajn();
+ajo();
+AppEnvironment.AllowDragDropMessages();
+if (MonoDetector.IsNotMono()) {
+Application.AddMessageFilter(new dz());
+}
+aju();
+ajp();
+ajm();
+ajv();
+afh.AfterCollapse += new TreeViewEventHandler(this.ajj);
+afh.AfterExpand += new TreeViewEventHandler(ajk);
+afh.AfterSelect += new TreeViewEventHandler(ajl);
+afh.MouseDown += new MouseEventHandler(this.aji);
+afh.NodeMouseClick += new TreeNodeMouseClickEventHandler(this.aji);
+this.aji(new System.Action(btt));
+DeviceConnection.ji(this.aji);
+}
+}
+private System.IO.FileSystemWatcher fileWatcher = new System.IO.FileSystemWatcher();
+private QuaviTo.Properties.Settings settings = QuaviTo.Properties.Settings.Default;
+private Stack<TreeNode> previousNodes = new Stack<TreeNode>();
+private Stack<TreeNode> nextNodes = new Stack<TreeNode>();
+private object syncRoot = new object();
+private Panel overlayPanel = new Panel() {
+BackColor = Color.Yellow,
+Location = new Point(0, 35),
+Size = new Size(2000, 2000),
+};
+private cl helper = new cl();
+private System.Reflection.Assembly ResolveAssembly(object sender, ResolveEventArgs args) {
+// Only the simple name before the first comma is compared, so the version and culture in the
+// request play no part.
+string requestedName = args.Name.Split(',')[0];
+System.Diagnostics.Trace.TraceError("AssemblyResolve: " + requestedName);
+if (requestedName == ResourceStrings.bgf(-408512607)) {
+// Assembly.Load receives the bytes before the using block disposes the reader.
+using (ee reader = new ee(System.Reflection.Assembly.GetExecutingAssembly().Location, true)) {
+return System.Reflection.Assembly.Load(reader.atb(1));
+}
+}
+else if (embeddedAssemblies.ContainsKey(requestedName)) {
+return System.Reflection.Assembly.Load(embeddedAssemblies[requestedName]);
+}
+else {
+System.Diagnostics.Trace.WriteLine("Default resolver");
+// Returning null lets the runtime report the load as failed.
+return null;
+}
+}
+/// <summary>
+/// Maps an assembly's simple name to its raw bytes for ResolveAssembly.
+/// </summary>
+private System.Collections.Generic.Dictionary<string, byte[]> embeddedAssemblies = new System.Collections.Generic.Dictionary<string, byte[]>() {
+{
+ResourceStrings.bgf(-408507675), QuaviTo.Properties.Resources.Newtonsoft_Json
+}
+};
+private FormWindowState lastWindowState = FormWindowState.Minimized;
+internal DateTime LastCheckTime = DateTime.Now;
+internal DateTime LastActivityTime = DateTime.Now;
+/// <summary>
+/// Ticks every 2900 ms once started.
+/// </summary>
+private System.Windows.Forms.Timer refreshTimer = new System.Windows.Forms.Timer() {
+Interval = 2900,
+};
+private byte[] tabBytes = new byte[] {
+9
+};
+
+public PdfTextParser Document = new PdfTextParser();
+private ImageList imageList = new ImageList();
+}

@@ -1,0 +1,5 @@
+internal enum RunMode {
+    Normal,
+    Design,
+    Generated
+}

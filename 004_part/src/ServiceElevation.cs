@@ -1,0 +1,24 @@
+internal static class ServiceElevation
+{
+    /// <summary>
+    /// Runs the elevated helper for the current user's domain and name, and blocks until it exits.
+    /// </summary>
+    internal static void RestartAsAdmin(string prefix)
+    {
+        RestartAsAdminWithUser(prefix, System.Environment.UserDomainName, System.Environment.UserName);
+    }
+    internal static void RestartAsAdminWithUser(string prefix, string domain, string user)
+    {
+        string command = string.Format(StringDecryptor.Decrypt(456132743), prefix);
+        var startInfo = new System.Diagnostics.ProcessStartInfo(StringDecryptor.Decrypt(456132798), command);
+        startInfo.Verb = StringDecryptor.Decrypt(456132802);
+        startInfo.CreateNoWindow = true;
+        startInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
+        // UseShellExecute must be true for the Verb to take effect and start the elevated process.
+        startInfo.UseShellExecute = true;
+
+        var proc = System.Diagnostics.Process.Start(startInfo);
+        proc.WaitForExit();
+        Logger.Info(StringDecryptor.Decrypt(456132822) + command);
+    }
+}
