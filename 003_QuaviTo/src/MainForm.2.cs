@@ -57,7 +57,7 @@ public sealed partial class MainForm : Form {
 			panel_warningPopup.Visible = true;
 		}
 
-		mainForm = this;
+		Instance = this;
 		string version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString(3);
 		label_versionInfo.Text = version;
 		try {

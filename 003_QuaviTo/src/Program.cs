@@ -1,6 +1,6 @@
 /*
  * Application entry point. It installs a process-wide handler for unhandled exceptions, enables
- * visual styles, opts into DPI awareness on Windows Vista and later, and runs MainForm on the STA
+ * visual styles, opts into DPI awareness on Windows Vista and later (only on Windows, where user32 exists), and runs MainForm on the STA
  * thread.
  */
 using System;
@@ -24,7 +24,7 @@ internal static class Program
 
         Application.EnableVisualStyles();
         Application.SetCompatibleTextRenderingDefault(false);
-        if (Environment.OSVersion.Version.Major >= 6)
+        if (Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.OSVersion.Version.Major >= 6)
         {
             SetProcessDPIAware();
         }
