@@ -139,13 +139,10 @@ namespace MelvaTia
             return null;
         }
 
-        /// <summary>
-        /// Unlike the getters this does not lowercase the key, so only a lowercase tag is removed.
-        /// </summary>
         public void RemoveTag(string tag)
         {
             if (tag != null)
-                TagDictionary.Remove(tag);
+                TagDictionary.Remove(tag.ToLower());
         }
         
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using MelvaTia.Entity;
 using MelvaTia.Exceptions;
 
@@ -48,8 +49,8 @@ namespace MelvaTia
 
                 }
 
-                // The ACK try count carries into the reply phase, reducing its CRC retries.
-                return SendAckAndReceiveResponse(serialPortSender, tryNumber);
+                // Bytes that came after the ACK in the same read are the start of the reply.
+                return SendAckAndReceiveResponse(serialPortSender, 0, response.Skip(1).ToArray());
 
 
             }
@@ -66,7 +67,7 @@ namespace MelvaTia
             }
         }
 
-        public QuanorioMessage SendAckAndReceiveResponse(SerialPortSender serialPortSender, int tryNumber)
+        public QuanorioMessage SendAckAndReceiveResponse(SerialPortSender serialPortSender, int tryNumber, byte[] received = null)
         {
             var ackData = new byte[] { (byte)QuanorioMessage.Constants.Ack };
             var ackData21 = new byte[] { (byte)QuanorioMessage.Constants.Nack };
@@ -75,13 +76,15 @@ namespace MelvaTia
                 try
                 {
                     QuanorioMessage message = null;
-                    var res = new List<byte>();
+                    var res = new List<byte>(received ?? new byte[0]);
                     var messageRead = false;
                     // Keeps appending received chunks until they form a frame that parses; an
                     // incomplete frame throws DataParseException and the loop reads more.
                     while (!messageRead)
                     {
-                        res.AddRange(serialPortSender.WaitForMessage(Timeout));
+                        if (res.Count == 0 || received == null)
+                            res.AddRange(serialPortSender.WaitForMessage(Timeout));
+                        received = null;
                         try
                         {
                             message = new QuanorioMessage(res.ToArray());
