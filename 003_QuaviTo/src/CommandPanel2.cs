@@ -173,7 +173,7 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 					ReadResponse(printer);
 					// A failure while waiting for idle is ignored, so a response that has already
 					// arrived is kept.
-					try { printer.WaitForIdle(10000, false); }
+					try { printer.WaitReady(10000, false); }
 					catch { }
 				}
 			}
@@ -186,7 +186,7 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 				}
 
 				onui(new MethodInvoker(state.ShowResponse));
-				try { printer.WaitForIdle(10000, false); }
+				try { printer.WaitReady(10000, false); }
 				catch { }
 
 			}

@@ -349,8 +349,8 @@ public sealed partial class FiscalPrinter : IDisposable {
 	public byte[] Buffer;
 	int retryCount = 10;
 	int maxRetries = 3;
-	static int MinStatusFields;
-	static int MaxAmounts;
+	static int MinStatusFields = 7;
+	static int MaxAmounts = 8;
 
 	public static System.Text.Encoding TextEncoding = Encoding.GetEncoding(1252);
 

@@ -27,7 +27,7 @@ public sealed partial class FormDesigner : UserControl
         // exist, each with a ControlHostPanel as its first control.
         tabControl1.TabPages.Clear();
 
-        if (MainForm.Instance.Mode == AppMode.Designer)
+        if (MainForm.Instance.Mode == RunMode.Design)
         {
             addPanelTab("ObviDex.Properties.Resources.WUUUU.Panel");
 
@@ -36,6 +36,7 @@ public sealed partial class FormDesigner : UserControl
             toolStripButtonPanel.MouseDown += toolStripButtonPanel_MouseDown;
             // KeyPreview lets the main form see arrow keys before focused child controls do.
             MainForm.Instance.KeyPreview = true;
+            MainForm.Instance.KeyDown += ctrl_MyMenuHandle;
         }
 
         if (!Debugger.IsAttached)
@@ -62,7 +63,7 @@ public sealed partial class FormDesigner : UserControl
 
     private void ctrl_MyMenuHandle(object sender, KeyEventArgs e)
     {
-        if (MainForm.IsKeyDown && MainForm.Instance.Mode == AppMode.Designer)
+        if (MainForm.IsKeyDown && MainForm.Instance.Mode == RunMode.Design)
         {
             // Layout keys do nothing when no tab is selected or MainForm is not editing.
             if (currentActivePanel()==null || !MainForm.Instance.IsEditing())
@@ -138,7 +139,7 @@ public sealed partial class FormDesigner : UserControl
         tp.Controls.Add(tabPanel);
         tabControl1.TabPages.Add(tp);
 
-        if (MainForm.Instance.Mode == AppMode.Designer)
+        if (MainForm.Instance.Mode == RunMode.Design)
         {
             tabControl1.SelectedTab = tp;
             // The shared dropHere label moves to the newly added page, since a control can have
@@ -377,13 +378,13 @@ public sealed partial class FormDesigner : UserControl
                 Control ctrl = null;
                 switch (dtoctrl.Type)
                 {
-                    case "DTOLabel":
+                    case nameof(HighlightLabel):
                         ctrl = new HighlightLabel();
                         break;
-                    case "DTOPanel":
+                    case nameof(FrameBorderPanel):
                         ctrl = new FrameBorderPanel();
                         break;
-                    case "DTOImage":
+                    case nameof(IconPictureBox):
                         ctrl = new IconPictureBox();
                         break;
                 } 

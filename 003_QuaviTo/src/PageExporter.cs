@@ -88,12 +88,12 @@ internal static partial class PageExporter
     /// <summary>Returns xml filename for word</summary>
     public static string BuildFileName(ParameterEditor w)
     {
-        // A non-null unit is used as the file name unchanged; only the display-unit fallback is
-        // passed through MakeValidFileName.
+        // A non-null unit is used as the file name unchanged; only the title fallback is passed
+        // through MakeValidFileName.
         if (w.Unit() != null)
             return w.Unit() + ResourceTextLookup.LookupString(1106194910);
 
-        var fileName = MakeValidFileName(w.DisplayUnit().Trim()) + ResourceTextLookup.LookupString(1106194910);
+        var fileName = MakeValidFileName(w.Title().Trim()) + ResourceTextLookup.LookupString(1106194910);
 
         return fileName;
     }
@@ -266,11 +266,11 @@ internal static partial class PageExporter
 
         var groupbystring = from wl in wrds from gr in wl.items select gr.GetTag();
 
-        var moptionstring = from wl in wrds from gr in wl.items from p in gr.Options select p.GetKey();
+        var moptionstring = from wl in wrds from gr in wl.items from p in gr.Options select p.GetFirst();
 
-        var tagstring = from wl in wrds from gr in wl.items select gr.GetTag();
+        var tagstring = from wl in wrds from gr in wl.subItems select gr.GetParameterName();
 
-        var pairstring = from wl in wrds from gr in wl.subItems from p in gr.Pairs select p.GetKey();
+        var pairstring = from wl in wrds from gr in wl.subItems from p in gr.Options select p.GetFirst();
 
         // Union removes duplicates, so a reserved word is listed once however many tags, option
         // keys, pair keys or defaults use it.
@@ -390,7 +390,7 @@ internal static partial class PageExporter
                     if (l1.value == l3.value)
                         continue;
 
-                    var levdist = (int)EditDistance.Compute(pair.ElementAt(0).normalizedValue, pair.ElementAt(1).normalizedValue, out double lx, out double ldistx);
+                    var levdist = (int)EditDistance.ComputeWordMatchScore(pair.ElementAt(0).normalizedValue, pair.ElementAt(1).normalizedValue, out double lx, out double ldistx);
 
                     if (l1.kind == l3.kind)
                     {
@@ -510,7 +510,7 @@ internal static partial class PageExporter
     {
         var scope = new EntryScope { article = w };
 
-        return scope.article.subItems.Where(e => e.GetKind() == LegacyValueFormat.Option).Select(e => scope.ToRecord(e));
+        return scope.article.subItems.Where(e => e.GetParameterKind() == LegacyValueFormat.Option).Select(e => scope.ToRecord(e));
     }
 
     private sealed partial class XmlMode

@@ -3,11 +3,11 @@ using System;
 public delegate void ChangeHandler(Object sender, ControlArrayHolder e);
 
 /// <summary>
-/// Overloaded Enabled: no argument reads the state, a bool sets it.
+/// Overloaded Highlighted: no argument reads the selection state, a bool sets it.
 /// </summary>
 public interface ISelectable
 {
-    bool Enabled();
+    bool Highlighted();
 
-    void Enabled(bool value);
+    void Highlighted(bool value);
 }

@@ -46,13 +46,13 @@ namespace QuaviTo
                 System.IO.File.Delete(dlg.FileName);
 
             System.IO.File.Copy(this_exe_path, dlg.FileName);
-            using (var app_order_res = new EmbeddedAssemblyReader(dlg.FileName, false))
+            using (var app_order_res = new TrailerFile(dlg.FileName, false))
             {
                 // Writes the file named by the resource name beside the executable first, then the
                 // JSON.
-                app_order_res.Write(System.IO.File.ReadAllBytes(
+                app_order_res.WriteEmbedded(System.IO.File.ReadAllBytes(
                     System.IO.Path.Combine(this_exe_dir.FullName, json_res_name)));
-                app_order_res.Write(System.Text.Encoding.UTF8.GetBytes(jsonText));
+                app_order_res.WriteEmbedded(System.Text.Encoding.UTF8.GetBytes(jsonText));
             }
         }
 
@@ -69,8 +69,8 @@ namespace QuaviTo
                 if (!jsonLastGot.StartsWith("{\"Name\":\"0.0+\", \"Commands\" : []}"))
                     return jsonLastGot;
                 byte[] ebmd_app_settings = null;
-                using (var app_order_res = new EmbeddedAssemblyReader(this_exe_path, true))
-                    ebmd_app_settings = app_order_res.ReadResource(0);
+                using (var app_order_res = new TrailerFile(this_exe_path, true))
+                    ebmd_app_settings = app_order_res.ReadEmbedded(0);
                 jsonLastGot = System.Text.Encoding.UTF8.GetString(ebmd_app_settings);
                 if (jsonLastSaved != null)
                     return jsonLastSaved;
@@ -90,7 +90,7 @@ namespace QuaviTo
                 var cmds_res = Newtonsoft.Json.JsonConvert.DeserializeObject<DTOApp>(URb);
                 return cmds_res;
             }
-            catch (Exception ee) { new ErrorDialog(ee.StackTrace, "RESOURCE [" + json_res_name + "] :").ShowDialog(); }
+            catch (Exception ee) { new TextViewerForm(ee.StackTrace, "RESOURCE [" + json_res_name + "] :").ShowDialog(); }
             // Returns null after showing the stack trace; callers must handle it.
             return null;                
         }

@@ -338,15 +338,15 @@ namespace QuaviTo
             {
                 // With no parameters the height is the button plus 1 plus the top padding. A
                 // 25-pixel button gives 25 + 1 + 17 = 43.
-                Size = new Size(Size.Width, _실행버튼.Height + 1 + Padding.Top);
+                Size = new Size(Size.Width, executeButton.Height + 1 + Padding.Top);
 
-                _실행버튼.Dock = DockStyle.Fill;
+                executeButton.Dock = DockStyle.Fill;
             }
             else
             {
-                Size = new Size(Size.Width, parameterTable.Height + _실행버튼.Height + 1 + Padding.Top);
+                Size = new Size(Size.Width, parameterTable.Height + executeButton.Height + 1 + Padding.Top);
 
-                _실행버튼.Dock = DockStyle.Bottom;
+                executeButton.Dock = DockStyle.Bottom;
 
                 Controls.Add(parameterTable);
             }
@@ -354,7 +354,7 @@ namespace QuaviTo
             resultTextBox.BorderStyle = BorderStyle.Fixed3D;
             resultTextBox.BackColor = SystemColors.Info;
             resultTextBox.ScrollBars = ScrollBars.Vertical;
-            _실행버튼.Dock = DockStyle.Top;
+            executeButton.Dock = DockStyle.Top;
             resultTextBox.Dock = DockStyle.Fill;
             resultTextBox.BringToFront();
         }

@@ -167,21 +167,16 @@ namespace QuaviTo
             Lines = c.commands.ToList();
         }
 
-        /// <summary>
-        /// This property hides the inherited Name, so in a batch the name used for the title is
-        /// this one, separate from the control name in the base.
-        /// </summary>
-        public string Name { get; set; }
         public List<string> Lines { get; set; }
 
         public override Control Ressurect(Control c )
         {
             // A batch is always rebuilt as a new CommandPanel; the passed control is ignored.
             var cmdRaw = new ParameterEditor();
-            cmdRaw.Title = this.Name;
-            cmdRaw.MinValue = "";
+            cmdRaw.Title(this.Name);
+            cmdRaw.MinValue("");
             // Kind is set to 0xF3 for every restored batch.
-            cmdRaw.Kind = (byte)0xF3;
+            cmdRaw.Kind((byte)0xF3);
             // The panel is created with the saved lines and stored on the editor before the base
             // restore applies the saved layout.
             var o = cmdRaw.commandHandler = new CommandPanel(cmdRaw, this.Lines.ToArray());
@@ -362,9 +357,8 @@ namespace QuaviTo
             }
             public override object ConvertFrom(ITypeDescriptorContext cont, System.Globalization.CultureInfo cul, object val)
             {
-                // Matching uses reference equality against a string, so a typed value finds no
-                // command and null is returned.
-                return cmds.Where(Cmd => Cmd == val).FirstOrDefault();
+                // The typed text is matched against each command's ToString(); no match gives null.
+                return cmds.Where(Cmd => Cmd.ToString() == val.ToString()).FirstOrDefault();
             }
         }
         internal class FixedValuesConverter : StringConverter
