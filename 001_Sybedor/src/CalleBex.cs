@@ -318,13 +318,13 @@ namespace Sybedor
             }
 
             // Bytes 0 and 1 are the header, and the payload starts at offset 2. A data event with
-            // no open socket throws a NullReferenceException here.
+            // no open socket is dropped.
             if (data[0] == 3)
             {
                 Log("InternetEvent: data");
                 if(sslsocket!=null)
                     sslsocket.Write(data, 2, data.Length - 2);
-                else
+                else if (simplesocket != null)
                     simplesocket.Write(data, 2, data.Length - 2);
                 try { BoricaInetCommand(2, new byte[] { 3, 0 }); }
                 catch { }
@@ -594,12 +594,13 @@ namespace Sybedor
         /// <summary>
         /// The authorised amount includes the tip, and the tip is also sent on its own. For
         /// example, amount 1000 and tip 150 give 1150 plus a separate 150. Zero or negative amounts
-        /// and empty strings are left out, but the date is always sent.
+        /// and empty strings are left out, but the date and time are always sent.
         /// </summary>
         private byte[] buildTransaction(int amount, int amountOther, string code, string autorizationID, int tip)
         {
             List<TLV> tags = new List<TLV>();
             tags.Add(buildDate(DateTime.Now));
+            tags.Add(buildTime(DateTime.Now));
 
             if (amount > 0)
             {
@@ -827,8 +828,7 @@ namespace Sybedor
                     TLV[] report = GetReportTags_AllWithTLV(rtype);
                     rtype = TRANSACTION_RECORD_TYPE.NEXT_RECORDS;
                     // A record is kept only if its status tag 57093 is 0, its remark tag 57106 is
-                    // present and not 1, and its transaction type tag 57104 is not 5 or 9. A
-                    // record without a type tag throws a NullReferenceException.
+                    // present and not 1, and its transaction type tag, if any, is not 5 or 9.
                     TLV stat = TLV.findLastTag(57093, report);
                     if (stat == null)
                         continue;
@@ -843,7 +843,7 @@ namespace Sybedor
                         continue;
 
                     TLV transType = TLV.findLastTag(57104, report);
-                    if (transType.IntValue == 5 || transType.IntValue == 9)
+                    if (transType != null && (transType.IntValue == 5 || transType.IntValue == 9))
                         continue;
 
                     trs.Add(report);

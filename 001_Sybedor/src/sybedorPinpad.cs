@@ -178,6 +178,9 @@ namespace Sybedor
             // Subscribed before isPresent, because the device-info reply arrives only through this
             // handler.
             com.DataReceived += com_OnDataReceived;
+            // Mono never raises DataReceived, so there the same handler is fed by polling.
+            if (Type.GetType("Mono.Runtime") != null)
+                new Thread(pollPort) { IsBackground = true }.Start(++pollRound);
 
             // The device has to answer twice in a row; the first failure closes the link and
             // throws.
@@ -239,6 +242,7 @@ namespace Sybedor
                 if (com != null)
                 {
                     com.DataReceived -= com_OnDataReceived;
+                    pollRound++;
                     // The port is closed only when this class opened it; a port passed in by the
                     // caller stays open.
                     if (internalCom)
@@ -485,6 +489,23 @@ namespace Sybedor
             {
                 /* avoid app crash */
             }
+        }
+
+        private volatile int pollRound;
+
+        private void pollPort(object round)
+        {
+            try
+            {
+                while ((int)round == pollRound && com.IsOpen)
+                {
+                    if (com.BytesToRead > 0)
+                        com_OnDataReceived(com, null);
+                    else
+                        Thread.Sleep(5);
+                }
+            }
+            catch { }
         }
 
         private bool commWait(int count, long time)
