@@ -12,11 +12,11 @@ internal sealed partial class AsyncCommandPanel : CtrlCmdBase {
     internal AsyncCommandPanel(ParameterEditor c) :
         base(c) {
         InitializeComponent();
-        captionLabel.BackColor = Palette.BackColor;
+        captionLabel.BackColor = Palette.BackgroundColor;
         ClearResult();
-        // ControlHelper.yu is applied to the input box only after InitializeComponent has created
+        // ControlHelper.Setup is applied to the input box only after InitializeComponent has created
         // it.
-        ControlHelper.yu(inputTextBox);
+        ControlHelper.Setup(inputTextBox);
     }
     public override void ClearResult() {
         resultTextBox.Text = string.Empty;
@@ -60,7 +60,7 @@ internal sealed partial class AsyncCommandPanel : CtrlCmdBase {
         this.inputTextBox = new System.Windows.Forms.TextBox();
         this.SuspendLayout();
         this.executeButton.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-        this.executeButton.__n3bff80d54c8d9a99438591f1(false);
+        this.executeButton.Selected = false;
         this.executeButton.Location = new System.Drawing.Point(7, 71);
         this.executeButton.Margin = new System.Windows.Forms.Padding(6, 0, 0, 0);
         this.executeButton.MaximumSize = new System.Drawing.Size(700, 64);
@@ -122,12 +122,12 @@ internal sealed partial class AsyncCommandPanel : CtrlCmdBase {
         public string Text;
         public AsyncCommandPanel Owner;
 
-        internal sealed class StringCallbackState {
+        internal sealed partial class StringCallbackState {
             public ExecuteContext Context;
             public string Message;
         }
 
-        internal sealed class ExceptionCallbackState {
+        internal sealed partial class ExceptionCallbackState {
             public ExecuteContext Context;
             public Exception Error;
         }

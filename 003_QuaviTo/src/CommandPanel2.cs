@@ -32,7 +32,7 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 
 		txtResponsePoints.Text = txtResponseGraph.Text = string.Empty;
 
-		this.Name = command.Unit ?? command.DisplayUnit;
+		this.Name = command.Unit() ?? command.DisplayUnit();
 
 		this.tlpResults.SuspendLayout();
 		this.tlpResults.Controls.Clear();
@@ -48,22 +48,22 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 
 		#region cmddef layout
 
-		if (GetControlPairs() != null)
+		if (TextControlMap != null)
 		{
 			// A single control pair turns off auto scaling, so that layout keeps its design-time
 			// pixel sizes.
-			if (GetControlPairs().Count() == 1)
+			if (TextControlMap.Count() == 1)
 			{
 				AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
 			}
-			foreach (var pair in GetControlPairs())
+			foreach (var pair in TextControlMap)
 			{
-				tlpResults.Controls.Add(pair.First, 0, tlpResults.RowCount);
-				tlpResults.Controls.Add(pair.Second, 1, tlpResults.RowCount);
+				tlpResults.Controls.Add(pair.GetFirst(), 0, tlpResults.RowCount);
+				tlpResults.Controls.Add(pair.GetSecond(), 1, tlpResults.RowCount);
 				tlpResults.RowCount++;
 				// FlowLayoutPanel values can wrap onto more lines, so their rows auto-size; all
 				// other rows stay at 25 pixels.
-				if (pair.Second is System.Windows.Forms.FlowLayoutPanel)
+				if (pair.GetSecond() is System.Windows.Forms.FlowLayoutPanel)
 				{
 					tlpResults.RowStyles.Add(new RowStyle { SizeType = SizeType.AutoSize });
 				}
@@ -87,7 +87,7 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 		var visible = command.items.Where(o => o.GetKind() != ValueFormat.OptionHardcoded).Count();
 		tlpResults.Visible = visible > 0;
 
-		if (command.IsLocked)
+		if (command.IsLocked())
 		{
 			InitGraph();
 		}
@@ -123,7 +123,7 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 		state.Owner = this;
 		progress("Connecting..", 20);
 		var printer = CommandRunner.Connect(progress);
-		if (GetEditor().HasRequiredItems)
+		if (GetEditor().HasRequiredItems())
 		{
 			try
 			{
@@ -165,7 +165,7 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 			{
 				printer.SendCommand(false, commandText);
 			}
-			else if (GetEditor().IsLocked)
+			else if (GetEditor().IsLocked())
 			{
 				state.ResultText = printer.SendCmdAndReceiveText(commandText);
 				if (state.ResultText == string.Empty)
@@ -422,7 +422,7 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 			// notice is shown and nothing is assigned or rebuilt.
 			if (parts.Length != GetEditor().subItems.Count)
 			{
-				Logger.Notify(ResourceTextLookup.LookupString(1106183255) + Palette.NewLine + ResourceTextLookup.LookupString(1106183291) + Palette.NewLine + Palette.NewLine, 20);
+				Logger.ShowTimedWarning(ResourceTextLookup.LookupString(1106183255) + Palette.NewLine + ResourceTextLookup.LookupString(1106183291) + Palette.NewLine + Palette.NewLine, 20);
 
 				return;
 			}
@@ -431,22 +431,22 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 			{
 				try
 				{
-					if (GetEditor().subItems[i].DataType == LegacyValueFormat.Decimal_plus_80h)
+					if (GetEditor().subItems[i].GetParameterKind() == LegacyValueFormat.Decimal_plus_80h)
 					{
 						// This type is sent as one character offset by 128, so its first encoded
 						// byte minus 128 gives the number; for example byte 133 becomes "5".
-						GetEditor().subItems[i].Value = (FiscalPrinter.TextEncoding.GetBytes(parts[i])[0] - 128).ToString();
+						GetEditor().subItems[i].SetParameterName((FiscalPrinter.TextEncoding.GetBytes(parts[i])[0] - 128).ToString());
 					}
 					else
 					{
-						GetEditor().subItems[i].Value = parts[i];
+						GetEditor().subItems[i].SetParameterName(parts[i]);
 					}
 				}
 				catch (Exception)
 				{
 					// A value that cannot be converted is reported, and the loop goes on with the
 					// next sub-item.
-					Logger.Notify("2/2016: Could not convert param '" + GetEditor().subItems[i].Name, 15);
+					Logger.ShowTimedWarning("2/2016: Could not convert param '" + GetEditor().subItems[i].GetSourceText(), 15);
 				}
 			}
 		}
@@ -465,16 +465,16 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 		foreach (var item in GetEditor().subItems)
 		{
 			var label = new HighlightLabel2();
-			label.Text = item.Name;
+			label.Text = item.GetSourceText();
 			label.AutoSize = true;
 			label.FlatStyle = FlatStyle.Flat;
 			label.Margin = new System.Windows.Forms.Padding(0);
-			label.BackColor = Palette.ListItem;
+			label.BackColor = Palette.AlternateBackgroundColor;
 			label.TextAlign = ContentAlignment.MiddleLeft;
 			label.Dock = DockStyle.Fill;
-			label.Name = "param" + item.Name;
+			label.Name = "param" + item.GetSourceText();
 			var labelControl = label;
-			ControlHelper.SetHint(labelControl, item.Description);
+			ControlHelper.SetToolTip(labelControl, item.GetFormatSpec());
 
 			var valueBox = new TextBox();
 			valueBox.BorderStyle = BorderStyle.None;
@@ -483,8 +483,8 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 			valueBox.BackColor = System.Drawing.SystemColors.Info;
 			valueBox.Multiline = false;
 			valueBox.AutoSize = false;
-			valueBox.Name = "value" + item.Name;
-			valueBox.Text = item.Value;
+			valueBox.Name = "value" + item.GetSourceText();
+			valueBox.Text = item.GetParameterName();
 
 			table.Controls.Add(labelControl, 0, table.RowCount);
 			table.Controls.Add(valueBox, 1, table.RowCount);
@@ -523,19 +523,19 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 
 		// 17 matches the top padding set above, and each 1 is a one-pixel allowance above and
 		// below the header.
-		if (GetControlPairs().Count == 0)
+		if (TextControlMap.Count == 0)
 		{
 			Size = new System.Drawing.Size(Size.Width, GetHeaderControl().Height + 1 + 17 + 1);
 			GetHeaderControl().Dock = DockStyle.Fill;
 		}
-		else if (GetControlPairs().Count > 0)
+		else if (TextControlMap.Count > 0)
 		{
 			this.Size = new System.Drawing.Size(Size.Width, tlpResults.Height + GetHeaderControl().Height + 1 + 17 + 1);
 			GetHeaderControl().Dock = DockStyle.Bottom;
 			Controls.Add(tlpResults);
 		}
 
-		if (!GetEditor().IsRequired && !GetEditor().IsLocked)
+		if (!GetEditor().IsRequired() && !GetEditor().IsLocked())
 		{
 
 			ShowParameters(null);
@@ -564,7 +564,7 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 			tlpParams.BringToFront();
 		}
 		else
-		if (!GetEditor().IsRequired || GetEditor().IsLocked)
+		if (!GetEditor().IsRequired() || GetEditor().IsLocked())
 		{
 			Size = new System.Drawing.Size(Size.Width, Size.Height + txtResponseGraph.Height);
 			Controls.Add(this.txtResponseGraph);
@@ -595,7 +595,7 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 
 		// Kind 117 gets a larger minimum size and a smaller font, and the header is limited to the
 		// button's original size.
-		if (GetEditor().Kind == 117)
+		if (GetEditor().Kind() == 117)
 		{
 			MinimumSize = Size = new System.Drawing.Size(890, 490);
 			this.txtResponseGraph.Font = new Font("Microsoft Sans Serif", 8F);
@@ -654,18 +654,8 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 						{
 							IEnumerable<byte> chunk = buffer.Take(count);
 
-							// A chunk holding byte 64 is cut just after its first 64, so any bytes
-							// that follow it in the same read are dropped and 64 is always the
-							// last byte kept.
-							if (chunk.Contains((byte)64))
-							{
-								var trimmed = new List<byte>(chunk.TakeWhile(b => b != 64));
-								trimmed.Add((byte)64);
-								chunk = trimmed;
-								count = chunk.Count();
-							}
-
-
+							// The whole chunk is kept: a 64 inside the data does not end it, only
+							// a 64 with the default flags four bytes before it ends the stream.
 							state.ReceivedBytes.AddRange(chunk);
 							try
 							{
@@ -675,8 +665,8 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 							{ }
 							lastByte = chunk.Last();
 						}
-						// count is taken after the trim so totalRead matches the length of
-						// ReceivedBytes, which the index check below depends on.
+						// totalRead matches the length of ReceivedBytes, which the index check
+						// below depends on.
 						totalRead += count;
 					}
 

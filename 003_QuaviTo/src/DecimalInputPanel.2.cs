@@ -16,7 +16,7 @@ internal sealed class DecimalInputPanel : CtrlCmdBase {
     internal DecimalInputPanel(ParameterEditor c)
         : base(c) {
         InitializeComponent();
-        referenceLabel.BackColor = powerLabel.BackColor = Palette.BackColor;
+        referenceLabel.BackColor = powerLabel.BackColor = Palette.BackgroundColor;
         ClearResult();
         // The handler is attached after InitializeComponent, so setting the initial text does not
         // raise it.
@@ -38,7 +38,7 @@ internal sealed class DecimalInputPanel : CtrlCmdBase {
         ((System.ComponentModel.ISupportInitialize)(pictureBox)).BeginInit();
         this.SuspendLayout();
         executeButton.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-        executeButton.__n3bff80d54c8d9a99438591f1(false);
+        executeButton.Selected = false;
         executeButton.Location = new System.Drawing.Point(-1, 58);
         executeButton.Margin = new System.Windows.Forms.Padding(0);
         executeButton.MaximumSize = new System.Drawing.Size(700, 64);
@@ -137,11 +137,11 @@ internal sealed class DecimalInputPanel : CtrlCmdBase {
         Execute();
     }
     /// <summary>
-    /// Input that does not parse as a decimal is shown in Palette.ForeColor, and parseable input in
+    /// Input that does not parse as a decimal is shown in Palette.AccentColor, and parseable input in
     /// black; the text itself is never rejected.
     /// </summary>
     void OnPowerTextChanged(object p, EventArgs t) {
         decimal value;
-        powerTextBox.ForeColor = decimal.TryParse(powerTextBox.Text, out value) ? System.Drawing.Color.Black : Palette.ForeColor;
+        powerTextBox.ForeColor = decimal.TryParse(powerTextBox.Text, out value) ? System.Drawing.Color.Black : Palette.AccentColor;
     }
 }

@@ -17,7 +17,7 @@ internal sealed class DeviceInfoControl : CtrlCmdBase
     {
         InitializeComponent();
         ClearResult();
-        ControlHelper.ApplyStyle(resultBox);
+        ControlHelper.Setup(resultBox);
     }
 
     protected override void Dispose(bool disposing)
@@ -35,7 +35,7 @@ internal sealed class DeviceInfoControl : CtrlCmdBase
         this.resultBox = new TextBox();
         base.SuspendLayout();
         this.button.Anchor = AnchorStyles.None;
-        this.button.SetHighlight(false);
+        this.button.Selected = false;
         this.button.Location = new Point(2, 18);
         this.button.Margin = new Padding(0);
         this.button.MaximumSize = new Size(700, 63);

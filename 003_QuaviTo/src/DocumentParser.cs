@@ -24,6 +24,7 @@ public sealed class DocumentParser
     {
         PdfReader reader = null;
         reader = new PdfReader(path);
+        RawText = string.Empty;
         for (int pageNumber = 1; pageNumber <= reader.NumberOfPages; pageNumber++)
         {
             RawText += PdfTextExtractor.GetTextFromPage(reader, pageNumber, new SimpleTextExtractionStrategy());
@@ -144,7 +145,7 @@ public sealed class DocumentParser
     /// <summary>
     /// Разбирает метку даты и код из имени последнего загруженного файла.
     /// </summary>
-    public static int ParseRevision(out string secondary)
+    public static long ParseRevision(out string secondary)
     {
         if (string.IsNullOrEmpty(DocumentParser.LastPath))
             ControlHelper.LogError("Критическая ошибка. Договоры для статистики не указаны.");
@@ -167,10 +168,9 @@ public sealed class DocumentParser
         {
             ControlHelper.LogError(bmer);
         }
-        int mins = 0;
-        // The same 10 digits are parsed as an int; values above 2147483647, for example
-        // 2512311200, fail and leave zero.
-        if (!int.TryParse(ticks, out mins))
+        long mins = 0;
+        // The same 10 digits are returned as a number.
+        if (!long.TryParse(ticks, out mins))
         {
             ControlHelper.LogError("Не прошла конвертация секунд.");
         }
@@ -233,9 +233,9 @@ public sealed class DocumentParser
     /// </summary>
     public string ParseEntries()
     {
-        // The lookahead split keeps each *name* marker at the start of its piece, so every entry
-        // begins with its marker.
-        var csc = Regex.Split(CleanText, @"(?=\*\w+\*)");
+        // The lookahead split keeps each *name* or **name** marker at the start of its piece; the
+        // lookbehind keeps a **name** marker whole, and a "*name* = " line stays in its entry.
+        var csc = Regex.Split(CleanText, @"(?<!\*)(?=\*+\w+\*(?!\s=\s))");
         var src_file = string.Join("\r\n", csc);
         SaveProcessShadow(src_file, "2.SRC.RestoreSource.Lines.cou");
         ItemRegistry registry = null; ParameterEditor editor = null;
@@ -245,9 +245,9 @@ public sealed class DocumentParser
             try
             {
                 _unselectedblock = _block.TrimStart();
-                // Pieces without a leading "**" start a new group; later entries attach to the
-                // most recent group.
-                if (!_unselectedblock.StartsWith("**"))
+                // Pieces with a leading "**" start a new group; later entries attach to the most
+                // recent group, and text before the first marker is skipped.
+                if (_unselectedblock.StartsWith("**"))
                 {
                     registry = new ItemRegistry();
                     string QA = ControlHelper.Take(_unselectedblock, null, ResourceTextLookup.Resolve(1106197733)).ToUpper();
@@ -352,7 +352,7 @@ public sealed class DocumentParser
                     editor.MaxValue(ControlHelper.Take(_unselectedblock, "states:", ResourceTextLookup.Resolve(1106204885)));
                     editor.Tooltip(ControlHelper.Take(_unselectedblock, ResourceTextLookup.Resolve(1106206597), new string[] { ResourceTextLookup.Resolve(1106204885), "states:" }));
                     UsageParser.ParseDefinitions(editor);
-                    Exporter.Add(editor);
+                    Exporter.ParseLines(editor);
                 }
             }
             catch (Exception e)

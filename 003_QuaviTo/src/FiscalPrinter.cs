@@ -345,7 +345,7 @@ public sealed partial class FiscalPrinter : IDisposable {
 	public bool Enabled = true;
 	public int Index = -1;
 	public static byte DefaultFlags = 2;
-	public char Delimiter;
+	public char Delimiter = ';';
 	public byte[] Buffer;
 	int retryCount = 10;
 	int maxRetries = 3;

@@ -279,7 +279,7 @@ public sealed partial class FormDesigner : UserControl
 
     void collapseAllToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        Palette.ShowMessage("PDF");
+        Logger.ShowWarning("PDF");
         ControlHostPanel[] pages = tabControl1.TabPages.Cast<TabPage>().Select(panelOf).ToArray();
         var dto = new QuaviTo.DTOApp(MainForm.Instance, pages)
             {

@@ -34,9 +34,9 @@ internal static partial class Logger
 
         // A message that already contains a line break is shown as it is; only single-line
         // messages get the looked-up frame and the padding lines.
-        if (!state.message.Contains(Palette.NewLine2))
+        if (!state.message.Contains(Palette.NewLine))
         {
-            state.message = Palette.NewLine2 + ResourceTextLookup.LookupString(1106204106) + state.message + ResourceTextLookup.LookupString(1106204155) + Palette.NewLine2;
+            state.message = Palette.NewLine + ResourceTextLookup.LookupString(1106204106) + state.message + ResourceTextLookup.LookupString(1106204155) + Palette.NewLine;
         }
 
         toolTip = new ToolTip();
@@ -52,7 +52,7 @@ internal static partial class Logger
         toolTip.Draw += new DrawToolTipEventHandler(state.OnDraw);
 
         // The tooltip is shown through the main form's invoke, so callers may be on any thread.
-        MainForm.Instance.InvokeSafely(new MethodInvoker(state.ShowTip));
+        MainForm.Instance.InvokeSafely(state.ShowTip);
     }
 
     /// <summary>

@@ -119,7 +119,7 @@ public sealed partial class MainForm : Form {
 			ControlHelper.SetToolTip(terminal_clear_button, "Clear all");
 			outterTabControl.TabPages.Remove(tabPage_debugging);
 			Palette.Initialize();
-			if (RuntimeCheck.IsEnabled()) {
+			if (RuntimeCheck.IsTypeAbsent()) {
 				Application.AddMessageFilter(new MessageFilter());
 			}
 			InitializeProgramConfig();

@@ -120,7 +120,7 @@ internal static partial class PageExporter
     }
 
     /// <summary>Saves the encoding information file</summary>
-    public static void SaveEncodingInfo(int id)
+    public static void SaveEncodingInfo(long id)
     {
         // The last element takes one of two fixed strings depending on whether DefaultFlags equals
         // 12.
@@ -200,7 +200,7 @@ internal static partial class PageExporter
         // duplicate-default section.
         if (FiscalPrinter.TextEncoding != null && FiscalPrinter.TextEncoding.CodePage != 1251)
         {
-            var s = MainForm.Instance.serialOptions.GetUnmappedCharacters();
+            var s = MainForm.Instance.serialOptions.ExtractUniqueChars();
 
             if (s != null)
             {

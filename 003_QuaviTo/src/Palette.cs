@@ -76,13 +76,21 @@ public static partial class Palette
     /// <summary>
     /// Retour à la ligne selon plateforme.
     /// </summary>
-    public static string NewLine2 = Environment.NewLine;
+    public static string NewLine = Environment.NewLine;
     public static int RetryCount = 0;
     /// <summary>
     /// Nom de la machine.
     /// </summary>
     public static string MachineName = string.Empty;
     internal static int StartupFlag = 0;
+    /// <summary>
+    /// Version of the program as a number ("1.2.3" gives 123), set by the main window.
+    /// </summary>
+    public static int ProgramVersion;
+    /// <summary>
+    /// Folder that receives the parser's intermediate texts and the exported pages.
+    /// </summary>
+    public static string OutputPath = LocalDataDirectory;
 
     [DllImport("user32.dll", EntryPoint = "ChangeWindowMessageFilter", SetLastError = true)]
     private static extern bool ChangeWindowMessageFilter(uint msg, uint flags);
@@ -137,7 +145,7 @@ public static partial class Palette
     /// <param name="function"></param>
     public static void RunTimed(Action function)
     {
-        RunTimedNamed(ResourceTextLookup.LookupString(1106226228), function);
+        TryRun(ResourceTextLookup.LookupString(1106226228), function);
     }
 
     /// <summary>
@@ -145,7 +153,7 @@ public static partial class Palette
     /// </summary>
     /// <param name="title"></param>
     /// <param name="function"></param>
-    public static void RunTimedNamed(string title, Action function)
+    public static void TryRun(string title, Action function)
     {
         // DateTime.Now has coarse resolution, so short calls may show 0. The cast drops any
         // fraction of a millisecond.
@@ -278,7 +286,7 @@ public static partial class Palette
     /// <summary>
     /// Autorise les messages de glisser-déposer et de copie de données à traverser le filtre de messages.
     /// </summary>
-    public static void AllowDragDropMessages()
+    public static void Initialize()
     {
         try
         {

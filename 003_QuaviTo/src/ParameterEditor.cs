@@ -299,7 +299,7 @@ internal sealed partial class ParameterEditor  {
                 // taken back out, so no ';' follows a singleton item.
                 if (Index > 0)
                 {
-                    if (items[Index - 1].IsSingleton())
+                    if (items.Where(i => i.IsOptional()).ElementAt(Index - 1).IsSingleton())
                     {
                         if (rtnString.Length >= 2)
                         {
@@ -507,7 +507,7 @@ internal sealed partial class ParameterEditor  {
             case 77:
                 string revision = string.Empty;
                 // For kind 77 the choice depends on the revision read from the configuration.
-                DocumentParser.ReadConfig(out revision);
+                DocumentParser.ParseRevision(out revision);
 
                 if (revision == "Garfield.GF.dll")
                 {
@@ -552,7 +552,7 @@ internal sealed partial class ParameterEditor  {
             textEditor.AutoSize = true;
             textEditor.FlatStyle = FlatStyle.Flat;
             textEditor.Margin = new Padding(0);
-            textEditor.BackColor = Palette.BackColor;
+            textEditor.BackColor = Palette.BackgroundColor;
             textEditor.TextAlign = ContentAlignment.MiddleLeft;
             textEditor.Dock = DockStyle.Fill;
             textEditor.Name = "LblArt_" + RowItem.GetTag();
@@ -581,7 +581,7 @@ internal sealed partial class ParameterEditor  {
 
             if (!string.IsNullOrEmpty(RowItem.GetFormat()))
             {
-                ControlHelper.WriteToolTip(textEditor, RowItem.GetFormat().Trim());
+                ControlHelper.SetToolTip(textEditor, RowItem.GetFormat().Trim());
             }
 
             EditorControls editors = new EditorControls();
@@ -616,7 +616,7 @@ internal sealed partial class ParameterEditor  {
                     arcTextValues.TextChanged += editors.OnTextInputChanged;
                     arcTextValues.MouseEnter += itemHolder.OnTextInputMouseEnter;
 
-                    controlPairs.Add(PairFactory.CreatePair<HighlightLabel2, Control>(textEditor, arcTextValues));
+                    controlPairs.Add(PairFactory.CreatePair2<HighlightLabel2, Control>(textEditor, arcTextValues));
                     break;
                 case ValueFormat.Option:
                     ComboBox cmbComboItems = new ComboBox();
@@ -639,8 +639,8 @@ internal sealed partial class ParameterEditor  {
                         }
                         cmbComboItems.Items.AddRange(RowItem.Options.ToArray());
                         cmbComboItems.SelectedItem = RowItem.IsOptional() ? RowItem.Options[0] : emptyOption;
-                        ControlHelper.WriteToolTip(cmbComboItems, cmbComboItems.SelectedItem.ToString());
-                        RowItem.SetRemaining(RowItem.IsOptional() ? RowItem.Options[0].Key() : string.Empty);
+                        ControlHelper.SetToolTip(cmbComboItems, cmbComboItems.SelectedItem.ToString());
+                        RowItem.SetRemaining(RowItem.IsOptional() ? RowItem.Options[0].GetFirst() : string.Empty);
 
                         cmbComboItems.SelectedIndexChanged += editors.OnOptionSelected;
                         cmbComboItems.SelectedIndexChanged += editors.OnOptionToolTip;
@@ -654,7 +654,7 @@ internal sealed partial class ParameterEditor  {
                         IsDirty(true);
                     }
 
-                    controlPairs.Add(PairFactory.CreatePair<HighlightLabel2, Control>(textEditor, cmbComboItems));
+                    controlPairs.Add(PairFactory.CreatePair2<HighlightLabel2, Control>(textEditor, cmbComboItems));
                     break;
                 case ValueFormat.Flags:
                     FlowLayoutPanel panValues = new FlowLayoutPanel();
@@ -710,14 +710,14 @@ internal sealed partial class ParameterEditor  {
                         {
                             chkFlag.Text = ControlHelper.StringCut(chkFlag.Text, "\n", "\r\n") ?? string.Empty;
                         }
-                        ControlHelper.WriteToolTip(chkFlag, Flag.Label().Trim() + " == " + Flag.Bit());
+                        ControlHelper.SetToolTip(chkFlag, Flag.Label().Trim() + " == " + Flag.Bit());
                         chkFlag.CheckedChanged += flagState.OnFlagCheckedChanged;
                         panValues.Controls.Add(chkFlag);
                     }
                     // The starting value is one Cp1252 character holding all fixed set bits.
                     RowItem.SetRemaining(editors.encoder.GetString(new byte[] { _value }));
 
-                    controlPairs.Add(PairFactory.CreatePair<HighlightLabel2, Control>(textEditor, panValues));
+                    controlPairs.Add(PairFactory.CreatePair2<HighlightLabel2, Control>(textEditor, panValues));
                     break;
                 case ValueFormat.DateTime:
                     DatePicker dtpPicker = new DatePicker();
@@ -735,7 +735,7 @@ internal sealed partial class ParameterEditor  {
                     RowItem.SetRemaining(dtpPicker.Value.ToString(RowItem.GetSuffix()));
                     dtpPicker.ValueChanged += editors.OnDateValueChanged;
 
-                    controlPairs.Add(PairFactory.CreatePair<HighlightLabel2, Control>(textEditor, dtpPicker));
+                    controlPairs.Add(PairFactory.CreatePair2<HighlightLabel2, Control>(textEditor, dtpPicker));
                     break;
                 // Hardcoded options get no input control and are not added to the list, so no row
                 // is shown for them.
@@ -746,7 +746,7 @@ internal sealed partial class ParameterEditor  {
 
             if (RowItem.HasError())
             {
-                textEditor.ForeColor = Palette.ForeColor;
+                textEditor.ForeColor = Palette.AccentColor;
             }
         }
         return controlPairs;

@@ -18,7 +18,7 @@ internal sealed class SystemInfoControl : CtrlCmdBase
     {
         InitializeComponent();
         ClearResult();
-        ControlHelper.ApplyStyle(resultBox);
+        ControlHelper.Setup(resultBox);
     }
 
     protected override void Dispose(bool disposing)
@@ -36,7 +36,7 @@ internal sealed class SystemInfoControl : CtrlCmdBase
         this.resultBox = new TextBox();
         base.SuspendLayout();
         this.button.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
-        this.button.SetHighlight(false);
+        this.button.Selected = false;
         this.button.Location = new Point(2, 19);
         this.button.Margin = new Padding(0);
         this.button.MaximumSize = new Size(700, 63);

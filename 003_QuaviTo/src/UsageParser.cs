@@ -468,7 +468,7 @@ public sealed class UsageParser
                     array4[0] = Regex.Replace(array4[0], ResourceTextLookup.LookupString(1106195405), string.Empty);
                     // The option is added before the value check, so a value that fails the regex
                     // still appears in Options next to its error.
-                    this.Options.Add(PairFactory.CreatePair<string, string>(array4[0], array4[1].Trim()));
+                    this.Options.Add(PairFactory.CreatePair2<string, string>(array4[0], array4[1].Trim()));
                     if (Regex.IsMatch(array4[1], ResourceTextLookup.LookupString(1106195426)))
                     {
                         editor.AppendError(ResourceTextLookup.LookupString(1106195386) + text9, ResourceTextLookup.LookupString(1106195201));

@@ -140,7 +140,7 @@ public sealed class ClientSession
 
     private void WriteLog(string text)
     {
-        Logger.zf(text);
+        Logger.Info(text);
     }
 
     /// <summary>
@@ -158,7 +158,7 @@ public sealed class ClientSession
     {
         // A session counts as connected when a transport with a device handle exists, even if the
         // port is not open.
-        return transport != null && transport.hd != null;
+        return transport != null && transport.Port != null;
     }
 
 
@@ -295,7 +295,7 @@ public sealed class ClientSession
                     continue;
 
                 if (c.isBusy)
-                    Logger.zd(this + " must set existed client (" + c + ") drop flag.");
+                    Logger.LogDebug(this + " must set existed client (" + c + ") drop flag.");
 
                 DateTime Start = DateTime.Now;
 
@@ -308,7 +308,7 @@ public sealed class ClientSession
                     {
                         try
                         {
-                            Logger.zd(this + ": Entered activ client lock region (" + c + "), client usage: " +
+                            Logger.LogDebug(this + ": Entered activ client lock region (" + c + "), client usage: " +
                                   (c.GetSettings().tcp ? c.GetSettings().ip : c.GetSettings().com.ToString()));
                             var delay = DateTime.Now - Start;
 
@@ -372,7 +372,7 @@ public sealed class ClientSession
         // is seen here.
         while (isBusy)
         {
-            Logger.zd(this + " must wait other thread to finish last command.");
+            Logger.LogDebug(this + " must wait other thread to finish last command.");
 
             if ((DateTime.Now - Start).TotalMilliseconds > 5000) //work timeout for other command is 5 sec 
                 throw new ProtocolException(ErrorCode2.ServNewCmdCancelledBecousePreviousOneFromSameClientIsStillProcessing,
@@ -396,7 +396,7 @@ public sealed class ClientSession
 
         // An open transport is reused only when settings are unchanged and the link is TCP or the
         // serial port is kept open. Otherwise a serial port is reopened for each call.
-        if (!fp.Changed && transport != null && transport.hd != null && transport.hd.IsOpen)
+        if (!fp.Changed && transport != null && transport.Port != null && transport.Port.IsOpen)
         {
             if (fp.tcp || fp.keepPortOpen)
             {
@@ -414,7 +414,7 @@ public sealed class ClientSession
         if (!fp.tcp)
         {
             CloseTransport();
-            this.transport = new ClientTransport() { ha = fp.test, gw = fp.com, gx = fp.baud };
+            this.transport = new ClientTransport() { ha = fp.test, PortName = fp.com, BaudRate = fp.baud };
             this.AttachTransport(transport);
 
             this.transport.hb = fp.keepPortOpen;
@@ -424,10 +424,10 @@ public sealed class ClientSession
         {
             // This records whether a connection existed before it is closed, so that the pause
             // below is taken only in that case.
-            bool wasConnected = transport != null && transport.hd != null;
+            bool wasConnected = transport != null && transport.Port != null;
 
             CloseTransport();
-            Logger.zf(this + (wasConnected ? " must wait for connection to socket..." : " can continue for connection to socket..."));
+            Logger.Info(this + (wasConnected ? " must wait for connection to socket..." : " can continue for connection to socket..."));
             if (wasConnected) Thread.Sleep(555); //wait 0.55 sec for other client to complete socket connect or do to other thread to close socket
 
             #region connect soket
@@ -438,7 +438,7 @@ public sealed class ClientSession
                 var sock = new System.Net.Sockets.Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 SocketHelper.wm(sock);
                 SocketHelper.wk(sock, fp.ip, fp.port, 6666);
-                Logger.zf(this + " socket " + fp.ip + ":" + fp.port);
+                Logger.Info(this + " socket " + fp.ip + ":" + fp.port);
 
                 if (sock.Connected)
                 {
@@ -458,7 +458,7 @@ public sealed class ClientSession
                     SocketHelper.wk(sock, new byte[] { 9 }); //send handshake
 
 
-                    Logger.zf(this + " wait for data service...");
+                    Logger.Info(this + " wait for data service...");
                     // Zero means nothing arrived within the wait. The static setting on
                     // ClientTransport overrides the default when it is set.
                     if (SocketHelper.wk(sock, ClientTransport.gp ?? 4222) == 0)
@@ -471,24 +471,24 @@ public sealed class ClientSession
                     // Only the first byte of the 5-byte reply is interpreted, although the second
                     // byte is logged.
                     sock.Receive(buf, buf.Length, SocketFlags.None);
-                    Logger.zf(this + " data received: " + buf[0].ToString("X") + " requestAuthUser" + buf[1].ToString("X"));
+                    Logger.Info(this + " data received: " + buf[0].ToString("X") + " requestAuthUser" + buf[1].ToString("X"));
                     // The low nibble of the first reply byte is masked off, so only the high
                     // nibble decides whether a password is sent. For example, a reply of 0x53
                     // becomes 0x50 and triggers login.
                     buf[0] = (byte)(buf[0] & 0xF0);
                     if (buf[0] == 0x50 || buf[0] == 0x70 || buf[0] == 0x60)
                     {
-                        Logger.zf(this + " authorization required");
+                        Logger.Info(this + " authorization required");
                         // The password is sent as ASCII text terminated by a newline.
                         string str = fp.password + '\n';
                         // Only a masked placeholder is logged, so the password never reaches the
                         // log.
                         if (Debugger.IsAttached)
-                            Logger.zf(this + " authorization request :[***]");
+                            Logger.Info(this + " authorization request :[***]");
                         sock.Send(Encoding.ASCII.GetBytes(str));
                         SocketHelper.wk(sock, new byte[] { 9 }); //send handshake
 
-                        Logger.zf(this + " wait for service answer...");
+                        Logger.Info(this + " wait for service answer...");
                         if (SocketHelper.wk(sock, ClientTransport.gp ?? 4222) == 0)
                         {
                             SocketHelper.wl(sock);
@@ -499,7 +499,7 @@ public sealed class ClientSession
                         // The answer is taken only from the login reply. When no login was
                         // requested it stays 0, so the switch below goes to the default branch.
                         answer = buf[0];
-                        Logger.zf(this + " auth-services answer: " + answer.ToString("X"));
+                        Logger.Info(this + " auth-services answer: " + answer.ToString("X"));
                     }
 
 
@@ -527,20 +527,20 @@ public sealed class ClientSession
                     {
                         case 0x40:
                         case 0x41:
-                            Logger.zf(this + " connection established.");
+                            Logger.Info(this + " connection established.");
                             break;
                         case 0x50:
                             SocketHelper.wl(sock);
                             throw new ProtocolException(ErrorCode2.ServTCPAuth, "user incorrect" + auth_resultstr);
                         // An expired license is only logged, and the connection is still accepted.
                         case 0x60:
-                            Logger.zf(this + " your license is expired." + auth_resultstr);
+                            Logger.Info(this + " your license is expired." + auth_resultstr);
                             break;
                         case 0x70:
                             SocketHelper.wl(sock);
                             throw new ProtocolException(ErrorCode2.ServTCPAuth, "service error" + auth_resultstr);
                         default:
-                            Logger.zf(this + " obsolete service!");
+                            Logger.Info(this + " obsolete service!");
                             break;
                     }
 
@@ -562,7 +562,7 @@ public sealed class ClientSession
                 if (++attempt >= 1)
                     throw new ProtocolException(ErrorCode2.ServSockConnectionFailed, "(2548).");
 
-                Logger.zd(this + " failed to connect socket attempt" + attempt);
+                Logger.LogDebug(this + " failed to connect socket attempt" + attempt);
             }
 
             #endregion
@@ -579,7 +579,7 @@ public sealed class ClientSession
     /// </summary>
     internal void SendKeepAlive()
     {
-        transport.hd.Write(handshake, 0, 1); //handshake
+        transport.Port.Write(handshake, 0, 1); //handshake
     }
 
     public void Disconnect()
@@ -588,7 +588,7 @@ public sealed class ClientSession
     }
     public static void DisconnectAll()
     {
-        Logger.zd("Try to close all active client sockets...");
+        Logger.LogDebug("Try to close all active client sockets...");
 
         // This enumerates the shared list directly. Errors from each session are swallowed so one
         // failing close does not stop the rest.
@@ -629,9 +629,9 @@ public sealed class ClientSession
         // result reports whether one was open.
         try
         {
-            if (transport != null && transport.hd != null)
+            if (transport != null && transport.Port != null)
             {
-                Logger.zd("   Close/drop socket for " + this + "...");
+                Logger.LogDebug("   Close/drop socket for " + this + "...");
                 // The keep-open flag is cleared before dispose so that the transport is not
                 // treated as reusable while it is being closed.
                 transport.hb = false;
@@ -677,10 +677,10 @@ public sealed class ClientSession
         // one's log.
         pendingText = string.Empty;
         pendingHex = string.Empty;
-        value.he(new ClientTransport.TransportHandler(this.OnTransportData));
+        value.he(new ClientTransport.FrameHandler(this.OnTransportData));
     }
 
-    private void OnTransportData(byte[] data, int codePage, ClientTransport.TransportEvent kind)
+    private void OnTransportData(byte[] data, int codePage, FrameArgs kind)
     {
         // Nothing is formatted or buffered while device logging is off.
         if (!Logger.yz)
@@ -705,20 +705,20 @@ public sealed class ClientSession
 
             switch (kind)
             {
-                case ClientTransport.TransportEvent.out_:
+                case FrameArgs.out_:
                     WriteLog("{ #" + this);
                     WriteLog(available_ascii);
                     break;
-                case ClientTransport.TransportEvent.in_p:
+                case FrameArgs.in_p:
                     pendingHex += available_ascii;
                     pendingText += available_port_row_strings;
                     break;
-                case ClientTransport.TransportEvent.end:
+                case FrameArgs.end:
                     FlushLog();//write everything in queue
                     WriteLog("} #" + this); //write last result
                     WriteLog(available_ascii);
                     break;
-                case ClientTransport.TransportEvent.in_a:
+                case FrameArgs.in_a:
                     FlushLog();
                     WriteLog("} #" + this);
                     WriteLog(available_ascii);
@@ -728,7 +728,7 @@ public sealed class ClientSession
         }
         catch (Exception)
         {
-            Logger.zc("Failed to handle data in log writer");
+            Logger.Error("Failed to handle data in log writer");
         }
     }
     #endregion

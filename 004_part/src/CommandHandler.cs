@@ -59,7 +59,7 @@ internal static partial class CommandHandler
             
             if (EnvironmentInfo.IsPortable())
                 Logging.ud.ui(path);
-            Logger.zf(session + path);
+            Logger.Info(session + path);
 
             path = Regex.Replace(path, "/.+!dynamic", string.Empty);
 
@@ -95,7 +95,7 @@ internal static partial class CommandHandler
                         new[]
                                 {','});
 
-            commandElement = new XElement("Command",
+            commandElement = new XElement(StringDecryptor.aad(456194488),
                     new XAttribute("Name",
                             holder.CommandName),
                     args == null
@@ -277,7 +277,7 @@ internal static partial class CommandHandler
 
             return new Cmdjson()
             {
-                Name = command.xo(),
+                Name = command.GetName(),
                 Url = command.anh(),
                 Doc = command.ana(),
                 FpOperation = doc.Element("Operation") != null ? doc.Element("Operation").Value : string.Empty,
@@ -472,7 +472,7 @@ internal static partial class CommandHandler
                             port.Dispose();
                         }
 
-                        Logger.zf(session + "Port detected!   " + portNames[i] + ":" +
+                        Logger.Info(session + "Port detected!   " + portNames[i] + ":" +
                                 bauds[j]);
 
 
@@ -506,7 +506,7 @@ internal static partial class CommandHandler
         {
         }
 
-        Logger.zf(
+        Logger.Info(
                 session +
                 "Port undetected, Try to plug Port in and press Autodetect button one more time, o check that other software is not busy with Port."
         );
@@ -710,14 +710,14 @@ internal static partial class CommandHandler
 
                         if (client != null)
                         {
-                            Logger.zf(session +
+                            Logger.Info(session +
                                     "Client IP Activation! " + client);
 
                             client.Disconnect();
                         }
                         else
                         {
-                            Logger.zf("Client IP " + value +
+                            Logger.Info("Client IP " + value +
                                     "IP not Activated because there is no such Conection from this IP yet. Connect first and Then retry Activation.");
                         }
 
@@ -732,14 +732,14 @@ internal static partial class CommandHandler
 
                                 session.Disconnect();
 
-                                Logger.zf(session +
+                                Logger.Info(session +
                                         "Deactivating TCP mode for \rDefault mode COM port will be used");
 
                                 break;
 
                             case "1":
 
-                                Logger.zf(session +
+                                Logger.Info(session +
                                         "Activating TCP for ");
 
                                 session.DisconnectOthers();

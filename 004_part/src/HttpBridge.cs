@@ -543,7 +543,7 @@ internal sealed class HttpBridge
                                         // The port timeout is saved before it is replaced, and the
                                         // finally block restores it even after a timeout
                                         // exception.
-                                        access.SavedReadTimeout = access.Port.ReadTimeout;
+                                        access.ReadTimeoutMs = access.Port.ReadTimeout;
                                         access.Port.ReadTimeout = ClientTransport.ReadTimeoutOverride ?? 12000;
                                         // A non-empty start character means reading until that
                                         // byte arrives. An empty one means reading a fixed byte
@@ -579,12 +579,12 @@ internal sealed class HttpBridge
                                                     {
                                                         lastIndex = returnByteA.LastIndexOf((byte)startReadChar[0]);
                                                         // For '@' the terminator is accepted only if
-                                                        // AnswerMarker sits 4 bytes before it. For example,
+                                                        // DefaultFlags sits 4 bytes before it. For example,
                                                         // a terminator at index 9 needs the marker at index
                                                         // 5; otherwise reading continues.
                                                         if (startReadChar[0] == '@')
                                                         {
-                                                            if (returnByteA.Count < 5 || lastIndex < 4 || returnByteA[lastIndex + 1 - 5] != ClientTransport.AnswerMarker)
+                                                            if (returnByteA.Count < 5 || lastIndex < 4 || returnByteA[lastIndex + 1 - 5] != ClientTransport.DefaultFlags)
                                                             {
                                                                 continue;
                                                             }
@@ -642,7 +642,7 @@ internal sealed class HttpBridge
                                     {
                                         try
                                         {
-                                            access.Port.ReadTimeout = access.SavedReadTimeout;
+                                            access.Port.ReadTimeout = access.ReadTimeoutMs;
                                             Logger.Info(session + StringDecryptor.Decrypt(456133366) + startReadChar + StringDecryptor.Decrypt(456133128) + buffSize);
                                             byte[] arr = returnByteA.ToArray();
                                             Logger.Info(StringDecryptor.Decrypt(456195450) + session);
@@ -655,7 +655,7 @@ internal sealed class HttpBridge
                                 {
                                     if (access.AsyncMode)
                                     {
-                                        access.Send(false, hexStr);
+                                        access.SendCommand(false, hexStr);
                                     }
                                     else
                                     {
@@ -666,18 +666,18 @@ internal sealed class HttpBridge
                                             // finally.
                                             if (command.IsLongOperation())//если е команда за печат на банково
                                             {
-                                                access.SavedReadTimeout = access.Port.ReadTimeout;
+                                                access.ReadTimeoutMs = access.Port.ReadTimeout;
                                                 access.Port.ReadTimeout = ClientTransport.ReadTimeoutOverride ?? 60000;
                                             }
 
-                                            str2 = access.SendAndReceive(hexStr);
+                                            str2 = access.Send(hexStr);
                                         }
                                         finally
                                         {
                                             session.FlushLog();
                                             if (command.IsLongOperation())
                                             {
-                                                access.Port.ReadTimeout = access.SavedReadTimeout;
+                                                access.Port.ReadTimeout = access.ReadTimeoutMs;
                                             }
                                         }
                                         if (Logger.ExtendedMode)
@@ -711,7 +711,7 @@ internal sealed class HttpBridge
                         throw new ProtocolException(ErrorCode2.ServDisconnectOtherClientErr, null, StringDecryptor.Decrypt(456133193));
                     }
                 }
-                catch (CodedException ex)
+                catch (FiscalException ex)
                 {
                     // Codes below 256 are device errors. Bytes 2 and 3 of the last answer are
                     // reported as the first and second parameters, and stay 0 if the answer is too

@@ -31,7 +31,7 @@ namespace QuaviTo
             if (dlg.ShowDialog() != DialogResult.OK || !dlg.FileName.EndsWith(".exe"))
                 return;
 
-            app.FormNewName = new System.IO.FileInfo(dlg.FileName).Name.SubStringFromTo(null, ".exe");
+            app.FormNewName = ControlHelper.Between(new System.IO.FileInfo(dlg.FileName).Name, null, ".exe");
             // PreserveReferencesHandling.All writes $id/$ref, so shared objects and reference
             // loops serialize without repeating or failing.
             var jsonText = Newtonsoft.Json.JsonConvert.SerializeObject(app, Newtonsoft.Json.Formatting.Indented,
@@ -117,7 +117,7 @@ namespace QuaviTo
                         // the produced exe gets its own module and assembly name
                         var exename = new System.IO.FileInfo(path_new_exe).Name;
                         myLibrary.Name = exename;
-                        myLibrary.Assembly.Name.Name = exename.SubStringFromTo(null, ".exe"); // this rename the assembly/module
+                        myLibrary.Assembly.Name.Name = ControlHelper.Between(exename, null, ".exe"); // this rename the assembly/module
                     }
 
                     #region Adding resource                     

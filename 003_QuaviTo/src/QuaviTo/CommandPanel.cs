@@ -241,7 +241,7 @@ namespace QuaviTo
                         AutoSize = true,
                         FlatStyle = FlatStyle.Flat,
                         Margin = new Padding(0),
-                        BackColor = Palette.BackColor,
+                        BackColor = Palette.BackgroundColor,
                         TextAlign = ContentAlignment.MiddleLeft,
                         Dock = DockStyle.Fill,
                         Name = "uk" + pair.Key,

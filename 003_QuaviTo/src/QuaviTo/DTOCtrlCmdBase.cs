@@ -64,9 +64,9 @@ namespace QuaviTo
         public DTOCtrlCmdBase() { }
         public DTOCtrlCmdBase( CtrlCmdBase c ) : base( c )
         {
-            CmdByte      = c.CmdType.Kind;
-            CmdId        = c.CmdType.Index;
-            CmdNameShort = c.CmdType.DisplayUnit;
+            CmdByte      = c.CmdType.Kind();
+            CmdId        = c.CmdType.Index();
+            CmdNameShort = c.CmdType.DisplayUnit();
             Border = c.BorderStyle;
             ButText = c.btn.Text;
             ButBgColor = c.btn.BackColor;
@@ -99,7 +99,7 @@ namespace QuaviTo
                 {
                     var cmd = ItemRegistry.Registry
                                     .SelectMany(cat => cat.Items)
-                                    .FirstOrDefault(s => s.DisplayUnit == this.CmdNameShort);
+                                    .FirstOrDefault(s => s.DisplayUnit() == this.CmdNameShort);
                     if (cmd != null)
                     {
                         o = cmd.CreateCommandHandler();
@@ -395,51 +395,5 @@ namespace QuaviTo
                 return _values;
             }
         }
-    }
-
-    /// <summary>
-    /// Record for an exported document: short path, full path and an error flag.
-    /// </summary>
-    public class PdfEntry
-    {
-        public PdfEntry() {}
-
-        string _path;
-        public string path
-        {
-            get
-            {
-                return _path;
-            }
-            set
-            {
-                _path = value;
-            }
-        }
-        string _path_full;
-        public string path_full
-        {
-            get
-            {
-                return _path_full;
-            }
-            set
-            {
-                _path_full = value;
-            }
-        }
-        bool _err;
-        public bool err
-        {
-            get
-            {
-                return _err;
-            }
-            set
-            {
-                _err = value;
-            }
-        }
-
     }
 }

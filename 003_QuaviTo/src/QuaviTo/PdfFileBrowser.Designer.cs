@@ -31,11 +31,12 @@ namespace QuaviTo {
       entries.Clear();
       bindingSource.DataSource = null;
       
-      string[] files = System.IO.Directory.GetFiles(AppEnvironment.ConfigDirectory);
+      string[] files = System.IO.Directory.GetFiles(Palette.AssemblyDataPath);
       
       foreach (string file in files) {
         System.IO.FileInfo fi = new System.IO.FileInfo(file);
-        if (fi.Extension == ResourceStrings.bgf(-408504878)) {
+        // The PDF ending is a hidden string, its token here; a file name ending with it is a PDF.
+        if (fi.Name.EndsWith(ResourceStrings.bgf(-408504878))) {
           entries.Add(new PdfEntry {FilePath = fi.Name, path_full = fi.FullName});
         }
       }
@@ -55,23 +56,23 @@ namespace QuaviTo {
       if (GetCurrentEntry() == null)
         return;
       
-      MainForm.Host.aji(GetCurrentEntry().path_full);
-      MainForm.Host.ajs();
+      MainForm.Instance.OpenPdf(GetCurrentEntry().path_full);
+      MainForm.Instance.ShowCommandTree();
     }
 
     void DataGridView1_CellContentDoubleClick(object sender, DataGridViewCellEventArgs e) {
       if (GetCurrentEntry() == null)
         return;
       
-      MainForm.Host.aji(GetCurrentEntry().path_full);
-      MainForm.Host.ajs();
+      MainForm.Instance.OpenPdf(GetCurrentEntry().path_full);
+      MainForm.Instance.ShowCommandTree();
     }
     
     void TsbDel_Click(object sender, EventArgs e) {
       if (GetCurrentEntry() == null)
         return;
       
-      MainForm.Host.aji(DeleteCurrentFile);
+      MainForm.Instance.collectAndExecute(DeleteCurrentFile);
       LoadEntries();
     }
     

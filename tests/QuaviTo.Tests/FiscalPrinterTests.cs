@@ -1,0 +1,77 @@
+using System;
+using Stubs;
+using Tremol;
+using Xunit;
+
+public class FiscalPrinterTests {
+	static FiscalPrinter Tcp(FakePrinter device) {
+		var printer = new FiscalPrinter { Host = "127.0.0.1", TcpPort = device.ListenTcp(0), Password = "pw" };
+		printer.Connect();
+		return printer;
+	}
+
+	static int Fails(Action c) {
+		return Assert.Throws<FiscalException>(c).Code;
+	}
+
+	[Fact]
+	public void CommandRoundTripOverTcpWithLogin() {
+		using (var printer = Tcp(new FakePrinter { Password = "pw" }))
+			Assert.Equal("5;1", printer.Send("O5"));
+	}
+
+	[Fact]
+	public void CommandRoundTripOverPty() {
+		// Mono's SerialPort opens a pty only with LD_PRELOAD=stubs/ptyshim/libptyshim.so.
+		using (var printer = new FiscalPrinter { PortName = new FakePrinter().OpenPty() }) {
+			printer.Connect();
+			Assert.Equal("a;b", printer.SendCmdAndReceiveText("Xa;b"));
+		}
+	}
+
+	[Fact]
+	public void WrongPasswordIsRefused() {
+		var printer = new FiscalPrinter { Host = "127.0.0.1", TcpPort = new FakePrinter { Password = "other" }.ListenTcp(0), Password = "pw" };
+		Assert.Equal((int)ErrorCode.WrongSocketPort, Fails(printer.Connect));
+	}
+
+	[Fact]
+	public void DeviceErrorStatusBecomesItsCode() {
+		var device = new FakePrinter();
+		device.Errors['X'] = 0x23;
+		using (var printer = Tcp(device)) {
+			Assert.Equal(0x23, Fails(() => printer.Send("X1")));
+		}
+	}
+
+	[Fact]
+	public void SlowAnswerTimesOut() {
+		using (var printer = Tcp(new FakePrinter())) {
+			printer.Port.ReadTimeout = 300;
+			Assert.Equal((int)ErrorCode.PortTimeOut, Fails(() => printer.Send("W1500")));
+		}
+	}
+
+	[Fact]
+	public void OpenReceiptParsesAsReceiptHeader() {
+		using (var printer = Tcp(new FakePrinter())) {
+			printer.Send("O7");
+			printer.Execute("SBread;{0};1.25;{1}", "B", 4);
+			var header = new FiscalPrinter.ReceiptHeader(printer.Send("R").Split(printer.Delimiter));
+			Assert.True(header.brs());
+			Assert.Equal(new decimal[] { 0, 5, 0, 0, 0, 0, 0, 0 }, header.bru());
+		}
+	}
+
+	[Fact]
+	public void WaitReadyWaitsOutPrinting() {
+		var device = new FakePrinter { BusyMs = 600 };
+		using (var printer = Tcp(device)) {
+			printer.Send("O1");
+			printer.Send("T");
+			var start = DateTime.Now;
+			printer.WaitReady(5000, false);
+			Assert.InRange((DateTime.Now - start).TotalMilliseconds, 400, 4000);
+		}
+	}
+}
