@@ -112,6 +112,8 @@ public sealed partial class MainForm {
 		panel_command.Dock = DockStyle.Fill;
 		panel_command.AutoScroll = true;
 		splitContainer_main.Name = "splitContainer_main";
+		splitContainer_main.Size = new Size(1090, 600);
+		splitContainer_main.FixedPanel = FixedPanel.Panel1;
 		splitContainer_main.Dock = DockStyle.Fill;
 		splitContainer_main.Panel1.Controls.Add(treeview_modules);
 		splitContainer_main.Panel2.Controls.Add(panel_command);
