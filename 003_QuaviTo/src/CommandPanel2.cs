@@ -671,8 +671,8 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 					}
 
 					// A byte of 10 or 40 at the end of a chunk posts OnLineReceived to the UI
-					// thread once per ReadResponse call; Signaled keeps later matching chunks from
-					// posting it again.
+					// thread; Signaled keeps later matching chunks from posting it again until it
+					// has run.
 					if (lastByte == 10 || lastByte == 40)
 					{
 						try

@@ -25,9 +25,19 @@ public sealed partial class MainForm
         KeyUp += (s, e) => IsKeyDown = false;
         if (_MarkType == RunMode.Generated)
         {
+            DTOApp design = CSer.LoadAppSettingsFromResource();
+            // The saved commands are found again in the document text the design carries.
+            if (design != null && !string.IsNullOrEmpty(design.PdfTextOrig))
+            {
+                if (!string.IsNullOrEmpty(design.PdfFileName))
+                    FiscalPrinter.TextEncoding = serialOptions.DetectEncoding(new System.IO.FileInfo(design.PdfFileName));
+                serialOptions.RawText = design.PdfTextOrig;
+                serialOptions.CleanExtractedText();
+                serialOptions.ParseEntries();
+            }
             formDesigner = new FormDesigner { Dock = DockStyle.Fill };
             designTimeOnlyControl.Controls.Add(formDesigner);
-            formDesigner.LoadDesign(CSer.LoadAppSettingsFromResource());
+            formDesigner.LoadDesign(design);
             return;
         }
         Mode = RunMode.Design;

@@ -43,7 +43,7 @@ public sealed partial class MainForm
     /// A port the keep-open setting leaves open is closed once a whole timer interval passed with
     /// no device exchange (each exchange stamps startTime).
     /// </summary>
-    private void RefreshTimer_Tick(object sender, EventArgs e)
+    internal void RefreshTimer_Tick(object sender, EventArgs e)
     {
         if (keepOpen_checkBox.Checked && (DateTime.Now - startTime).TotalMilliseconds >= refreshTimer.Interval)
             CommandRunner.CloseKeptPort();

@@ -65,7 +65,7 @@ public sealed partial class MainForm
 
 	/// <summary>
 	/// Parses the current PDF (Settings.pdf_curr, else the first PDF of the data folder) into
-	/// ItemRegistry.Registry and fills the tree: groups, then their commands.
+	/// ItemRegistry.Registry and fills the tree from it: groups, then their commands.
 	/// </summary>
 	private void InitializeModules()
 	{
@@ -73,22 +73,22 @@ public sealed partial class MainForm
 		panel_command.Controls.Clear();
 		treeviewOldNodeStack1.Clear();
 		treeviewOldNodeStack2.Clear();
-		ItemRegistry.Registry.Clear();
 		string path = formSettings.pdf_curr;
 		if (string.IsNullOrEmpty(path) || !File.Exists(path))
 			path = Directory.GetFiles(Palette.AssemblyDataPath).OrderBy(f => f).FirstOrDefault(f => f.EndsWith(ResourceStrings.bgf(-408504878)));
-		if (path == null)
-			return;
-		try {
-			FiscalPrinter.TextEncoding = serialOptions.DetectEncoding(new FileInfo(path));
-			serialOptions.ExtractPdfText(path);
-			serialOptions.CleanExtractedText();
-			serialOptions.ParseEntries();
-		} catch (Exception ex) {
-			ControlHelper.LogError(path + ": " + ex.Message);
+		if (path != null) {
+			ItemRegistry.Registry.Clear();
 			try {
-				Logger.Log(ex.Message);
-			} catch {
+				FiscalPrinter.TextEncoding = serialOptions.DetectEncoding(new FileInfo(path));
+				serialOptions.ExtractPdfText(path);
+				serialOptions.CleanExtractedText();
+				serialOptions.ParseEntries();
+			} catch (Exception ex) {
+				ControlHelper.LogError(path + ": " + ex.Message);
+				try {
+					Logger.Log(ex.Message);
+				} catch {
+				}
 			}
 		}
 		treeview_modules.BeginUpdate();

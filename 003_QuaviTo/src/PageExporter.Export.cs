@@ -21,9 +21,10 @@ internal static partial class PageExporter
         /// <summary>Reply-field element; the secondary page leaves out the description.</summary>
         public XElement ToXml(Exporter e)
         {
-            return new XElement("RES", new XAttribute("Name", ControlHelper.Normalize(e.GetParameterName())),
+            return new XElement("RES", new XAttribute("Name", ControlHelper.Normalize(e.GetSourceText())),
                 new XAttribute("PassedValuesFormat", e.GetParameterKind() == LegacyValueFormat.OptionHardcoded ? "NA" : e.GetParameterKind().ToString()),
                 new XAttribute("Width", e.GetWidth()), new XAttribute("Precision", e.GetPrecision()),
+                e.GetParameterKind() == LegacyValueFormat.OptionHardcoded ? new XElement("Value", e.GetParameterName()) : null,
                 e.Options.Select(o => new XElement("Option", new XAttribute("Value", o.GetFirst()), o.GetSecond())),
                 isSecondary ? null : new XElement("Desc", new XCData(ControlHelper.Normalize(e.GetFormatSpec()))));
         }
@@ -43,7 +44,7 @@ internal static partial class PageExporter
     {
         public EntryRecord ToRecord(Exporter e)
         {
-            return new EntryRecord { article = article, label = e.GetParameterName(), description = e.GetFormatSpec(), value = string.Join(",", e.Options.Select(o => o.GetSecond())), kind = string.Join(",", e.Options.Select(o => o.GetFirst())) };
+            return new EntryRecord { article = article, label = e.GetSourceText(), description = e.GetFormatSpec(), value = string.Join(",", e.Options.Select(o => o.GetSecond())), kind = string.Join(",", e.Options.Select(o => o.GetFirst())) };
         }
     }
 
@@ -63,7 +64,7 @@ internal static partial class PageExporter
 
     private sealed partial class ExportContext
     {
-        /// <summary>Writes every page, the documents list, the encoding and fixed pages, then the report.</summary>
+        /// <summary>Writes every page, the documents list, the encoding page, the report, then the fixed pages.</summary>
         public void Run()
         {
             var capture = new DirectoryCapture { owner = this, path = Palette.OutputPath };
@@ -74,10 +75,11 @@ internal static partial class PageExporter
 
             BuildDocumentsXml(ItemRegistry.Registry);
             SaveEncodingInfo(context.Revision);
-            SaveStaticPages();
 
             var report = new FileScope { directoryScope = scope, capture = capture, owner = this, file = new FileInfo(Path.Combine(scope.directory.FullName, ExportBuilder.ReportFileName)) };
             File.WriteAllText(report.file.FullName, BuildValidationReport(), Encoding.UTF8);
+
+            SaveStaticPages();
         }
     }
 }

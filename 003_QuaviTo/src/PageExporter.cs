@@ -268,7 +268,7 @@ internal static partial class PageExporter
 
         var moptionstring = from wl in wrds from gr in wl.items from p in gr.Options select p.GetFirst();
 
-        var tagstring = from wl in wrds from gr in wl.subItems select gr.GetParameterName();
+        var tagstring = from wl in wrds from gr in wl.subItems select gr.GetSourceText();
 
         var pairstring = from wl in wrds from gr in wl.subItems from p in gr.Options select p.GetFirst();
 

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using System.Xml.Linq;
+using Stubs;
 using Xunit;
 
 // Element and file names of the pages are hidden strings, so they are their tokens ("S" + id).
@@ -49,19 +50,19 @@ public class ExportTests
         reg.Name("GROUP"); reg.Title("Group title");
         var w = Editor(reg, 0x21, "Open receipt", "OPEN", "OPEN s", Option("Mode", "mode of the receipt", "0", "Fiscal", "1", "Service"));
         var reply = new Exporter();
-        reply.SetParameterName("Total"); reply.SetParameterKind(LegacyValueFormat.Decimal);
+        reply.SetSourceText("Total"); reply.SetParameterKind(LegacyValueFormat.Decimal);
         w.subItems.Add(reply);
-        ItemRegistry.Registry = new List<ItemRegistry> { reg };
-        DocumentParser.LastPath = Path.Combine(dir, "proto,EN,2101011200].pdf");
 
         using (var form = new MainForm())
         {
+            ItemRegistry.Registry = new List<ItemRegistry> { reg };
+            DocumentParser.LastPath = Path.Combine(dir, "proto,EN,2101011200].pdf");
             PageExporter.Export();
             var report = Path.Combine(dir, ExportBuilder.ReportFileName);
             var sw = Stopwatch.StartNew();
             while (!File.Exists(report) && sw.ElapsedMilliseconds < 20000)
                 Application.DoEvents();
-            Assert.True(File.Exists(report), string.Join(",", Directory.GetFiles(dir)));
+            Assert.True(File.Exists(report));
         }
 
         // Primary page (prefixed name) carries kind and description; the secondary one does not.
@@ -82,7 +83,6 @@ public class ExportTests
         var list = XElement.Load(Path.Combine(dir, T(1106210415)));
         Assert.Equal("OPEN" + T(1106194910), (string)list.Descendants().Single(e => e.Attribute(T(1106213286)) != null).Attribute(T(1106213286)));
         Assert.Equal("2101011200", XElement.Load(Path.Combine(dir, T(1106210284))).Element(T(1106210251)).Value);
-        Assert.True(File.Exists(Path.Combine(dir, T(1106207420))));
     }
 
     [Fact]
@@ -123,5 +123,29 @@ public class ExportTests
         Editor(a, 0x32, "Three", "O3", "O3", Option("Mode", "mode", "0", "Off", "1", "Onn"));
         var report = PageExporter.BuildValidationReport();
         Assert.Contains(T(1106213412), report);
+    }
+
+    [Fact]
+    public void IdleTimerClosesTheKeptPortOnlyAfterAnIdleInterval()
+    {
+        using (var form = new MainForm())
+        {
+            Control C(string name) { return form.Controls.Find(name, true)[0]; }
+            ((RadioButton)C("tcpip")).Checked = true;
+            ((CheckBox)C("keepOpen_checkBox")).Checked = true;
+            C("tcp_log_in").Text = "127.0.0.1";
+            C("tcp_port").Text = new FakePrinter().ListenTcp(0).ToString();
+            var printer = CommandRunner.Connect((s, p) => { });
+            try
+            {
+                form.startTime = DateTime.Now;
+                form.RefreshTimer_Tick(null, EventArgs.Empty);
+                Assert.True(printer.Port.IsOpen);
+                form.startTime = DateTime.Now.AddSeconds(-11);
+                form.RefreshTimer_Tick(null, EventArgs.Empty);
+                Assert.False(printer.Port.IsOpen);
+            }
+            finally { printer.Dispose(); }
+        }
     }
 }

@@ -1,4 +1,7 @@
 using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using Stubs;
 using Tremol;
 using Xunit;
@@ -73,5 +76,30 @@ public class FiscalPrinterTests {
 			printer.WaitReady(5000, false);
 			Assert.InRange((DateTime.Now - start).TotalMilliseconds, 400, 4000);
 		}
+	}
+	/// <summary>A peer that logs the client in, then answers the first frame with c (null: hangs up).</summary>
+	static FiscalPrinter Peer(byte[] c) {
+		var listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		new Thread(() => {
+			using (var s = listener.AcceptSocket()) {
+				s.Receive(new byte[1]);
+				s.Send(new byte[] { 0x40, 0x30, 0x30, 0x30, 2 });
+				s.Receive(new byte[64]);
+				if (c != null)
+					s.Send(c);
+				Thread.Sleep(300);
+			}
+		}) { IsBackground = true }.Start();
+		var printer = new FiscalPrinter { Host = "127.0.0.1", TcpPort = ((IPEndPoint)listener.LocalEndpoint).Port };
+		printer.Connect();
+		return printer;
+	}
+
+	[Fact]
+	public void BrokenAnswerAndLostConnection() {
+		// 06 SEQ ST1 ST2 FLAGS with a wrong checksum, then 03 '@'.
+		Assert.Equal((int)ErrorCode.BadDeviceResponde, Fails(() => Peer(new byte[] { 6, 0x20, 0x30, 0x30, 2, 0x30, 0x30, 3, 64 }).Send("X")));
+		Assert.Equal((int)ErrorCode.NoResponde, Fails(() => Peer(null).Send("X")));
 	}
 }

@@ -1,7 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization;
+using System.Windows.Forms;
+using QuaviTo;
+using QuaviTo.Properties;
 using Xunit;
 
 // The manuals in Data/ are made by Data/make_manuals.py; hidden markers in them are tokens ("S" + id).
@@ -86,5 +90,88 @@ public class PdfParserTests
         string code;
         Assert.Equal(2512311200L, DocumentParser.ParseRevision(out code));
         Assert.Equal("EN", code);
+    }
+
+    static T Field<T>(object o, string name)
+    {
+        return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+    }
+
+    static void Call(object o, string name)
+    {
+        o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, new object[] { null, null });
+    }
+
+    /// <summary>The data folder holds both manuals (the manual first) under the PDF ending's token; no current PDF is set.</summary>
+    static string DataFolder(out string before)
+    {
+        before = Palette.AssemblyDataPath;
+        var dir = Path.Combine(Path.GetTempPath(), "pdflib-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        foreach (var f in new[] { "manual", "malformed" })
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", f + ".pdf"), Path.Combine(dir, (f == "manual" ? "a" : "b") + "_EN_" + T(-408504878)));
+        Palette.AssemblyDataPath = dir;
+        Palette.OutputPath = Path.GetTempPath();
+        Settings.Default.pdf_curr = string.Empty;
+        return dir;
+    }
+
+    [Fact]
+    public void MainWindowShowsTheManualAsATreeAndStepsBack()
+    {
+        string before;
+        DataFolder(out before);
+        try
+        {
+            using (var form = new MainForm())
+            {
+                form.Show();
+                var tree = Field<TreeView>(form, "treeview_modules");
+                Assert.Equal(new[] { "RECEIPTS", "INFO" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                Assert.Equal(new[] { "30* Open receipt", "38* Close receipt" }, tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+                var open = tree.Nodes[0].Nodes[0];
+                tree.SelectedNode = open;
+                Assert.Same(((ParameterEditor)open.Tag).commandHandler, Field<Panel>(form, "panel_command").Controls[0]);
+                tree.SelectedNode = tree.Nodes[1];
+                form.NavigateBack();
+                Assert.Same(open, tree.SelectedNode);
+                form.NavigateForward();
+                Assert.Same(tree.Nodes[1], tree.SelectedNode);
+            }
+        }
+        finally
+        {
+            Palette.AssemblyDataPath = before;
+        }
+    }
+
+    [Fact]
+    public void PdfLibraryListsOpensAndDeletesFiles()
+    {
+        string before;
+        var dir = DataFolder(out before);
+        try
+        {
+            using (var form = new MainForm())
+            {
+                var library = Field<PdfFileBrowser>(form, "pdfFileBrowser");
+                library.LoadEntries();
+                var list = Field<BindingSource>(library, "bindingSource");
+                Assert.Equal(new[] { "a_EN_" + T(-408504878), "b_EN_" + T(-408504878) }, list.Cast<PdfEntry>().Select(e => e.FilePath).OrderBy(n => n));
+                list.Position = list.IndexOf(list.Cast<PdfEntry>().Single(e => e.FilePath.StartsWith("b")));
+                Call(library, "DataGridView1_CellContentDoubleClick");
+                Assert.Equal(Path.Combine(dir, "b_EN_" + T(-408504878)), Settings.Default.pdf_curr);
+                Assert.Equal("BROKEN", Field<TreeView>(form, "treeview_modules").Nodes[0].Text);
+                Call(library, "TsbDel_Click");
+                Assert.False(File.Exists(Settings.Default.pdf_curr));
+                Assert.Single(list.Cast<PdfEntry>());
+            }
+        }
+        finally
+        {
+            Palette.AssemblyDataPath = before;
+            Settings.Default.pdf_curr = string.Empty;
+            Settings.Default.Save();
+        }
     }
 }

@@ -21,6 +21,9 @@ namespace QuaviTo {
     
     public PdfFileBrowser() {
       InitializeComponent();
+      // The column's hidden property name is a token, which no C# property can carry: it binds
+      // PdfEntry's file name, so the list shows names and a name can be double-clicked.
+      columnPath.DataPropertyName = nameof(PdfEntry.FilePath);
     }
 
     private PdfEntry GetCurrentEntry() {
@@ -175,7 +178,8 @@ namespace QuaviTo {
       dataGridView.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
       dataGridView.Size = new Size(333, 378);
       dataGridView.TabIndex = 1;
-      dataGridView.CellContentDoubleClick += new DataGridViewCellEventHandler(DataGridView1_CellContentDoubleClick);
+      // Mono never raises CellContentDoubleClick; a double click on the cell opens the file.
+      dataGridView.CellDoubleClick += new DataGridViewCellEventHandler(DataGridView1_CellContentDoubleClick);
       
       columnPath.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
       columnPath.DataPropertyName = ResourceStrings.bgf(-408525633);
