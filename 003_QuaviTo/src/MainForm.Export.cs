@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -25,7 +26,7 @@ public sealed partial class MainForm
 
     /// <summary>
     /// Runs the action off the UI thread with the wait cursor and the tool strip disabled; an
-    /// error is shown when it ends.
+    /// error is traced, and shown when the window is on screen.
     /// </summary>
     internal void RunWithProgress(Action action)
     {
@@ -33,9 +34,17 @@ public sealed partial class MainForm
         toolStrip_main.Enabled = false;
         new Thread(() =>
         {
+            Exception error = null;
             try { action(); }
-            catch (Exception ex) { InvokeSafely(() => MessageBox.Show(this, ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error)); }
-            finally { InvokeSafely(() => { UseWaitCursor = false; toolStrip_main.Enabled = true; }); }
+            catch (Exception ex) { error = ex; Trace.WriteLine(ex); }
+            Action done = () =>
+            {
+                UseWaitCursor = false;
+                toolStrip_main.Enabled = true;
+                if (error != null && Visible)
+                    MessageBox.Show(this, error.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            };
+            if (IsHandleCreated) BeginInvoke(done); else done();
         }) { IsBackground = true }.Start();
     }
 

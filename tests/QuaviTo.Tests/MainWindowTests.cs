@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using QuaviTo.Properties;
 using Xunit;
 
-[Collection("MainWindow")]
+[Collection("MainForm")]
 public class MainWindowTests
 {
     static T Field<T>(MainForm form, string name)
