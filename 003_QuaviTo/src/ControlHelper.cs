@@ -18,10 +18,10 @@ internal static partial class ControlHelper
     }
 
     /// <summary>
-    /// With cut set, the text up to the end marker is taken out of s: everything before it when
-    /// fromStart is set, otherwise only the part from the start marker on.
+    /// With withMarkers set the result keeps both markers; with cut set, s keeps only the text
+    /// after the end marker.
     /// </summary>
-    internal static string Between(ref string s, string start, string end, bool fromStart, bool cut)
+    internal static string Between(ref string s, string start, string end, bool withMarkers, bool cut)
     {
         if (s == null)
             return string.Empty;
@@ -30,12 +30,10 @@ internal static partial class ControlHelper
             return string.Empty;
         int begin = from + (start ?? string.Empty).Length;
         int stop = string.IsNullOrEmpty(end) ? -1 : s.IndexOf(end, begin, StringComparison.Ordinal);
-        string result = stop < 0 ? s.Substring(begin) : s.Substring(begin, stop - begin);
+        int after = stop < 0 ? s.Length : stop + end.Length;
+        string result = withMarkers ? s.Substring(from, after - from) : s.Substring(begin, (stop < 0 ? s.Length : stop) - begin);
         if (cut)
-        {
-            int after = stop < 0 ? s.Length : stop + end.Length;
-            s = fromStart ? s.Substring(after) : s.Remove(from, after - from);
-        }
+            s = s.Substring(after);
         return result;
     }
 
@@ -45,7 +43,7 @@ internal static partial class ControlHelper
     internal static string Between(string s, string start, string end, bool lastEnd)
     {
         int stop = lastEnd && s != null ? s.LastIndexOf(end, StringComparison.Ordinal) : -1;
-        return Between(stop < 0 ? s : s.Substring(0, stop + end.Length), start, end);
+        return stop < 0 ? Between(s, start, end) : Between(s.Substring(0, stop), start, (string)null);
     }
 
     internal static string Take(string s, string start, string end) { return Between(s, start, end); }
@@ -67,7 +65,7 @@ internal static partial class ControlHelper
     }
     internal static int Take(string s, string value, int startIndex, int comparison) { return Find(s, value, startIndex, comparison); }
     internal static string ExtractBetween(string s, string start, string end) { return Between(s, start, end); }
-    internal static string ExtractBetween(ref string s, string start, string end, bool fromStart, bool cut) { return Between(ref s, start, end, fromStart, cut); }
+    internal static string ExtractBetween(ref string s, string start, string end, bool withMarkers, bool cut) { return Between(ref s, start, end, withMarkers, cut); }
 
     /// <summary>
     /// Position of value in s from startIndex, compared as the StringComparison numbered

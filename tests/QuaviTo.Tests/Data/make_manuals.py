@@ -36,7 +36,7 @@ pdf(os.path.join(here, "manual.pdf"), [
     "**RECEIPTS**" + SEP + "Receipt commands",
     "*30* Open receipt " + A + PIECE + PFX + "OpNum" + L + "2" + R + PIECE + PFX + "Mode" + L + "1" + R
     + C + PIECE + PFX + "RecNum" + L + "8" + R + PIECE + PFX + "Total" + L + "2" + DEC + "10" + R + " *TIMEOUT* = 5. "
-    + D + note("OpNum", "Operator", "number of the operator") + "---" + note("Mode", "Mode", "kind of receipt") + OPT + "0-Fiscal" + SEP + OPT + "1-Service" + SEP
+    + D + note("OpNum", "Operator", "number of the operator") + note("Mode", "Mode", "kind of receipt") + OPT + "0-Fiscal" + SEP + OPT + "1-Service" + SEP
     + E + SEP + PFX + "RecNum number of the receipt" + SEP + "states: 1 " + B + " OPEN",
     "*38* Close receipt " + A + C + PIECE + PFX + "Total" + L + "2" + DEC + "10" + R + D + E + "states: 1 " + B + " CLOSE",
     "**INFO**" + SEP + "Information commands",
