@@ -8,8 +8,15 @@ using System.Diagnostics;
 internal static class CommandRunner {
 	static FiscalPrinter kept;
 
+	/// <summary>The panels show their own errors and rethrow them; here they are only traced.</summary>
 	public static void Run(Action<Action<string, int>> c) {
-		MainForm.Instance.RunWithProgress(() => c(Progress));
+		MainForm.Instance.RunWithProgress(() => {
+			try {
+				c(Progress);
+			} catch (Exception e) {
+				Trace.WriteLine(e);
+			}
+		});
 	}
 
 	static void Progress(string c, int p) {
@@ -27,11 +34,19 @@ internal static class CommandRunner {
 			printer.PortName = s.Port;
 			printer.BaudRate = s.Baud;
 		}
+		// With keep-open a serial port stays open after the panel disposes the printer (Disposed
+		// set), until the idle timer closes it.
+		printer.Disposed = s.KeepOpen && !s.UseTcp;
 		c(s.UseTcp ? s.Host + ":" + s.TcpPort : s.Port, 30);
 		return kept = printer;
 	}
 
 	public static FiscalPrinter Connect(Action<string, int> c) {
+		var s = MainForm.Instance.Connection;
+		var open = kept;
+		if (s.KeepOpen && !s.UseTcp && open != null && open.Disposed && open.PortName == s.Port && open.Port != null && open.Port.IsOpen)
+			return open;
+		CloseKeptPort();
 		var printer = CreatePrinter(c);
 		printer.Connect();
 		return printer;
@@ -49,7 +64,9 @@ internal static class CommandRunner {
 	/// <summary>Closes the port of the last printer built here if it is still open.</summary>
 	public static void CloseKeptPort() {
 		var printer = kept;
-		if (printer != null && printer.Port != null && printer.Port.IsOpen)
+		if (printer != null && printer.Port != null && printer.Port.IsOpen) {
+			printer.Disposed = false;
 			printer.Dispose();
+		}
 	}
 }

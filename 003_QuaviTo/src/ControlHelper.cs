@@ -77,11 +77,14 @@ internal static partial class ControlHelper
     }
 
     /// <summary>
-    /// Reports a parse problem in the trace log; the caller goes on.
+    /// Reports a problem in the trace log and, with the main window on screen, to the user; the caller
+    /// goes on.
     /// </summary>
     internal static void LogError(string message)
     {
         Trace.TraceError(message);
+        if (MainForm.Instance != null && MainForm.Instance.Visible)
+            Logger.Log(message);
     }
 
     /// <summary>

@@ -46,10 +46,10 @@ public sealed partial class MainForm
 
 	protected override void OnShown(EventArgs e)
 	{
-		base.OnShown(e);
 		terminal_addLine_button.Click += terminal_addLine_button_Click;
 		terminal_clear_button.Click += terminal_clear_button_Click;
 		terminalCopy_button.Click += terminalCopy_button_Click;
+		base.OnShown(e);
 	}
 
 	/// <summary>A dividing line marks a place in the log.</summary>
