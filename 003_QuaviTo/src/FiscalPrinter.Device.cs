@@ -123,6 +123,8 @@ public sealed partial class FiscalPrinter {
 					return string.Empty;
 				}
 				var got = Receive(IsAnswer, Port.ReadTimeout);
+				while (got != null && got[0] == 6 && got[1] != sequence) // a late answer to an earlier command
+					got = Receive(IsAnswer, Port.ReadTimeout);
 				if (got == null)
 					throw new FiscalException(ErrorCode.PortTimeOut);
 				if (got[0] != 0x15)
@@ -194,10 +196,13 @@ public sealed partial class FiscalPrinter {
 		return n > 0 && c[0] == 0x15 || n >= 9 && c[n - 1] == '@' && c[n - 5] == DefaultFlags;
 	}
 
-	/// <summary>Polls BytesToRead until done; null when nothing came for c ms.</summary>
+	/// <summary>
+	/// Polls BytesToRead until done, a byte at a time, so what follows the frame (a raw stream)
+	/// stays in the port; null when nothing came for c ms.
+	/// </summary>
 	List<byte> Receive(Predicate<List<byte>> done, int c) {
 		var got = new List<byte>();
-		var buf = new byte[4096];
+		var buf = new byte[1];
 		DateTime last = DateTime.Now;
 		ResponsePending = true;
 		while (!done(got)) {
@@ -205,7 +210,7 @@ public sealed partial class FiscalPrinter {
 				throw new FiscalException(ErrorCode.NoResponde);
 			int n = Port.BytesToRead;
 			if (n > 0) {
-				n = Port.Read(buf, 0, Math.Min(n, buf.Length));
+				n = Port.Read(buf, 0, 1);
 				var chunk = new byte[n];
 				Array.Copy(buf, chunk, n);
 				got.AddRange(chunk);

@@ -56,6 +56,15 @@ public class FiscalPrinterTests {
 	}
 
 	[Fact]
+	public void LateAnswerOfATimedOutCommandIsDropped() {
+		using (var printer = Tcp(new FakePrinter())) {
+			printer.Port.ReadTimeout = 300;
+			Fails(() => printer.Send("W500"));
+			Assert.Equal("a", printer.Send("Xa"));
+		}
+	}
+
+	[Fact]
 	public void OpenReceiptParsesAsReceiptHeader() {
 		using (var printer = Tcp(new FakePrinter())) {
 			printer.Send("O7");
@@ -94,6 +103,17 @@ public class FiscalPrinterTests {
 		var printer = new FiscalPrinter { Host = "127.0.0.1", TcpPort = ((IPEndPoint)listener.LocalEndpoint).Port };
 		printer.Connect();
 		return printer;
+	}
+
+	[Fact]
+	public void RawStreamInTheAnswersWriteStaysInThePort() {
+		// An empty answer (checksum 0x82) and the stream "J\n" FLAGS CS 03 '@' in one write.
+		using (var printer = Peer(new byte[] { 6, 0x20, 0x30, 0x30, 2, 0x38, 0x32, 3, 64, 74, 10, 2, 0x35, 0x36, 3, 64 })) {
+			Assert.Equal(string.Empty, printer.Send("L"));
+			var rest = new byte[7];
+			Assert.Equal(7, printer.Port.Read(rest, 0, 7));
+			Assert.Equal(74, rest[0]);
+		}
 	}
 
 	[Fact]
