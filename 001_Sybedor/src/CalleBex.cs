@@ -594,13 +594,12 @@ namespace Sybedor
         /// <summary>
         /// The authorised amount includes the tip, and the tip is also sent on its own. For
         /// example, amount 1000 and tip 150 give 1150 plus a separate 150. Zero or negative amounts
-        /// and empty strings are left out, but the date and time are always sent.
+        /// and empty strings are left out, but the date is always sent.
         /// </summary>
         private byte[] buildTransaction(int amount, int amountOther, string code, string autorizationID, int tip)
         {
             List<TLV> tags = new List<TLV>();
             tags.Add(buildDate(DateTime.Now));
-            tags.Add(buildTime(DateTime.Now));
 
             if (amount > 0)
             {

@@ -4,11 +4,9 @@ using System.Windows.Forms;
 using QuaviTo;
 
 /// <summary>The command tab's panel and the terminal tab's frame log.</summary>
-public sealed partial class MainForm
-{
+public sealed partial class MainForm {
 	/// <summary>Shows the panel of the selected command on the command tab; each command keeps its one panel.</summary>
-	internal void ShowCommandPanel(ParameterEditor editor)
-	{
+	internal void ShowCommandPanel(ParameterEditor editor) {
 		CtrlCmdBase panel = editor.CreateCommandHandler();
 		panel_command.SuspendLayout();
 		panel_command.Controls.Clear();
@@ -22,15 +20,13 @@ public sealed partial class MainForm
 	/// then the bytes, with control bytes as &lt;hex&gt;. Chunks of an answer still arriving are
 	/// left out, as the whole answer follows.
 	/// </summary>
-	internal void OnPrinterFrame(byte[] c, int p, FrameArgs t)
-	{
+	internal void OnPrinterFrame(byte[] c, int p, FrameArgs t) {
 		if (t == FrameArgs.in_p)
 			return;
 		var line = new StringBuilder(DateTime.Now.ToString("HH:mm:ss.fff "));
 		line.Append(t == FrameArgs.out_ ? ">> " : t == FrameArgs.in_a ? "<< " : "-- ");
 		string text = Encoding.GetEncoding(p).GetString(c);
-		for (int i = 0; i < c.Length; i++)
-		{
+		for (int i = 0; i < c.Length; i++) {
 			if (c[i] < 0x20)
 				line.Append('<').Append(c[i].ToString("X2")).Append('>');
 			else
@@ -44,8 +40,7 @@ public sealed partial class MainForm
 			append();
 	}
 
-	protected override void OnShown(EventArgs e)
-	{
+	protected override void OnShown(EventArgs e) {
 		terminal_addLine_button.Click += terminal_addLine_button_Click;
 		terminal_clear_button.Click += terminal_clear_button_Click;
 		terminalCopy_button.Click += terminalCopy_button_Click;
@@ -53,18 +48,15 @@ public sealed partial class MainForm
 	}
 
 	/// <summary>A dividing line marks a place in the log.</summary>
-	void terminal_addLine_button_Click(object sender, EventArgs e)
-	{
+	void terminal_addLine_button_Click(object sender, EventArgs e) {
 		terminal_box.AppendText(new string('-', 60) + Palette.NewLine);
 	}
 
-	void terminal_clear_button_Click(object sender, EventArgs e)
-	{
+	void terminal_clear_button_Click(object sender, EventArgs e) {
 		terminal_box.Clear();
 	}
 
-	void terminalCopy_button_Click(object sender, EventArgs e)
-	{
+	void terminalCopy_button_Click(object sender, EventArgs e) {
 		if (terminal_box.TextLength > 0)
 			Clipboard.SetText(terminal_box.Text);
 	}

@@ -65,7 +65,7 @@ public sealed partial class MainForm {
 		uart.Name = "uart";
 		uart.Text = "UART";
 		uart.Location = new Point(8, 6);
-		uart.AutoSize = true;
+		uart.Width = 70;
 		uart.CheckedChanged += ConnectionControls_Changed;
 		comPort_select.Name = "comPort_select";
 		comPort_select.Location = new Point(80, 4);
@@ -81,7 +81,7 @@ public sealed partial class MainForm {
 		tcpip.Name = "tcpip";
 		tcpip.Text = "TCP/IP";
 		tcpip.Location = new Point(8, 33);
-		tcpip.AutoSize = true;
+		tcpip.Width = 70;
 		tcpip.CheckedChanged += ConnectionControls_Changed;
 		tcp_log_in.Name = "tcp_log_in";
 		tcp_log_in.Location = new Point(80, 31);

@@ -9,8 +9,7 @@ using QuaviTo.Properties;
 /// The command tree: groups and commands of the current protocol PDF, back/forward through the
 /// selected nodes, the PDF library tab and the data folder watcher.
 /// </summary>
-public sealed partial class MainForm
-{
+public sealed partial class MainForm {
 	private ImageList treeImageList = new ImageList();
 	private PdfFileBrowser pdfFileBrowser;
 	private bool navigating;
@@ -19,8 +18,7 @@ public sealed partial class MainForm
 	/// Makes the data folder that holds the PDF library and the local data folder, and hosts the
 	/// library on its tab.
 	/// </summary>
-	private void InitializeProgramConfig()
-	{
+	private void InitializeProgramConfig() {
 		Directory.CreateDirectory(Palette.AssemblyDataPath);
 		Directory.CreateDirectory(Palette.LocalDataDirectory);
 		pdfFileBrowser = new PdfFileBrowser { Dock = DockStyle.Fill };
@@ -31,8 +29,7 @@ public sealed partial class MainForm
 	/// Images of the tree: 0 closed group, 1 open group, 2 command. Back and forward buttons go on
 	/// the main tool strip.
 	/// </summary>
-	private void InitializeTreeview()
-	{
+	private void InitializeTreeview() {
 		treeImageList.Images.Add(Resources.arrow_epmty_right_big);
 		treeImageList.Images.Add(Resources.arrow_emty_down_big);
 		treeImageList.Images.Add(Resources.list_16xMD);
@@ -45,8 +42,7 @@ public sealed partial class MainForm
 	/// <summary>
 	/// A PDF added, changed or removed in the data folder reloads the tree and the library.
 	/// </summary>
-	private void InitializeMaincfgWatcher()
-	{
+	private void InitializeMaincfgWatcher() {
 		maincfgWatcher.Path = Palette.AssemblyDataPath;
 		maincfgWatcher.Filter = "*" + ResourceStrings.bgf(-408504878);
 		maincfgWatcher.SynchronizingObject = this;
@@ -67,8 +63,7 @@ public sealed partial class MainForm
 	/// Parses the current PDF (Settings.pdf_curr, else the first PDF of the data folder) into
 	/// ItemRegistry.Registry and fills the tree from it: groups, then their commands.
 	/// </summary>
-	private void InitializeModules()
-	{
+	private void InitializeModules() {
 		treeview_modules.Nodes.Clear();
 		panel_command.Controls.Clear();
 		treeviewOldNodeStack1.Clear();
@@ -84,9 +79,8 @@ public sealed partial class MainForm
 				serialOptions.CleanExtractedText();
 				serialOptions.ParseEntries();
 			} catch (Exception ex) {
-				ControlHelper.LogError(path + ": " + ex.Message);
 				try {
-					Logger.Log(ex.Message);
+					Logger.Log(path + ": " + ex.Message);
 				} catch {
 				}
 			}
@@ -105,25 +99,21 @@ public sealed partial class MainForm
 	/// <summary>
 	/// Opens a PDF from the library: it becomes the current one and the tree is read from it.
 	/// </summary>
-	internal void OpenPdf(string path)
-	{
+	internal void OpenPdf(string path) {
 		formSettings.pdf_curr = path;
 		formSettings.Save();
 		InitializeModules();
 	}
 
-	internal void ShowCommandTree()
-	{
+	internal void ShowCommandTree() {
 		outterTabControl.SelectedTab = tabPage_commands;
 	}
 
-	private void Treeview_AfterCollapse(object sender, TreeViewEventArgs e)
-	{
+	private void Treeview_AfterCollapse(object sender, TreeViewEventArgs e) {
 		e.Node.ImageIndex = e.Node.SelectedImageIndex = 0;
 	}
 
-	private void Treeview_AfterExpand(object sender, TreeViewEventArgs e)
-	{
+	private void Treeview_AfterExpand(object sender, TreeViewEventArgs e) {
 		e.Node.ImageIndex = e.Node.SelectedImageIndex = 1;
 	}
 
@@ -131,8 +121,7 @@ public sealed partial class MainForm
 	/// A command node shows its panel. The node left behind goes on the back stack, and a new
 	/// choice (not a back/forward step) empties the forward stack.
 	/// </summary>
-	private void Treeview_AfterSelect(object sender, TreeViewEventArgs e)
-	{
+	private void Treeview_AfterSelect(object sender, TreeViewEventArgs e) {
 		ParameterEditor editor = e.Node.Tag as ParameterEditor;
 		if (editor != null)
 			ShowCommandPanel(editor);
@@ -149,8 +138,7 @@ public sealed partial class MainForm
 	/// <summary>
 	/// The mouse's back and forward buttons step through the selected nodes.
 	/// </summary>
-	private void Treeview_MouseDown(object sender, MouseEventArgs e)
-	{
+	private void Treeview_MouseDown(object sender, MouseEventArgs e) {
 		if (e.Button == MouseButtons.XButton1)
 			NavigateBack();
 		else if (e.Button == MouseButtons.XButton2)
@@ -160,8 +148,7 @@ public sealed partial class MainForm
 	/// <summary>
 	/// A click on a node's text selects it, also with the right button, and opens or closes a group.
 	/// </summary>
-	private void Treeview_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
-	{
+	private void Treeview_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e) {
 		if (!e.Node.Bounds.Contains(e.Location))
 			return;
 		treeview_modules.SelectedNode = e.Node;
@@ -169,18 +156,15 @@ public sealed partial class MainForm
 			e.Node.Toggle();
 	}
 
-	internal void NavigateBack()
-	{
+	internal void NavigateBack() {
 		Navigate(treeviewOldNodeStack1, treeviewOldNodeStack2);
 	}
 
-	internal void NavigateForward()
-	{
+	internal void NavigateForward() {
 		Navigate(treeviewOldNodeStack2, treeviewOldNodeStack1);
 	}
 
-	private void Navigate(System.Collections.Generic.Stack<TreeNode> from, System.Collections.Generic.Stack<TreeNode> to)
-	{
+	private void Navigate(System.Collections.Generic.Stack<TreeNode> from, System.Collections.Generic.Stack<TreeNode> to) {
 		if (from.Count == 0)
 			return;
 		if (lastSelectedNode != null)

@@ -31,7 +31,6 @@ public class PinpadStub
     public long Limit = 100000;
     public string Password = "0000";
     public readonly List<TLV[]> Records = new List<TLV[]>();
-    public TLV[] LastRequest;
 
     int master, cursor, stan, bankPort;
     byte reversal;
@@ -272,7 +271,6 @@ public class PinpadStub
     void Transaction(int type, TLV[] req)
     {
         var t = (BORICA_TRANSACTION_TYPE)type;
-        LastRequest = req;
         int amount = Int(req, 0x81), other = Int(req, 0x9F04);
         string rrn = Str(req, 0xDF01), auth = Str(req, 0xDF02);
         bool isVoid = t == BORICA_TRANSACTION_TYPE.VOID_PURCHASE || t == BORICA_TRANSACTION_TYPE.VOID_AUTHORIZATION;

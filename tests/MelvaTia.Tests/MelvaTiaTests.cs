@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using log4net.Appender;
+using log4net.Config;
 using MelvaTia;
 using MelvaTia.Entity;
 using MelvaTia.Exceptions;
@@ -76,6 +78,15 @@ public class MelvaTiaTests
         {
             terminal.Kill();
         }
+    }
+
+    [Fact]
+    public void LibraryErrorReachesTheLog4NetAppender()
+    {
+        var appender = new MemoryAppender();
+        BasicConfigurator.Configure(appender);
+        Assert.ThrowsAny<Exception>(() => new QuanorioMessageSender("/dev/no-such-port").MakeSaleTransaction(new SaleRequest("100")));
+        Assert.Contains(appender.GetEvents(), e => e.Level == log4net.Core.Level.Error && e.RenderedMessage.Contains("IOException"));
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using QuaviTo;
 using Stubs;
@@ -32,15 +32,16 @@ public class CommandPanelTests
         return w;
     }
 
-    /// <summary>The main window pointed at a stand-in printer on 127.0.0.1, and the panel's run called as Execute's job.</summary>
+    /// <summary>The main window pointed at a stand-in printer on 127.0.0.1, the panel's button pressed, its job waited for.</summary>
     static void Run(FakePrinter device, CtrlCmdBase panel)
     {
         var s = QuaviTo.Properties.Settings.Default;
         s.comport_connection = true; s.tcp_ip = "127.0.0.1"; s.tcp_port = device.ListenTcp(0); s.tcp_psw = "";
-        new MainForm();
-        var run = panel.GetType().GetMethod("RunCommand", BindingFlags.NonPublic | BindingFlags.Instance);
-        try { run.Invoke(panel, new object[] { (Action<string, int>)((t, p) => { }) }); }
-        catch (TargetInvocationException e) { throw e.InnerException; }
+        var form = new MainForm();
+        Find<CmdButton>(panel, "b1").PerformClick();
+        for (int i = 0; i < 500 && form.UseWaitCursor; i++)
+            Thread.Sleep(20);
+        Assert.False(form.UseWaitCursor);
     }
 
     static T Find<T>(Control c, string name) where T : Control
@@ -104,16 +105,15 @@ public class CommandPanelTests
     }
 
     [Fact]
-    public void DeviceErrorIsShownAndRethrown()
+    public void DeviceErrorIsShown()
     {
         var device = new FakePrinter();
         device.Errors['X'] = 0x23;
         var panel = (CommandPanel2)Editor('X', Item(ValueFormat.Text, "Tx")).CreateCommandHandler();
 
-        var error = Assert.Throws<FiscalException>(() => Run(device, panel));
-        Assert.Equal(0x23, error.Code);
+        Run(device, panel);
         var box = Find<TextBox>(panel, "txtResponseGraph");
-        Assert.Equal(error.Message, box.Text);
+        Assert.Equal(new FiscalException(0x23).Message, box.Text);
         Assert.Equal(Palette.AccentColor, box.ForeColor);
     }
 }

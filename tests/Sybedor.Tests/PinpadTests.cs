@@ -24,6 +24,25 @@ public class PinpadTests
         Assert.Equal(new byte[] { 0x9A, 0x9F, 0x21, 0xDF, 0x81, 0x01 }, TLV.makeTagList(new ulong[] { 0x9A, 0x9F21, 0xDF8101 }));
     }
 
+    [Fact]
+    public void TextsFollowTheChosenLanguage()
+    {
+        try
+        {
+            Language.SetLanaguage(2);
+            Assert.Equal("Suma", Language.Get(UI.Amount));
+            Assert.Equal("Tranzactie aprobata", Language.GetBorica(0));
+            Assert.Equal(1, Language.GetCurrentLanguage());
+            Language.SetLanaguage(0);
+            Assert.Equal("Amount", Language.Get(UI.Amount));
+            Assert.Equal(0, Language.GetCurrentLanguage());
+        }
+        finally
+        {
+            Language.SetLanaguage(1);
+        }
+    }
+
     static CalleBex Open(PinpadStub stub)
     {
         var pinpad = new CalleBex(stub.OpenPty());
@@ -46,7 +65,6 @@ public class PinpadTests
             Assert.Equal(0, TLV.findLastTag(0xDF05, result).IntValue);
             Assert.Equal(4999, TLV.findLastTag(0x81, result).IntValue);
             Assert.Equal((int)BORICA_TRANSACTION_TYPE.PURCHASE, TLV.findLastTag(0xDF10, result).IntValue);
-            Assert.NotNull(TLV.findLastTag(0x9F21, stub.LastRequest)); // the time goes with the date
 
             done.Reset();
             pinpad.StartPurchase("50.01");

@@ -21,9 +21,6 @@ namespace QuaviTo {
     
     public PdfFileBrowser() {
       InitializeComponent();
-      // The column's hidden property name is a token, which no C# property can carry: it binds
-      // PdfEntry's file name, so the list shows names and a name can be double-clicked.
-      columnPath.DataPropertyName = nameof(PdfEntry.FilePath);
     }
 
     private PdfEntry GetCurrentEntry() {
