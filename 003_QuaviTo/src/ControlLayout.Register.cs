@@ -2,8 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-internal enum LayoutState
-{
+internal enum LayoutState {
     Idle,
     Moving,
     Resizing
@@ -13,33 +12,27 @@ internal enum LayoutState
 /// Lets the user move a placed designer control by dragging it, and resize it by dragging its
 /// lower right corner.
 /// </summary>
-internal sealed partial class ControlLayout
-{
+internal sealed partial class ControlLayout {
     const int Grip = 8;
 
-    static bool InGrip(Control c, Point p)
-    {
+    static bool InGrip(Control c, Point p) {
         return p.X >= c.Width - Grip && p.Y >= c.Height - Grip;
     }
 
-    internal static void Register(Control c)
-    {
-        if (trackedControls.Contains(c))
-        {
+    internal static void Register(Control c) {
+        if (trackedControls.Contains(c)) {
             return;
         }
         trackedControls.Add(c);
         c.Disposed += (s, e) => trackedControls.Remove(c);
-        c.MouseDown += (s, e) =>
-        {
+        c.MouseDown += (s, e) => {
             if (e.Button != MouseButtons.Left)
                 return;
             location = e.Location;
             size = c.Size;
             state = InGrip(c, e.Location) ? LayoutState.Resizing : LayoutState.Moving;
         };
-        c.MouseMove += (s, e) =>
-        {
+        c.MouseMove += (s, e) => {
             if (state == LayoutState.Moving)
                 c.Location = new Point(c.Left + e.X - location.X, c.Top + e.Y - location.Y);
             else if (state == LayoutState.Resizing)
