@@ -23,10 +23,7 @@ public sealed partial class FormDesigner
             var editor = e.Data.GetData(typeof(ParameterEditor)) as ParameterEditor;
             if (editor == null)
                 return;
-            var shown = editor.commandHandler;
-            editor.commandHandler = null;
-            var cmd = editor.CreateCommandHandler();
-            editor.commandHandler = shown ?? cmd;
+            var cmd = editor.CreateCommandCopy();
             if (cmd is CommandPanel2)
                 (cmd as CommandPanel2).PrepareDesignMode();
             else

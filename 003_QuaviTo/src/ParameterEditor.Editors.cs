@@ -9,6 +9,22 @@ using QuaviTo;
 /// </summary>
 internal sealed partial class ParameterEditor
 {
+    /// <summary>
+    /// A new panel with its own argument controls, for a design page; the panel and controls the
+    /// editor had cached (null when none was made yet) are put back, so the command tab keeps its own.
+    /// </summary>
+    internal QuaviTo.CtrlCmdBase CreateCommandCopy()
+    {
+        var shown = commandHandler;
+        var pairs = controlPairs;
+        commandHandler = null;
+        controlPairs = null;
+        var copy = CreateCommandHandler();
+        commandHandler = shown;
+        controlPairs = pairs;
+        return copy;
+    }
+
     private sealed partial class ItemHolder
     {
         /// <summary>The hover hint tells the kind and the longest input.</summary>

@@ -15,7 +15,7 @@ namespace QuaviTo
         readonly ParameterEditor editor;
         bool highlighted;
         internal bool sizeAdjusted;
-        /// <summary>Caption and input of each argument; the editor's own list, so rows added here are shared.</summary>
+        /// <summary>Caption and input of each argument: the editor's cached list, or a design copy's own; rows added here go into that list.</summary>
         internal List<ControlPair<HighlightLabel2, Control>> TextControlMap;
         /// <summary>The panel's first CmdButton, taken when it is added.</summary>
         internal CmdButton btn;

@@ -102,7 +102,7 @@ namespace QuaviTo
                                     .FirstOrDefault(s => s.DisplayUnit() == this.CmdNameShort);
                     if (cmd != null)
                     {
-                        o = cmd.CreateCommandHandler();
+                        o = cmd.CreateCommandCopy();
                         o.MinimumSize = new Size(1, 1);
                     }
                 }
