@@ -259,12 +259,9 @@ public sealed partial class FormDesigner : UserControl
         multipropsGrid.MinimumSize = new Size(250, 250);
         multipropsGrid.Refresh();
         cms.AutoSize = true;
-        // The grid is wrapped in a host only once and the same host is added again on each
-        // opening, because Items.Clear drops it from the menu.
-        if (cth ==null)
-        {
-            cth = new ToolStripControlHost(multipropsGrid);
-        }
+        // Items.Clear drops the grid's host from the menu, and under Mono a host added again shows
+        // a blank grid, so each opening wraps the same grid in a new host.
+        cth = new ToolStripControlHost(multipropsGrid);
         cms.Items.Add(cth);
         
     }
