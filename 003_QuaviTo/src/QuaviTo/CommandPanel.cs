@@ -436,15 +436,13 @@ namespace QuaviTo
                         {
                             // Every digit in the line is joined into one number, so "SleepTime
                             // 1,500" waits 1500 ms. A line with no digits makes int.Parse throw,
-                            // which the outer catch reports and rethrows. A SleepTime line also
-                            // falls through to the send branch below, because it starts with
-                            // neither "[[" nor "LOG,".
+                            // which the outer catch reports and rethrows. The pause ends the
+                            // line; it is not sent to the printer.
                             var delay = int.Parse(new string(item.Command.Where(char.IsDigit).ToArray()));
 
                             Thread.Sleep(delay);
                         }
-
-                        if (item.Command.StartsWith("ShowMainPage"))
+                        else if (item.Command.StartsWith("ShowMainPage"))
                         {
                             var prompt = new PromptAction
                             {
