@@ -1,22 +1,43 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization;
-using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 using QuaviTo;
+using Stubs;
 using Xunit;
 
+[Collection("MainForm")]
 public class DesignerTests
 {
     static FormDesigner NewDesigner()
     {
         // A main window that never ran its constructor: Normal mode, no screen set-up.
-        if (MainForm.Instance == null)
-            MainForm.Instance = (MainForm)FormatterServices.GetUninitializedObject(typeof(MainForm));
+        MainForm.Instance = (MainForm)FormatterServices.GetUninitializedObject(typeof(MainForm));
         return new FormDesigner();
+    }
+
+    /// <summary>A command of the loaded protocol with one text argument; 'X' gets the plain panel.</summary>
+    static ParameterEditor Editor()
+    {
+        var item = new UsageParser();
+        item.SetTag("Tx"); item.SetKind(ValueFormat.Text); item.SetMinimum(20);
+        var editor = new ParameterEditor();
+        editor.Kind((byte)'X'); editor.Unit("Cmd"); editor.items.Add(item);
+        ItemRegistry.Registry = new List<ItemRegistry>();
+        var group = new ItemRegistry();
+        group.Name("G"); group.Items.Add(editor);
+        return editor;
+    }
+
+    static Control Box(Control panel)
+    {
+        return panel.Controls.Find("vArt_Tx", true).Single();
     }
 
     static T Add<T>(ControlHostPanel page, T c, string name, string text, int x, int y) where T : Control
@@ -38,13 +59,18 @@ public class DesignerTests
         var editor = new ParameterEditor();
         editor.Title("Batch1");
         var batch = Add(page, new CommandPanel(editor, new[] { "SetText [[Name]]=1", "LOG,x" }), "bat", "", 70, 80);
+        Add(page, Editor().CreateCommandHandler(), "cmd", "", 90, 100);
 
-        var json = JsonConvert.SerializeObject(new DTOApp(null, new[] { page }), Formatting.Indented,
+        // The page twice: one command on two pages.
+        var json = JsonConvert.SerializeObject(new DTOApp(null, new[] { page, page }), Formatting.Indented,
             new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Serialize, PreserveReferencesHandling = PreserveReferencesHandling.All });
         var designer = NewDesigner();
         designer.LoadDesign(JsonConvert.DeserializeObject<DTOApp>(json));
 
-        var loaded = designer.Controls.OfType<TabControl>().Single().TabPages.Cast<TabPage>().Last().Controls.OfType<ControlHostPanel>().Single();
+        var pages = designer.Controls.OfType<TabControl>().Single().TabPages.Cast<TabPage>().Select(t => t.Controls.OfType<ControlHostPanel>().Single()).ToArray();
+        var cmds = pages.Select(p => Box(p.Controls.OfType<CommandPanel2>().Single())).ToArray();
+        Assert.NotSame(cmds[0], cmds[1]);
+        var loaded = pages[1];
         Assert.Equal(Color.Beige.ToArgb(), loaded.BackColor.ToArgb());
         var label = loaded.Controls.OfType<HighlightLabel>().Single();
         Assert.Equal(new[] { "lbl", "Title" }, new[] { label.Name, label.Text });
@@ -66,45 +92,77 @@ public class DesignerTests
     }
 
     [Fact]
-    public void GetInfoChecksTheTotalInTheLastReply()
+    public void BatchPausesSkipsAndChecksWithoutSendingThoseLines()
     {
-        decimal? result = null;
-        BatchEditorControl.VerifyTotal("GetInfo 12.50=1", "0;12.50;3", ref result);
-        Assert.Equal(12.50m, result);
-        Assert.Throws<InvalidOperationException>(() => BatchEditorControl.VerifyTotal("GetInfo 12.00=1", "0;12.50", ref result));
-        Assert.Equal(12.50m, result);
-        Assert.Throws<FormatException>(() => BatchEditorControl.VerifyTotal("GetInfo 1=0", "E;1", ref result));
-        Assert.Throws<IndexOutOfRangeException>(() => BatchEditorControl.VerifyTotal("GetInfo 1=5", "1", ref result));
+        var device = new FakePrinter();
+        var s = QuaviTo.Properties.Settings.Default;
+        s.comport_connection = true; s.tcp_ip = "127.0.0.1"; s.tcp_port = device.ListenTcp(0); s.tcp_psw = "";
+        var form = new MainForm();
+        var lines = new List<string> { "O[[No]]", "SMilk;A;0.99;3", "SleepTime 50", "T", "GetInfo 2.97=0", "GetInfo 3=0", "LOG,x", "R" };
+        var batch = (CommandPanel)new DTOCtrlCmdBatch { Name = "bat", Lines = lines }.Ressurect(null);
+        batch.Controls.Find("value[[No]]", true).Single().Text = "7";
+        batch.btn.PerformClick();
+        for (var end = DateTime.Now.AddSeconds(20); form.UseWaitCursor && DateTime.Now < end; Thread.Sleep(20))
+            Application.DoEvents();
+
+        var shown = batch.Controls.Find("textBox4", true).Single().Text.Split(new[] { Palette.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+        Assert.Equal(new[] { "7;1", "2.97", "2.97", "GetInfo 2.97=0 : 2.97", "GetInfo 3=0 : failed 2.97", "S1106193316;7" }, shown);
     }
 
     [Fact]
-    public void GeneratedExeCarriesLibraryAndDesignInItsTrailer()
+    public void CommandDroppedOnTwoPagesGetsTwoPanelsAndTheCommandTabKeepsItsOwn()
     {
-        // The test host shadow-copies assemblies, so the build output is taken from the base directory.
-        var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "QuaviTo.exe");
-        var copy = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".exe");
-        File.Copy(exe, copy);
-        try
+        var editor = Editor();
+        var form = new MainForm { Mode = RunMode.Design };
+        var designer = new FormDesigner();
+        var addPage = typeof(FormDesigner).GetMethod("addPanelTab", BindingFlags.NonPublic | BindingFlags.Instance);
+        var onDrop = typeof(Control).GetMethod("OnDragDrop", BindingFlags.NonPublic | BindingFlags.Instance);
+        var pages = new[] { "P1", "P2" }.Select(t => (ControlHostPanel)addPage.Invoke(designer, new object[] { t })).ToArray();
+        Action<ControlHostPanel> drop = p => onDrop.Invoke(p, new object[] { new DragEventArgs(new DataObject(editor), 0, 5, 5, DragDropEffects.Copy, DragDropEffects.Copy) });
+
+        drop(pages[0]);
+        form.ShowCommandPanel(editor);
+        drop(pages[1]);
+        var panels = pages.Select(p => p.Controls.OfType<CommandPanel2>().Single()).Concat(new[] { editor.CreateCommandHandler() }).ToArray();
+        Box(panels[0]).Text = "typed";
+        Assert.Equal(new[] { "typed", "", "" }, panels.Select(p => Box(p).Text));
+    }
+
+    [Fact]
+    public void ExportedCopyStartsInGeneratedMode()
+    {
+        var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+        var cwd = Environment.CurrentDirectory;
+        // The save dialog opens in the current folder with the export's own file name; its Save button is pressed.
+        var timer = new System.Windows.Forms.Timer { Interval = 100 };
+        timer.Tick += (o, e) =>
         {
-            using (var plain = new TrailerFile(copy, true))
-                Assert.Throws<IndexOutOfRangeException>(() => plain.ReadEmbedded(0));
-            var lib = File.ReadAllBytes(Path.Combine(Path.GetDirectoryName(exe), SQ.ResourceName));
-            var json = Encoding.UTF8.GetBytes("{\"DTODPanels\":[]}");
-            using (var w = new TrailerFile(copy, false))
-            {
-                w.WriteEmbedded(lib);
-                w.WriteEmbedded(json);
-            }
-            using (var r = new TrailerFile(copy, true))
-            {
-                Assert.Equal(json, r.ReadEmbedded(0));
-                Assert.Equal(lib, r.ReadEmbedded(1));
-            }
-            Assert.Equal("QuaviTo", System.Reflection.AssemblyName.GetAssemblyName(copy).Name);
-        }
-        finally
-        {
-            File.Delete(copy);
-        }
+            var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+            if (dialog != null) { timer.Stop(); dialog.AcceptButton.PerformClick(); }
+        };
+        Environment.CurrentDirectory = dir;
+        timer.Start();
+        try { CSer.Save(new DTOApp(null, new[] { new ControlHostPanel { Text = "Page1" } })); }
+        finally { Environment.CurrentDirectory = cwd; timer.Dispose(); }
+
+        // The copy is started in its own domain, so its own file is the running program; a copy
+        // that stops in a dialog is left behind after 30 s.
+        var domain = AppDomain.CreateDomain("copy", null, AppDomain.CurrentDomain.SetupInformation);
+        domain.SetData("exe", Directory.GetFiles(dir).Single());
+        var start = new Thread(() => domain.DoCallBack(StartCopy)) { IsBackground = true };
+        start.Start();
+        Assert.True(start.Join(30000));
+        Assert.Equal("Generated Page1", domain.GetData("seen"));
+        AppDomain.Unload(domain);
+        Directory.Delete(dir, true);
+    }
+
+    /// <summary>The copy's main window: its mode, and the pages its designer loaded when the window was shown.</summary>
+    static void StartCopy()
+    {
+        var form = (Form)Activator.CreateInstance(Assembly.LoadFile((string)AppDomain.CurrentDomain.GetData("exe")).GetType("MainForm"));
+        form.Show();
+        var pages = ((TabControl)form.Controls.Find("tabControl1", true).Single()).TabPages.Cast<TabPage>().Select(t => t.Text.Trim());
+        AppDomain.CurrentDomain.SetData("seen", form.GetType().GetProperty("Mode", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form) + " " + string.Join(",", pages));
     }
 }
