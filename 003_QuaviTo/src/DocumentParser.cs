@@ -25,11 +25,17 @@ public sealed class DocumentParser
         PdfReader reader = null;
         reader = new PdfReader(path);
         RawText = string.Empty;
-        for (int pageNumber = 1; pageNumber <= reader.NumberOfPages; pageNumber++)
+        try
         {
-            RawText += PdfTextExtractor.GetTextFromPage(reader, pageNumber, new SimpleTextExtractionStrategy());
+            for (int pageNumber = 1; pageNumber <= reader.NumberOfPages; pageNumber++)
+            {
+                RawText += PdfTextExtractor.GetTextFromPage(reader, pageNumber, new SimpleTextExtractionStrategy());
+            }
         }
-        reader.Close();
+        finally
+        {
+            reader.Close();
+        }
         // Raw text is written as a side file before the static last text and path are set.
         SaveProcessShadow(RawText, "0.ZFP.RestoreSource.Original.Text.cou");
         LastText = RawText;
@@ -78,7 +84,7 @@ public sealed class DocumentParser
         else if (name.Contains(@"CS_"))
             return Encoding.GetEncoding(1250);
         else if (name.Contains(@"DA_"))
-            return new GeorgianEncoding();
+            return Encoding.GetEncoding(1252);
         else if (name.Contains(@"DE_"))
             return Encoding.GetEncoding(1252);
         else if (name.Contains(@"EN_"))
@@ -96,7 +102,7 @@ public sealed class DocumentParser
         else if (name.Contains(@"NL_"))
             return Encoding.GetEncoding(1252);
         else if (name.Contains(@"PL_"))
-            return Encoding.GetEncoding(1252);
+            return Encoding.GetEncoding(1250);
         else
         {
             try
@@ -203,14 +209,15 @@ public sealed class DocumentParser
         else
             ControlHelper.LogError("Пустой разбор. Документ не признан правильным. Возможно, тип не определён.");
         CleanText = ParameterEditor.ZeroHex + ParameterEditor.FormatHint + CleanText;
-        // The text is cut at the first "ECLI:NL"; if that is missing IndexOf returns -1 and
-        // Substring throws.
-        CleanText = CleanText.Substring(0, CleanText.IndexOf("ECLI:NL", StringComparison.InvariantCultureIgnoreCase));
+        // The text is cut at the first "ECLI:NL"; without it the text runs to its end.
+        int end = CleanText.IndexOf("ECLI:NL", StringComparison.InvariantCultureIgnoreCase);
+        if (end >= 0)
+            CleanText = CleanText.Substring(0, end);
         CleanText = System.Text.RegularExpressions.Regex.Replace(CleanText, "^.*\n", ResourceTextLookup.Resolve(1106197733), System.Text.RegularExpressions.RegexOptions.Multiline);
         CleanText = CleanText.Replace('–', '-');
-        // Without Multiline these anchors match only when the whole text is one such line.
-        CleanText = System.Text.RegularExpressions.Regex.Replace(CleanText, @"^\d+(-\[A\])?$", "");
-        CleanText = System.Text.RegularExpressions.Regex.Replace(CleanText, @"^\[A\]$", "");
+        // Page-number lines and lone "[A]" lines are removed; the anchors match at each line.
+        CleanText = System.Text.RegularExpressions.Regex.Replace(CleanText, @"^\d+(-\[A\])?$", "", System.Text.RegularExpressions.RegexOptions.Multiline);
+        CleanText = System.Text.RegularExpressions.Regex.Replace(CleanText, @"^\[A\]$", "", System.Text.RegularExpressions.RegexOptions.Multiline);
         // Removes whitespace in front of punctuation, for example "word ," becomes "word,".
         CleanText = System.Text.RegularExpressions.Regex.Replace(CleanText, @"\s+(?=[\,\.\!\?\:\;])", string.Empty);
         if(System.Diagnostics.Debugger.IsAttached)
@@ -294,11 +301,12 @@ public sealed class DocumentParser
                     {
                         editor.AppendError(ResourceTextLookup.Resolve(1106204829), ResourceTextLookup.Resolve(1106204867));
                     }
-                    // For kinds above 240 the title keeps only the part after the first dash, and
-                    // throws if there is no dash.
+                    // For kinds above 240 the title keeps only the part after the first dash; a title
+                    // without a dash stays whole.
                     if (editor.Kind() > 240)
                     {
-                        editor.Title(editor.Title().Split(new char[] { '-' })[1]);
+                        if (editor.Title().Contains("-"))
+                            editor.Title(editor.Title().Split(new char[] { '-' })[1]);
                     }
                     else
                     {

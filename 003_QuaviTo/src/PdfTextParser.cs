@@ -43,13 +43,19 @@ public sealed class PdfTextParser
 	{
 		PdfReader reader = null;
 		reader = new PdfReader(filePath);
-		for (int page = 1; page <= reader.NumberOfPages; page++)
+		try
 		{
-			// Pages are 1-based in PdfReader, so the loop runs from 1 through NumberOfPages
-			// inclusive.
-			PdfText += PdfTextExtractor.GetTextFromPage(reader, page, new SimpleTextExtractionStrategy());
+			for (int page = 1; page <= reader.NumberOfPages; page++)
+			{
+				// Pages are 1-based in PdfReader, so the loop runs from 1 through NumberOfPages
+				// inclusive.
+				PdfText += PdfTextExtractor.GetTextFromPage(reader, page, new SimpleTextExtractionStrategy());
+			}
 		}
-		reader.Close();
+		finally
+		{
+			reader.Close();
+		}
 		// Saves a copy of the raw text for inspection. WriteToFile swallows any I/O failure, so
 		// extraction never fails because of it.
 		WriteToFile(PdfText, ResourceStrings.Get(-408518537));
@@ -196,7 +202,7 @@ public sealed class PdfTextParser
 			return null;
 	}
 
-	public static int ReadSerialNumber(out String encodingPath)
+	public static long ReadSerialNumber(out String encodingPath)
 	{
 		if (String.IsNullOrEmpty(LastSourcePath))
 		{
@@ -231,10 +237,9 @@ public sealed class PdfTextParser
 			CollectionHelpers.NotParsedError(res);
 		}
 
-		var license = default(int);
-		// The same ten digits are returned as an int. TryParse rejects values above int.MaxValue
-		// (2147483647), and those are reported through NotParsedError.
-		if (!int.TryParse(date, out license))
+		var license = default(long);
+		// The same ten digits are returned as a number.
+		if (!long.TryParse(date, out license))
 		{
 			CollectionHelpers.NotParsedError(ResourceStrings.Get(-408517084));
 		}
@@ -268,9 +273,13 @@ public sealed class PdfTextParser
 			CollectionHelpers.NotParsedError(ResourceStrings.Get(-408517316));
 		}
 		CleanedText = CommandContext.def_LayoutPrefix + CommandContext.def_NewLine + CleanedText;
-		// Cuts at the first case-insensitive occurrence of an end marker. That marker must be
-		// present, because IndexOf returns -1 otherwise and Substring then throws.
-		CleanedText = CleanedText.Substring(0, CleanedText.IndexOf(ResourceStrings.Get(-408517134), StringComparison.InvariantCultureIgnoreCase));
+		// Cuts at the first case-insensitive occurrence of an end marker; without it the text runs
+		// to its end.
+		int idxEnd = CleanedText.IndexOf(ResourceStrings.Get(-408517134), StringComparison.InvariantCultureIgnoreCase);
+		if (idxEnd >= 0)
+		{
+			CleanedText = CleanedText.Substring(0, idxEnd);
+		}
 		CleanedText = Regex.Replace(CleanedText, ResourceStrings.Get(-408517279), ResourceStrings.Get(-408493051), RegexOptions.Multiline);
 		// Replaces en dashes with plain hyphens so that later splits on '-' (titles with codes
 		// above 240, option lines) see one dash character.
@@ -379,10 +388,13 @@ public sealed class PdfTextParser
 						sPntVer.LogInference(ResourceStrings.Get(-408517626), ResourceStrings.Get(-408517428));
 					}
 					// Codes above 240 keep only the title part after the first '-'; for example
-					// "A-B" becomes "B".
+					// "A-B" becomes "B". A title without '-' stays whole.
 					if (sPntVer.Code > 240)
 					{
-						sPntVer.NormalTitle = sPntVer.NormalTitle.Split('-')[1];
+						if (sPntVer.NormalTitle.Contains("-"))
+						{
+							sPntVer.NormalTitle = sPntVer.NormalTitle.Split('-')[1];
+						}
 					}
 					else
 					{
@@ -458,9 +470,12 @@ public sealed class PdfTextParser
 			}
 			catch (Exception ex)
 			{
-				// A failure in any entry is logged on the most recent command and reported with
-				// the entry text, and the loop continues with the next entry.
-				sPntVer.LogInference(ResourceStrings.Get(-408515693), ex.Message);
+				// A failure in any entry is logged on the most recent command, if there is one, and
+				// reported with the entry text, and the loop continues with the next entry.
+				if (sPntVer != null)
+				{
+					sPntVer.LogInference(ResourceStrings.Get(-408515693), ex.Message);
+				}
 				CollectionHelpers.NotParsedError(ex.Message + ResourceStrings.Get(-408515712) + s);
 			}
 		}

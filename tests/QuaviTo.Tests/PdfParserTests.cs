@@ -79,8 +79,31 @@ public class PdfParserTests
     [Fact]
     public void TextWithoutTheManualsMarkersIsRejected()
     {
+        MainForm.Instance = (MainForm)FormatterServices.GetUninitializedObject(typeof(MainForm));
+        ItemRegistry.Registry.Clear();
         var parser = new DocumentParser { RawText = "An unrelated document" };
-        Assert.Throws<ArgumentOutOfRangeException>(() => parser.CleanExtractedText());
+        parser.CleanExtractedText();
+        parser.ParseEntries();
+        Assert.Empty(ItemRegistry.Registry);
+    }
+
+    [Fact]
+    public void ManualWithoutItsEndMarkerIsStillParsed()
+    {
+        var parser = Parse("manual.pdf");
+        parser.RawText = parser.RawText.Substring(0, parser.RawText.IndexOf("ECLI:NL"));
+        ItemRegistry.Registry.Clear();
+        parser.CleanExtractedText();
+        parser.ParseEntries();
+        Assert.Equal(new[] { "**RECEIPTS**", "**INFO**" }, ItemRegistry.Registry.Select(g => g.Name()));
+    }
+
+    [Fact]
+    public void PolishAndDanishManualsGetTheirCodePages()
+    {
+        var parser = new DocumentParser();
+        Assert.Equal(1250, parser.DetectEncoding(new FileInfo("manual_PL_" + T(-408504878))).CodePage);
+        Assert.Equal(1252, parser.DetectEncoding(new FileInfo("manual_DA_" + T(-408504878))).CodePage);
     }
 
     [Fact]
