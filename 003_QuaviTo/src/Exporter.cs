@@ -275,13 +275,15 @@ public sealed class Exporter
                     SetSourceText(ControlHelper.ExtractBetween(clean, (string)null, ResourceTextLookup.LookupString(1106193372)).Trim());
                     SetDateFormat(ControlHelper.ExtractBetween(clean, ResourceTextLookup.LookupString(1106193372), ResourceTextLookup.LookupString(1106193372)));
 
-                    // The replacement order matters: 'm' becomes 'M' last, so every minute and
-                    // month letter is 'M' until the count below splits them.
+                    // The replacement order matters: with a day or year part 'm' becomes 'M' last,
+                    // so every minute and month letter is 'M' until the count below splits them; a
+                    // time of day alone keeps its 'm' as minutes.
                     SetDateFormat(GetDateFormat().Replace('D', 'd'));
                     SetDateFormat(GetDateFormat().Replace('Y', 'y'));
                     SetDateFormat(GetDateFormat().Replace('h', 'H'));
                     SetDateFormat(GetDateFormat().Replace('S', 's'));
-                    SetDateFormat(GetDateFormat().Replace('m', 'M'));
+                    if (GetDateFormat().IndexOfAny(new char[] { 'd', 'y' }) >= 0)
+                        SetDateFormat(GetDateFormat().Replace('m', 'M'));
 
                     // From the third 'M' on, letters go back to minutes. For example "DD/MM/YYYY
                     // hh:mm" becomes "dd/MM/yyyy HH:MM" and then "dd/MM/yyyy HH:mm". With two or

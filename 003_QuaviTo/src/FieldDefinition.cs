@@ -32,14 +32,14 @@ public sealed class FieldDefinition
     public bool IsOptional2 { get; set; }
 
     /// <summary>
-    /// Defaults before parsing: Text kind, Count 1, Index 10. These hold for a piece that matches
+    /// Defaults before parsing: Text kind, Count 10, Index 10. These hold for a piece that matches
     /// none of the branches below.
     /// </summary>
     private void Parse(string text, CommandContext command)
     {
         Title2 = text;
         Kind2 = ParameterKind.Text;
-        Count2 = 1;
+        Count2 = 10;
         Index2 = 10;
         try
         {
@@ -99,12 +99,14 @@ public sealed class FieldDefinition
                 Pattern2 = CollectionHelpers.Query(cleaned, ResourceStrings.Get(-408489156), ResourceStrings.Get(-408489156));
                 // Converts the manual's letters to .NET custom format letters. Example: "DD-mm-YY
                 // hh:mm:SS" becomes "dd-MM-yy HH:MM:ss". Every M after the second is then turned
-                // back to m, giving "dd-MM-yy HH:mm:ss".
+                // back to m, giving "dd-MM-yy HH:mm:ss". Without a day or year part the m letters
+                // stay minutes: "hh:mm:SS" becomes "HH:mm:ss".
                 Pattern2 = Pattern2.Replace('D', 'd');
                 Pattern2 = Pattern2.Replace('Y', 'y');
                 Pattern2 = Pattern2.Replace('h', 'H');
                 Pattern2 = Pattern2.Replace('S', 's');
-                Pattern2 = Pattern2.Replace('m', 'M');
+                if (Pattern2.IndexOfAny(new[] { 'd', 'y' }) >= 0)
+                    Pattern2 = Pattern2.Replace('m', 'M');
                 var chars = Pattern2.ToCharArray();
                 if (chars.Count(ch => ch == 'M') > 2)
                 {

@@ -217,7 +217,7 @@ public sealed class HelpEntry
 	{
 		Declaration(output);
 		Kind(ParameterType.Text);
-		Maximum(1);
+		Maximum(10);
 		Minimum(10);
 		try
 		{
@@ -304,13 +304,15 @@ public sealed class HelpEntry
 				Kind(ParameterType.DateTime);
 				Declaration(CollectionHelpers.acj(output2, null, "#").Trim());
 				DateFormat(CollectionHelpers.acj(output2, "#", "#"));
-				// Letters are mapped to .NET format case; because every m becomes M last, month
-				// and minute both read M until the loop below.
+				// Letters are mapped to .NET format case; with a day or year part every m becomes M
+				// last, so month and minute both read M until the loop below, and a time of day
+				// alone keeps its m as minutes.
 				DateFormat(DateFormat().Replace('D', 'd'));
 				DateFormat(DateFormat().Replace('Y', 'y'));
 				DateFormat(DateFormat().Replace('h', 'H'));
 				DateFormat(DateFormat().Replace('S', 's'));
-				DateFormat(DateFormat().Replace('m', 'M'));
+				if (DateFormat().IndexOfAny(new char[] { 'd', 'y' }) >= 0)
+					DateFormat(DateFormat().Replace('m', 'M'));
 				char[] formatChars = DateFormat().ToCharArray();
 				// Every M after the second turns back into minutes: "DD.MM.YYYY hh:mm" becomes
 				// "dd.MM.yyyy HH:MM" and then "dd.MM.yyyy HH:mm".

@@ -216,9 +216,9 @@ public sealed class UsageParser
     {
         this.SetTag(definition);
         this.SetKind(ValueFormat.Text);
-        // These defaults have Maximum 1 below Minimum 10; every branch that recognizes a length
-        // overwrites both, so the pair only survives for definitions with no length part.
-        this.SetMaximum(1);
+        // Both limits default to 10; every branch that recognizes a length overwrites both, so the
+        // pair only survives for definitions with no length part.
+        this.SetMaximum(10);
         this.SetMinimum(10);
         try
         {
@@ -303,14 +303,16 @@ public sealed class UsageParser
                 this.SetKind(ValueFormat.DateTime);
                 this.SetTag(ControlHelper.Between(text, null, ResourceTextLookup.LookupString(1106193372)).Trim());
                 SetSuffix(ControlHelper.Between(text, ResourceTextLookup.LookupString(1106193372), ResourceTextLookup.LookupString(1106193372)));
-                // Day and year letters are lowered and hour and second letters raised; every 'm'
-                // is first raised, then only the first two 'M's stay, so a pattern with month and
-                // minute letters keeps its month and gets its minutes back as 'm'.
+                // Day and year letters are lowered and hour and second letters raised; with a day
+                // or year part every 'm' is first raised, then only the first two 'M's stay, so a
+                // pattern with month and minute letters keeps its month and gets its minutes back
+                // as 'm', and a time of day alone keeps its 'm' as minutes.
                 SetSuffix(GetSuffix().Replace('D', 'd'));
                 SetSuffix(GetSuffix().Replace('Y', 'y'));
                 SetSuffix(GetSuffix().Replace('h', 'H'));
                 SetSuffix(GetSuffix().Replace('S', 's'));
-                SetSuffix(GetSuffix().Replace('m', 'M'));
+                if (GetSuffix().IndexOfAny(new char[] { 'd', 'y' }) >= 0)
+                    SetSuffix(GetSuffix().Replace('m', 'M'));
                 char[] array2 = GetSuffix().ToCharArray();
                 if (array2.Count((char ch) => ch == 'M') > 2)
                 {

@@ -99,6 +99,20 @@ public class PdfParserTests
     }
 
     [Fact]
+    public void TimeOfDayPatternsKeepTheirMinutes()
+    {
+        string dt = T(1106193372), piece = T(1106195302);
+        var editor = new ParameterEditor();
+        editor.HelpText(piece + Pfx + "Clock" + dt + "hh:mm:SS" + dt);
+        editor.Notes(string.Empty);
+        editor.Category(piece + Pfx + "Clock" + dt + "hh:mm" + dt);
+        UsageParser.ParseDefinitions(editor);
+        Exporter.ParseLines(editor);
+        Assert.Equal("HH:mm:ss", editor.items[0].GetSuffix());
+        Assert.Equal("HH:mm", editor.subItems[0].GetDateFormat());
+    }
+
+    [Fact]
     public void PolishAndDanishManualsGetTheirCodePages()
     {
         var parser = new DocumentParser();
