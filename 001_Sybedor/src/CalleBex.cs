@@ -318,14 +318,18 @@ namespace Sybedor
             }
 
             // Bytes 0 and 1 are the header, and the payload starts at offset 2. A data event with
-            // no open socket is dropped.
+            // no open socket, or one still opening or already closed, is dropped.
             if (data[0] == 3)
             {
                 Log("InternetEvent: data");
-                if(sslsocket!=null)
-                    sslsocket.Write(data, 2, data.Length - 2);
-                else if (simplesocket != null)
-                    simplesocket.Write(data, 2, data.Length - 2);
+                try
+                {
+                    if(sslsocket!=null)
+                        sslsocket.Write(data, 2, data.Length - 2);
+                    else if (simplesocket != null)
+                        simplesocket.Write(data, 2, data.Length - 2);
+                }
+                catch { }
                 try { BoricaInetCommand(2, new byte[] { 3, 0 }); }
                 catch { }
             }
@@ -339,13 +343,14 @@ namespace Sybedor
         /// <summary>
         /// Bank host data is split into chunks of at most mtu bytes. For example, 2500 bytes with
         /// mtu 1024 go out as 1024, 1024 and 452. A busy error aborts the rest of the data. Any
-        /// other pinpad error retries the same chunk after 10 ms with no limit. All errors end up
-        /// swallowed.
+        /// other pinpad error retries the same chunk after 10 ms, for up to 30 seconds in all. All
+        /// errors end up swallowed.
         /// </summary>
         private void Socket_OnSocketData(byte[] data)
         {
             try
             {
+                var endTime = Environment.TickCount + 30 * 1000;
                 int cur = 0;
                 while (cur < data.Length)
                 {
@@ -356,7 +361,7 @@ namespace Sybedor
                     }
                     catch (PinpadException p)
                     {
-                        if (p.errorCode == PPErrors.DT_PPAD_EDEVICE_BUSY)
+                        if (p.errorCode == PPErrors.DT_PPAD_EDEVICE_BUSY || Environment.TickCount > endTime)
                         {
                             throw;
                         }
@@ -456,7 +461,7 @@ namespace Sybedor
             BoricaCommand(0x01, bdata.ToArray());
             // This is a Windows Forms timer, so it fires only on a thread that pumps messages.
             // When it ticks, the transaction is ended. If ending fails, subscribers get a
-            // completion with null data instead of tags. That call throws if no one is subscribed.
+            // completion with null data instead of tags.
             TransactionTimer = new System.Windows.Forms.Timer();
             TransactionTimer.Interval = 60000; // 60 sec transaction max timeout
             TransactionTimer.Tick += new EventHandler(TransactionTimer_Tick);
@@ -471,7 +476,8 @@ namespace Sybedor
             }
             catch
             {
-                OnTransactionComplete(null);
+                if (OnTransactionComplete != null)
+                    OnTransactionComplete(null);
             }
         }
 

@@ -15,6 +15,8 @@
 // Bank host: TCP on 127.0.0.1; the request is "type;amount;other;stan\n", the answer
 // "code;authcode;rrn\n" with code 00 (approved) or 51 (insufficient funds) when amount + other is
 // above the limit.
+// RelayError, when set, is the error the pinpad answers to every relayed host chunk (0x40/01);
+// RelayTries counts those answers. Inet and Ack let a test send relay events and read the answers.
 // Usage: mono PinpadStub.exe <link or ""> [--limit N] [--password P]
 using System;
 using System.Collections.Generic;
@@ -31,6 +33,8 @@ public class PinpadStub
     public long Limit = 100000;
     public string Password = "0000";
     public readonly List<TLV[]> Records = new List<TLV[]>();
+    public PPErrors RelayError = PPErrors.DT_ENONE;
+    public int RelayTries;
 
     int master, cursor, stan, bankPort;
     byte reversal;
@@ -189,6 +193,7 @@ public class PinpadStub
         if (cmd == 0x40)
         {
             if (sub == 0x03) return new byte[] { 0x04, 0x00 };
+            if (sub == 0x01 && RelayError != PPErrors.DT_ENONE) { Interlocked.Increment(ref RelayTries); throw Error(RelayError); }
             var q = sub == 0x01 ? fromHost : sub == 0x02 ? acks : null;
             if (q != null) lock (q) { q.Enqueue(p.Skip(1).ToArray()); Monitor.PulseAll(q); return none; }
         }
@@ -242,9 +247,12 @@ public class PinpadStub
         }
     }
 
+    /// <summary>The library's next answer to an event of the socket relay (0x40/02), without its subcommand byte.</summary>
+    public byte[] Ack() { return Wait(acks); }
+
     void Emv(int id) { Send(0x0B, 0, new byte[] { 0x82, 0, 0, 0, (byte)(id >> 8), (byte)id }); Thread.Sleep(20); }
 
-    void Inet(params byte[] data) { Send(0x0F, 0, data); }
+    public void Inet(params byte[] data) { Send(0x0F, 0, data); }
 
     void Result(int kind, params TLV[] tags) { Send(0x0E, 0, new[] { (byte)kind }.Concat(TLV.encodeTags(tags)).ToArray()); }
 

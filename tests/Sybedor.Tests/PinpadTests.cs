@@ -1,5 +1,8 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using Sybedor;
 using Xunit;
@@ -97,6 +100,69 @@ public class PinpadTests
         }
         finally
         {
+            pinpad.Disconnect();
+        }
+    }
+
+    [Fact]
+    public void HostDataThePinpadKeepsRefusingIsGivenUp()
+    {
+        var stub = new PinpadStub { RelayError = PPErrors.DT_PPAD_ENO_PERMISSION };
+        var pinpad = Open(stub);
+        try
+        {
+            TLV[] result = null;
+            var done = new ManualResetEvent(false);
+            pinpad.OnTransactionComplete += t => { result = t; done.Set(); };
+            pinpad.StartPurchase("1.00");
+            Assert.True(done.WaitOne(30000));
+            Assert.Equal(83, TLV.findLastTag(0xDF06, result).IntValue);
+            int tries = -1;
+            for (int i = 0; i < 40 && tries != stub.RelayTries; i++)
+            {
+                tries = stub.RelayTries;
+                Thread.Sleep(1000);
+            }
+            Assert.Equal(tries, stub.RelayTries);
+        }
+        finally
+        {
+            pinpad.Disconnect();
+        }
+    }
+
+    [Fact]
+    public void TransactionTimeoutOnAClosedLinkWithoutACompletionListener()
+    {
+        var pinpad = Open(new PinpadStub());
+        pinpad.Disconnect();
+        // The transaction timer's tick: ending the transaction fails, as the link is closed.
+        typeof(CalleBex).GetMethod("TransactionTimer_Tick", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(pinpad, new object[] { null, EventArgs.Empty });
+    }
+
+    [Fact]
+    public void DataForASocketStillOpeningIsDropped()
+    {
+        var stub = new PinpadStub();
+        var pinpad = Open(stub);
+        var host = new TcpListener(IPAddress.Loopback, 0);
+        host.Start();
+        int port = ((IPEndPoint)host.LocalEndpoint).Port;
+        try
+        {
+            // A TLS socket whose host never answers the handshake, and data for it meanwhile.
+            stub.Inet(1, 0, CalleBex.SOCKET_TYPE_TCP_SSL, 127, 0, 0, 1, (byte)(port >> 8), (byte)port, 0, 0);
+            using (host.AcceptSocket())
+            {
+                stub.Inet(3, 0, 1, 2, 3);
+                Assert.Equal(new byte[] { 3, 0 }, stub.Ack());
+            }
+            pinpad.PinPad_Ping();
+        }
+        finally
+        {
+            host.Stop();
             pinpad.Disconnect();
         }
     }
