@@ -382,7 +382,7 @@ namespace Sybedor
             {
                 System.Threading.ThreadPool.QueueUserWorkItem((object o) =>
                 	{
-                        onBoricaData.Invoke(packet);
+                        onBoricaData?.Invoke(packet);
                     }
                 );
             }
@@ -393,7 +393,7 @@ namespace Sybedor
             {
                 System.Threading.ThreadPool.QueueUserWorkItem((object o) =>
                 	{
-                        onBoricaInternetData.Invoke(packet);
+                        onBoricaInternetData?.Invoke(packet);
                     }
                 );
             }
@@ -416,7 +416,7 @@ namespace Sybedor
             {
                 System.Threading.ThreadPool.QueueUserWorkItem((object o) =>
                 	{
-                        onEMVData.Invoke(packet);
+                        onEMVData?.Invoke(packet);
                     }
                 );
             }
@@ -478,7 +478,8 @@ namespace Sybedor
                             {
                                 byte[] packet = new byte[len];
                                 Array.Copy(rxBuf, 5, packet, 0, len);
-                                ProcessEvent(rxBuf[1], packet);
+                                try { ProcessEvent(rxBuf[1], packet); }
+                                catch { /* a failing listener must not leave the frame unconsumed */ }
                             }
                             ConsumeData(dataLen);
                         }
