@@ -104,7 +104,7 @@ namespace Sybedor
             { UI.SettingsLanguage                , new string[]{ "Language", "Език", "Limba" } },
             { UI.PinCode                         , new string[]{ "PIN code", "ПИН код", "Cod PIN" } },
             { UI.PrintHanged                     , new string[]{ "Some transactions were delayed and executed after,\n do you want to print them now?",
-                                                                 "Някои транзакции не са били забавени и извършени в последствие,\n желаете ли да ги отпечатате?",
+                                                                 "Някои транзакции са били забавени и извършени в последствие,\n желаете ли да ги отпечатате?",
                                                                  "Unele tranzactii au fost amânate si executate dupa,\n doriti sa le imprimati acum?" } },
             { UI.YesMessage                      , new string[]{ "Yes", "Да", "Da" } },
             { UI.NoMessage                       , new string[]{ "No", "Не", "Nu" } },
