@@ -271,6 +271,7 @@ namespace QuaviTo {
     }
     
     protected override void OnMouseDown(MouseEventArgs e) {
+      base.OnMouseDown(e);
       isMouseDown = true;
       UpdateDragging();
       
@@ -289,8 +290,11 @@ namespace QuaviTo {
       // dragImage.
       this.DrawToBitmap(bmp, this.ClientRectangle);
       
+      if (dragImage != null)
+        dragImage.Dispose();
       using (Graphics g = Graphics.FromImage(dragImage = new Bitmap(r.Width, r.Height)))
         g.DrawImage(bmp, new Rectangle(0, 0, dragImage.Width, dragImage.Height), r, GraphicsUnit.Pixel);
+      bmp.Dispose();
       
       dragLimit = new Point(0, 0);
       
@@ -314,6 +318,7 @@ namespace QuaviTo {
     }
     
     protected override void OnMouseMove(MouseEventArgs e) {
+      base.OnMouseMove(e);
       if (isDragging) {
         // Horizontal layouts clamp X into 0..dragLimit.X and pin Y to the border width for Top or
         // to the limit Y for Bottom.
@@ -350,6 +355,7 @@ namespace QuaviTo {
     }
     
     protected override void OnMouseUp(MouseEventArgs e) {
+      base.OnMouseUp(e);
       isDragging = isMouseDown = false;
       
       // targetIndex is set only in OnMouseMove while dragging, so a plain click does not swap
@@ -365,13 +371,16 @@ namespace QuaviTo {
     }
     
     protected override void OnKeyDown(KeyEventArgs e) {
+      base.OnKeyDown(e);
       isShiftDown = e.Shift;
       UpdateDragging();
     }
     
     protected override void OnKeyUp(KeyEventArgs e) {
-      // Releasing any key clears the Shift flag, ending a drag in progress.
-      isDragging = isShiftDown = false;
+      base.OnKeyUp(e);
+      // Releasing Shift clears the Shift flag, ending a drag in progress; another key released
+      // while Shift is held keeps it.
+      isShiftDown = e.Shift;
       UpdateDragging();
     }
 
@@ -458,9 +467,12 @@ namespace QuaviTo {
             }
           }
           
-          e.Graphics.DrawLine(new Pen(ControlPaint.Light(sb1.Color)), p1a, p1b);
-          e.Graphics.DrawLine(new Pen(ControlPaint.Light(sb1.Color)), p1b, p2a);
-          e.Graphics.DrawLine(new Pen(ControlPaint.Dark(sb1.Color)), p2a, p2b);
+          using (Pen light = new Pen(ControlPaint.Light(sb1.Color)))
+          using (Pen dark = new Pen(ControlPaint.Dark(sb1.Color))) {
+          e.Graphics.DrawLine(light, p1a, p1b);
+          e.Graphics.DrawLine(light, p1b, p2a);
+          e.Graphics.DrawLine(dark, p2a, p2b);
+          }
         }
         
         Rectangle HLightRect = new Rectangle();
@@ -512,8 +524,8 @@ namespace QuaviTo {
         Size s = e.Graphics.MeasureString(TabPages[i].Text, Font).ToSize();
           
           e.Graphics.RotateTransform(ro);
-          // The selected tab uses the text colour and the others the selected text colour.
-          e.Graphics.DrawString(TabPages[i].Text, Font, SelectedIndex == i ? sb6 : sb7, new PointF(-s.Width / 2f, -s.Height / 2f - 3f));
+          // The selected tab uses the selected text colour and the others the text colour.
+          e.Graphics.DrawString(TabPages[i].Text, Font, SelectedIndex == i ? sb7 : sb6, new PointF(-s.Width / 2f, -s.Height / 2f - 3f));
           
           // Resetting stops each tab's translate and rotate from adding up across the loop.
           e.Graphics.ResetTransform();
