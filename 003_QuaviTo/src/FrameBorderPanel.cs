@@ -18,9 +18,9 @@ public sealed class FrameBorderPanel : System.Windows.Forms.UserControl, ISelect
     {
         InitializeComponent();
         BackColor = System.Drawing.Color.Transparent;
-        // Kept behind sibling controls so the items placed inside the frame stay visible and
-        // clickable.
-        SendToBack();
+        // Kept behind sibling controls, once it has a parent, so the items placed inside the frame
+        // stay visible and clickable.
+        ParentChanged += (s, e) => SendToBack();
     }
     protected override void Dispose(bool disposing)
     {
