@@ -53,6 +53,7 @@ public sealed partial class DesignerView : UserControl
     /// propertyGrid2 always sits in the same host.
     /// </summary>
     private ToolStripControlHost propertyGridHost;
+    private static readonly Font menuLabelFont = new Font("Courier New", 12f);
 
     /// <summary>
     /// Background colour given to every panel that addTab creates.
@@ -407,21 +408,21 @@ public sealed partial class DesignerView : UserControl
         {
             case Keys.Left:
                 unfocus();
-                // Shifts every control returned by the active panel's Selectables(); Left and Up
+                // Shifts the selected controls among the active panel's Selectables(); Left and Up
                 // subtract the step, Right and Down add it.
-                CollectionHelpers.Foreach(getActiveFormPanel().Selectables().Cast<Control>(), ctrl => ctrl.Left -= step);
+                CollectionHelpers.Foreach(getActiveFormPanel().Selectables().Where(c => c.IsSelected).Cast<Control>(), ctrl => ctrl.Left -= step);
                 return;
             case Keys.Right:
                 unfocus();
-                CollectionHelpers.Foreach(getActiveFormPanel().Selectables().Cast<Control>(), ctrl => ctrl.Left += step);
+                CollectionHelpers.Foreach(getActiveFormPanel().Selectables().Where(c => c.IsSelected).Cast<Control>(), ctrl => ctrl.Left += step);
                 return;
             case Keys.Down:
                 unfocus();
-                CollectionHelpers.Foreach(getActiveFormPanel().Selectables().Cast<Control>(), ctrl => ctrl.Top += step);
+                CollectionHelpers.Foreach(getActiveFormPanel().Selectables().Where(c => c.IsSelected).Cast<Control>(), ctrl => ctrl.Top += step);
                 return;
             case Keys.Up:
                 unfocus();
-                CollectionHelpers.Foreach(getActiveFormPanel().Selectables().Cast<Control>(), ctrl => ctrl.Top -= step);
+                CollectionHelpers.Foreach(getActiveFormPanel().Selectables().Where(c => c.IsSelected).Cast<Control>(), ctrl => ctrl.Top -= step);
                 return;
         }
     }
@@ -551,11 +552,14 @@ public sealed partial class DesignerView : UserControl
             return;
         }
 
-        // Items are rebuilt on every opening so they match the control the menu was opened on.
+        // Items are rebuilt on every opening so they match the control the menu was opened on; the
+        // last opening's items are disposed, all but the grid's host, which is kept.
+        foreach (var item in menu.Items.Cast<ToolStripItem>().Where(x => x != propertyGridHost).ToArray())
+            item.Dispose();
         menu.Items.Clear();
 
         var toolStrip = new ToolStripLabel(ResourceStrings.Get(-408525536) + owningControl.Name, null);
-        toolStrip.Font = new Font("Courier New", 12f);
+        toolStrip.Font = menuLabelFont;
         menu.Items.Add(toolStrip);
         menu.Items.Add(new ToolStripSeparator());
         // Needed because AutoClose is off; without it the menu stays open until another mouse-down
@@ -672,6 +676,7 @@ public sealed partial class DesignerView : UserControl
         }
 
         mainPnls.Clear();
+        tabControl1.TabPages.Clear();
         AutoScaleMode = AutoScaleMode.Font;
         // Removing the toolbar leaves a loaded layout without drag, add-tab or export buttons.
         Controls.Remove(toolStrip1);

@@ -15,6 +15,7 @@ public sealed partial class FormDesigner : UserControl
 {
     List<ControlHostPanel> panels = new List<ControlHostPanel>();
     int count = 1;
+    static readonly Font typeLabelFont = new Font("Microsoft Sans Serif", 12F);
 
     public FormDesigner()
     {
@@ -79,9 +80,10 @@ public sealed partial class FormDesigner : UserControl
                     // The active control is cleared first so the arrow key moves the items and is
                     // not taken by a focused child control.
                     clearActiveControl();
-                    ControlHelper.ForEach(currentActivePanel().GetAllItems().Cast<Control>(), ccb =>
+                    ControlHelper.ForEach(currentActivePanel().GetAllItems().Where(item => item.Highlighted()).Cast<Control>(), ccb =>
                     {
-                        // Two-column layout: odd i puts the item at Left 53, even i at Left 3.
+                        // Two-column layout of the highlighted items: odd i puts the item at Left
+                        // 53, even i at Left 3.
                         // Rows are 15 px apart from Top 4, so with i starting at 1 the items land
                         // at (53,4), (3,19), (53,19), (3,34).
                         ccb.Left = 3 + ((i++) % 2) * 50;
@@ -90,7 +92,7 @@ public sealed partial class FormDesigner : UserControl
                     break;
                 case Keys.Right:
                     clearActiveControl();
-                    ControlHelper.ForEach(currentActivePanel().GetAllItems().Cast<Control>(), ccb =>
+                    ControlHelper.ForEach(currentActivePanel().GetAllItems().Where(item => item.Highlighted()).Cast<Control>(), ccb =>
                     {
                         ccb.Left = 3 + ((i++) % 2) * 50;
                         ccb.Top = (((i - 1) / 2)) * 15 + 4;
@@ -98,13 +100,13 @@ public sealed partial class FormDesigner : UserControl
                     break;
                 case Keys.Down:
                     clearActiveControl();
-                    // Down and Up shift every item on the active page by 40 px vertically. There
-                    // is no clamping, so items can move past the panel edge.
-                    ControlHelper.ForEach(currentActivePanel().GetAllItems().Cast<Control>(), ccb => ccb.Top += 40);
+                    // Down and Up shift the highlighted items on the active page by 40 px
+                    // vertically. There is no clamping, so items can move past the panel edge.
+                    ControlHelper.ForEach(currentActivePanel().GetAllItems().Where(item => item.Highlighted()).Cast<Control>(), ccb => ccb.Top += 40);
                     break;
                 case Keys.Up:
                     clearActiveControl();
-                    ControlHelper.ForEach(currentActivePanel().GetAllItems().Cast<Control>(), ccb => ccb.Top -= 40);
+                    ControlHelper.ForEach(currentActivePanel().GetAllItems().Where(item => item.Highlighted()).Cast<Control>(), ccb => ccb.Top -= 40);
                     break;
                 default:
                     break;
@@ -233,10 +235,13 @@ public sealed partial class FormDesigner : UserControl
         }
 
         // The menu is rebuilt on every opening so that its entries and the type label match the
-        // control that was right-clicked.
+        // control that was right-clicked. The last opening's items are disposed, all but the
+        // grid's host, since disposing a host disposes its grid.
+        foreach (var item in cms.Items.Cast<ToolStripItem>().Where(x => !(x is ToolStripControlHost)).ToArray())
+            item.Dispose();
         cms.Items.Clear();
         cms.Items.Add("Close", null, (s,ev)=>cms.Close());
-        cms.Items.Add(new ToolStripLabel("Type=" + sc.Name, null) { Font = new Font("Microsoft Sans Serif", 12F) });
+        cms.Items.Add(new ToolStripLabel("Type=" + sc.GetType().Name, null) { Font = typeLabelFont });
         cms.Items.Add(new ToolStripSeparator());
         // The host panel itself gets no Remove entry; only controls placed on it can be disposed
         // from this menu.
@@ -342,8 +347,9 @@ public sealed partial class FormDesigner : UserControl
         {
             return;
         }
-        // Loading replaces the tracked panel list, but the existing tab pages stay in tabControl1.
+        // Loading replaces the tracked panel list and the existing tab pages.
         panels.Clear();
+        tabControl1.TabPages.Clear();
 
         this.AutoScaleMode = AutoScaleMode.Font;
         Controls.Remove(toolStrip1);

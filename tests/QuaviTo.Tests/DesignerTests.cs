@@ -82,6 +82,57 @@ public class DesignerTests
         Assert.Equal(new[] { "SetText [[Name]]=1", "LOG,x" }, loadedBatch.commands);
     }
 
+    /// <summary>A designer on the designer tab of a main window in Design mode, with its start page.</summary>
+    static FormDesigner DesignTabDesigner()
+    {
+        var form = new MainForm { Mode = RunMode.Design };
+        Field<TabControl>(form, "outterTabControl").SelectedTab = Field<TabPage>(form, "tabPage_designer");
+        return new FormDesigner();
+    }
+
+    static T Field<T>(object o, string name)
+    {
+        return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+    }
+
+    [Fact]
+    public void ArrowKeyMovesOnlyTheSelectedItem()
+    {
+        var designer = DesignTabDesigner();
+        var page = Field<TabControl>(designer, "tabControl1").TabPages[0].Controls.OfType<ControlHostPanel>().Single();
+        var labels = new[] { 10, 50 }.Select(x => Add(page, new HighlightLabel(), "l" + x, "", x, 100)).ToArray();
+        labels[0].Highlighted(true);
+        MainForm.IsKeyDown = true;
+        typeof(FormDesigner).GetMethod("ctrl_MyMenuHandle", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(designer, new object[] { null, new KeyEventArgs(Keys.Up) });
+        MainForm.IsKeyDown = false;
+        Assert.Equal(new[] { 60, 100 }, labels.Select(l => l.Top));
+    }
+
+    [Fact]
+    public void LoadedDesignReplacesTheStartPage()
+    {
+        var designer = DesignTabDesigner();
+        designer.LoadDesign(new DTOApp(null, new[] { new ControlHostPanel { Text = "Page1" } }));
+        Assert.Equal(new[] { "Page1" }, Field<TabControl>(designer, "tabControl1").TabPages.Cast<TabPage>().Select(t => t.Text.Trim()));
+    }
+
+    [Fact]
+    public void ReorderableTabControlRaisesMouseAndKeyEvents()
+    {
+        var tabs = new ReorderableTabControl();
+        var seen = new List<string>();
+        tabs.MouseDown += (o, e) => seen.Add("MouseDown");
+        tabs.MouseMove += (o, e) => seen.Add("MouseMove");
+        tabs.MouseUp += (o, e) => seen.Add("MouseUp");
+        tabs.KeyDown += (o, e) => seen.Add("KeyDown");
+        tabs.KeyUp += (o, e) => seen.Add("KeyUp");
+        var mouse = new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
+        foreach (var raise in new object[][] { new object[] { "OnMouseDown", mouse }, new object[] { "OnMouseMove", mouse }, new object[] { "OnMouseUp", mouse },
+                                                new object[] { "OnKeyDown", new KeyEventArgs(Keys.A) }, new object[] { "OnKeyUp", new KeyEventArgs(Keys.A) } })
+            typeof(ReorderableTabControl).GetMethod((string)raise[0], BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tabs, new[] { raise[1] });
+        Assert.Equal(new[] { "MouseDown", "MouseMove", "MouseUp", "KeyDown", "KeyUp" }, seen);
+    }
+
     [Fact]
     public void BatchMakesOneRowPerPlaceholder()
     {
