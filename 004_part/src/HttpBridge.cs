@@ -180,6 +180,9 @@ internal sealed class HttpBridge
             if (request.Method == StringDecryptor.Decrypt(456134185))
             {
                 object result = CommandHandler.HandleRequest(request.PathAndQuery, connectionProps);
+                string str = result as string;
+                if (str != null)
+                    return this.WriteResponse(null, str, StringDecryptor.Decrypt(456134029));
                 xElemCommand = result as XElement;
                 // A handler result that is not the command element is sent back as is. Only the
                 // command element falls through to device execution.

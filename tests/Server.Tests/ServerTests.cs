@@ -79,6 +79,12 @@ public class ServerTests
     }
 
     [Fact]
+    public void ProcessRequestReturnsAStringResultAsIs()
+    {
+        Assert.Contains("\"Name\":\"Echo\"", Bridge.ProcessRequest(new Request { Method = GetMethod, PathAndQuery = "/Commands" }));
+    }
+
+    [Fact]
     public void DeviceCommandByGetAndByPost()
     {
         UseTcp(PrinterPort);
