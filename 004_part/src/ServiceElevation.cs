@@ -9,7 +9,7 @@ internal static class ServiceElevation
     }
     internal static void RestartAsAdminWithUser(string prefix, string domain, string user)
     {
-        string command = string.Format(StringDecryptor.Decrypt(456132743), prefix);
+        string command = string.Format(StringDecryptor.Decrypt(456132743), prefix, domain, user);
         var startInfo = new System.Diagnostics.ProcessStartInfo(StringDecryptor.Decrypt(456132798), command);
         startInfo.Verb = StringDecryptor.Decrypt(456132802);
         startInfo.CreateNoWindow = true;
@@ -17,8 +17,8 @@ internal static class ServiceElevation
         // UseShellExecute must be true for the Verb to take effect and start the elevated process.
         startInfo.UseShellExecute = true;
 
-        var proc = System.Diagnostics.Process.Start(startInfo);
-        proc.WaitForExit();
+        using (var proc = System.Diagnostics.Process.Start(startInfo))
+            proc.WaitForExit();
         Logger.Info(StringDecryptor.Decrypt(456132822) + command);
     }
 }
