@@ -254,10 +254,14 @@ public sealed class ClientSession
             created.remoteEndPoint = request == null ? null : request.RemoteEndPoint;
             created.ClientKey(key);
             created.Cookie(cookieValue);
-            session = created;
-            // The find and the add are not done under one lock. Two concurrent first requests from
-            // the same key can both add a session.
-            Sessions.Add(session);
+            // The find and the add are done again under one lock, so two concurrent first
+            // requests from the same key share the one session that was added first.
+            lock (sessionsSync)
+            {
+                session = FindByKey(key) ?? created;
+                if (session == created)
+                    Sessions.Add(session);
+            }
         }
         return session;
     }
@@ -266,7 +270,7 @@ public sealed class ClientSession
     public static ClientSession FindByKey(string key)
     {
         // This uses a linear scan, and the first match wins if the same key was ever added twice.
-        return (from x in Sessions where x.ClientKey() == key select x).FirstOrDefault();
+        return (from x in Sessions.ToArray() where x.ClientKey() == key select x).FirstOrDefault();
     }
 
     /// <summary>
@@ -590,9 +594,9 @@ public sealed class ClientSession
     {
         Logger.LogDebug("Try to close all active client sockets...");
 
-        // This enumerates the shared list directly. Errors from each session are swallowed so one
+        // This enumerates a copy of the shared list. Errors from each session are swallowed so one
         // failing close does not stop the rest.
-        foreach (var session in Sessions)
+        foreach (var session in Sessions.ToArray())
         {
             try
             {
@@ -609,7 +613,7 @@ public sealed class ClientSession
     /// </summary>
     public void DisconnectOthers()
     {
-        foreach (var session in Sessions)
+        foreach (var session in Sessions.ToArray())
             if (this.ClientKey() != session.ClientKey())
             {
                 try

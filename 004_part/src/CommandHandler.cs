@@ -772,7 +772,7 @@ internal static partial class CommandHandler
     {
         var
                 activations = new XElement("Activation",
-                        from client in ClientSession.Sessions
+                        from client in ClientSession.Sessions.ToArray()
                         select CreateActivationInfo(client)
                 );
 

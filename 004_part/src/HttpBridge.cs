@@ -788,7 +788,7 @@ internal sealed class HttpBridge
         {
             try
             {
-                foreach (ClientSession connectionProps in ClientSession.Sessions)
+                foreach (ClientSession connectionProps in ClientSession.Sessions.ToArray())
                 {
                     // TCP sessions and sessions set to keep the port open are never released. Busy
                     // sessions are skipped, so a running command is not disconnected.
