@@ -494,11 +494,11 @@ internal sealed class HttpBridge
             Logger.Info(session + StringDecryptor.Decrypt(456133630) + command.GetName() + StringDecryptor.Decrypt(456192414) + session.GetSettings());
             string hexStr = command.GetData();
             Logger.Info(session + StringDecryptor.Decrypt(456133398) + hexStr + StringDecryptor.Decrypt(456133423) + (HttpBridge.commandCounter = HttpBridge.commandCounter + 1));
-            // An empty data string is rejected before the port is locked.
-            if (hexStr.Length == 0)
-                throw new ProtocolException(ErrorCode2.ClientArgValueWrongFormat, null, StringDecryptor.Decrypt(456133445));
             using (access)
             {
+                // An empty data string is rejected before the port is locked.
+                if (hexStr.Length == 0)
+                    throw new ProtocolException(ErrorCode2.ClientArgValueWrongFormat, null, StringDecryptor.Decrypt(456133445));
                 try
                 {
                     // Only one command at a time writes to a session's port. If the lock cannot be
