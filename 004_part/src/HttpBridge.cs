@@ -180,6 +180,9 @@ internal sealed class HttpBridge
             if (request.Method == StringDecryptor.Decrypt(456134185))
             {
                 object result = CommandHandler.HandleRequest(request.PathAndQuery, connectionProps);
+                string str = result as string;
+                if (str != null)
+                    return this.WriteResponse(null, str, StringDecryptor.Decrypt(456134029));
                 xElemCommand = result as XElement;
                 // A handler result that is not the command element is sent back as is. Only the
                 // command element falls through to device execution.
@@ -491,11 +494,11 @@ internal sealed class HttpBridge
             Logger.Info(session + StringDecryptor.Decrypt(456133630) + command.GetName() + StringDecryptor.Decrypt(456192414) + session.GetSettings());
             string hexStr = command.GetData();
             Logger.Info(session + StringDecryptor.Decrypt(456133398) + hexStr + StringDecryptor.Decrypt(456133423) + (HttpBridge.commandCounter = HttpBridge.commandCounter + 1));
-            // An empty data string is rejected before the port is locked.
-            if (hexStr.Length == 0)
-                throw new ProtocolException(ErrorCode2.ClientArgValueWrongFormat, null, StringDecryptor.Decrypt(456133445));
             using (access)
             {
+                // An empty data string is rejected before the port is locked.
+                if (hexStr.Length == 0)
+                    throw new ProtocolException(ErrorCode2.ClientArgValueWrongFormat, null, StringDecryptor.Decrypt(456133445));
                 try
                 {
                     // Only one command at a time writes to a session's port. If the lock cannot be
@@ -785,7 +788,7 @@ internal sealed class HttpBridge
         {
             try
             {
-                foreach (ClientSession connectionProps in ClientSession.Sessions)
+                foreach (ClientSession connectionProps in ClientSession.Sessions.ToArray())
                 {
                     // TCP sessions and sessions set to keep the port open are never released. Busy
                     // sessions are skipped, so a running command is not disconnected.
