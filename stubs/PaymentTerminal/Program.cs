@@ -3,7 +3,8 @@
 // QuanorioMessage: STX, 2-byte length, tagged payload, ETX, CRC-16 (CalculateCrc16) over the payload.
 // A request with a bad CRC gets NAK; a good one gets ACK and then the reply, computed from the request:
 // f003 type (A1 sale, A2 sale with cashback, A3 void), f004 amount, f005 cashback; response code "00",
-// or "05" (declined) when amount plus cashback is above the limit. A NAK from the host resends the
+// or "05" (declined) when amount plus cashback is above the limit, or "13" when a sale's amount or
+// cashback is not 12 digits wide (a void's amount goes as given). A NAK from the host resends the
 // reply, an ACK from the host ends the exchange.
 // Usage: mono PaymentTerminal.exe <link or ""> [--limit N] [--work MS] [--noise K]
 //   --work MS  processing time before the reply; meanwhile any other request gets NAK (busy).
@@ -145,7 +146,8 @@ internal static class PaymentTerminal
         long.TryParse(amount, out a);
         long.TryParse(cashBack, out c);
         var total = a + c;
-        var code = type != "a1" && type != "a2" && type != "a3" ? "12" : total > _limit ? "05" : "00";
+        var width = type == "a3" || amount.Length == 12 && (cashBack == null || cashBack.Length == 12);
+        var code = type != "a1" && type != "a2" && type != "a3" ? "12" : !width ? "13" : total > _limit ? "05" : "00";
         Console.WriteLine("request " + type + " amount " + amount + " cashback " + cashBack + " -> " + code);
         var r = new QuanorioMessage();
         r.AddTag("f101", Encoding.ASCII.GetBytes(amount));

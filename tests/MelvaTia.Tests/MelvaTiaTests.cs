@@ -43,7 +43,7 @@ public class MelvaTiaTests
         Assert.Equal(0x03, frame[frame.Length - 3]);
         var parsed = new QuanorioMessage(frame);
         Assert.Equal("a2", parsed.GetTagValueHexS("F003"));
-        Assert.Equal("2000", parsed.GetTagValueS("F004"));
+        Assert.Equal("000000002000", parsed.GetTagValueS("F004"));
         Assert.Equal("000000000500", parsed.GetTagValueS("f005"));
         parsed.RemoveTag("F005");
         Assert.Null(parsed.GetTagValue("f005"));
@@ -70,6 +70,7 @@ public class MelvaTiaTests
 
             var cashBack = sender.MakeSaleCashBackTransaction(new SaleCashBackRequest("4000", "2000"));
             Assert.Equal("05", cashBack.ResponseCode);
+            Assert.Equal("000000004000", cashBack.Amount);
             Assert.Equal("000000002000", cashBack.CashBackAmount);
             Assert.True(cashBack.AllFieldsPresent);
             Assert.False(new SaleCashBackResponse(sale).AllFieldsPresent);
