@@ -197,13 +197,12 @@ namespace MelvaTia
         {
             try
             {
-                // Polls once a second until the port is free. The check and the Add that follows
-                // are not atomic, so two threads can both pass.
-                while (comPornNameSet.Contains(_comPortName))
+                // Polls once a second until this call reserves the port; Add fails while another
+                // transaction holds it, so checking and reserving are one step.
+                while (!comPornNameSet.Add(_comPortName))
                 {
                     Thread.Sleep(1000);
                 }
-                comPornNameSet.Add(_comPortName);
                 var sender = getSerialPortSender();
                 return _sendingHandler.ProcessTransaction(sender, request, 0);
             }
@@ -231,11 +230,10 @@ namespace MelvaTia
             try
             {
                 _log.Debug("123123");
-                while (comPornNameSet.Contains(_comPortName))
+                while (!comPornNameSet.Add(_comPortName))
                 {
                     Thread.Sleep(1000);
                 }
-                comPornNameSet.Add(_comPortName);
                 sender = getSerialPortSender();
                 return new SaleResponse(_sendingHandler.ProcessTransaction(sender, request, 0));
             }
@@ -257,11 +255,10 @@ namespace MelvaTia
         {
             try
             {
-                while (comPornNameSet.Contains(_comPortName))
+                while (!comPornNameSet.Add(_comPortName))
                 {
                     Thread.Sleep(1000);
                 }
-                comPornNameSet.Add(_comPortName);
                 var sender = getSerialPortSender();
                 return new VoidResponse(_sendingHandler.ProcessTransaction(sender, request, 0));
             }
@@ -283,11 +280,10 @@ namespace MelvaTia
         {
             try
             {
-                while (comPornNameSet.Contains(_comPortName))
+                while (!comPornNameSet.Add(_comPortName))
                 {
                     Thread.Sleep(1000);
                 }
-                comPornNameSet.Add(_comPortName);
                 var sender = getSerialPortSender();
                 return new SaleCashBackResponse(_sendingHandler.ProcessTransaction(sender, request, 0));
             }
