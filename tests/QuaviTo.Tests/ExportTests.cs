@@ -126,6 +126,19 @@ public class ExportTests
     }
 
     [Fact]
+    public void ResourceIsAddedToAnAssemblyInPlace()
+    {
+        var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".exe");
+        File.Copy(typeof(FakePrinter).Assembly.Location, path);
+        try
+        {
+            QuaviTo.CSer.AddResource(path, "added", new byte[] { 1, 2, 3 });
+            Assert.Equal(new byte[] { 1, 2, 3 }, QuaviTo.CSer.GetResource(path, "added").ToArray());
+        }
+        finally { File.Delete(path); }
+    }
+
+    [Fact]
     public void IdleTimerClosesTheKeptPortOnlyAfterAnIdleInterval()
     {
         using (var form = new MainForm())

@@ -110,7 +110,7 @@ namespace QuaviTo
                     // lower-case resourceName matches.
                     for (var i = 0; i < myLibrary.Resources.Count; i++)
                         if (myLibrary.Resources[i].Name.ToLower() == resourceName)
-                            myLibrary.Resources.RemoveAt(i);
+                            myLibrary.Resources.RemoveAt(i--);
                     #endregion
 
                     {
@@ -143,11 +143,13 @@ namespace QuaviTo
         /// </summary>
         public static void AddResource(string path, string resourceName, byte[] resource)
         {
-            var assembly = Mono.Cecil.AssemblyDefinition.ReadAssembly(path);
-
-            var er = new Mono.Cecil.EmbeddedResource(resourceName, Mono.Cecil.ManifestResourceAttributes.Public, resource);
-            assembly.MainModule.Resources.Add(er);
-            assembly.Write(path);
+            // Opened for writing, so Write() saves back into the same file the module reads.
+            using (var assembly = Mono.Cecil.AssemblyDefinition.ReadAssembly(path, new Mono.Cecil.ReaderParameters { ReadWrite = true }))
+            {
+                var er = new Mono.Cecil.EmbeddedResource(resourceName, Mono.Cecil.ManifestResourceAttributes.Public, resource);
+                assembly.MainModule.Resources.Add(er);
+                assembly.Write();
+            }
         }
 
         /// <summary>
