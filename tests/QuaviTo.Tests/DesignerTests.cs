@@ -83,6 +83,15 @@ public class DesignerTests
     }
 
     [Fact]
+    public void BatchOnAPageIsSavedOnceAsABatch()
+    {
+        var page = new ControlHostPanel { Text = "Page1" };
+        Add(page, new CommandPanel(new ParameterEditor(), new[] { "Close" }), "bat", "", 70, 80);
+        var dto = new DTODPanel(page);
+        Assert.Equal(new[] { 0, 1, 0 }, new[] { dto.DTOCtrlCmdBases.Count, dto.DTOCtrlCmdBathes.Count, dto.DTOControls.Count });
+    }
+
+    [Fact]
     public void BatchMakesOneRowPerPlaceholder()
     {
         var panel = new CommandPanel(new ParameterEditor(), new[] { "Sale [[Item]];[[Price]]", "Sale [[Item]];2", "[[Ignored]] header", "Close" });

@@ -193,7 +193,8 @@ namespace QuaviTo
         public DTODPanel() { }
         public DTODPanel( ControlHostPanel dp) : base( dp )
         {
-            var ctrlCmdBases = dp.Controls.OfType<CtrlCmdBase>();
+            // A batch panel is a command control too; it goes only to the batch list.
+            var ctrlCmdBases = dp.Controls.OfType<CtrlCmdBase>().Where(c => !(c is CommandPanel));
             this.DTOCtrlCmdBases = ctrlCmdBases
                                     .Select(c => new DTOCtrlCmdBase(c))
                                     .ToList();

@@ -194,18 +194,16 @@ namespace QuaviTo
 			Lines = c.Arguments.ToList();
 		}
 
-		public string Name { get; set; }
-
 		public List<string> Lines { get; set; }
 
 		/// <summary>
-		/// Ignores the passed control and builds a new ScriptParameterPanel from the saved Name and
-		/// Lines; the base restore then gets a non-null control and skips the lookup.
+		/// Ignores the passed control and builds a new ScriptParameterPanel from the saved short name
+		/// and Lines; the base restore then gets a non-null control and skips the lookup.
 		/// </summary>
 		public override Control Ressurect(Control c)
 		{
 			CommandContext bc = new CommandContext();
-			bc.CmdNameShort(Name);
+			bc.CmdNameShort(CmdNameShort);
 			bc.CmdId("");
 			bc.CmdByte((byte)243);
 
@@ -222,7 +220,8 @@ namespace QuaviTo
 		public DTODPanel(SelectablePanel dp)
 			: base(dp)
 		{
-			var cmds = dp.Controls.OfType<CtrlCmdBase>();
+			// A script panel is a command control too; it goes only to the batch list.
+			var cmds = dp.Controls.OfType<CtrlCmdBase>().Where(c => !(c is ScriptParameterPanel));
 			DTOCtrlCmdBases = cmds.Select(c => new DTOCtrlCmdBase(c)).ToList();
 			var bats = dp.Controls.OfType<ScriptParameterPanel>();
 			DTOCtrlCmdBathes = bats.Select(c => new DTOCtrlCmdBatch(c)).ToList();
