@@ -272,9 +272,9 @@ namespace QuaviTo
                     // every one but the first and positions stay fixed. semicol_ctr counts the
                     // delimited arguments seen so far.
                     if (semicol_ctr > 0) result.Append(';');
-                    // When the argument at index semicol_ctr - 1 omits its separator, the ';' just
+                    // When the previous delimited argument omits its separator, the ';' just
                     // added is taken off again.
-                    if (semicol_ctr > 0 && arguments[semicol_ctr - 1].OmitsSeparator() && result.Length >= 2)
+                    if (semicol_ctr > 0 && arguments.Where(a => a.IsDelimited()).ElementAt(semicol_ctr - 1).OmitsSeparator() && result.Length >= 2)
                         result.Remove(result.Length - 1, 1);
                     semicol_ctr++;
                 } 
@@ -559,12 +559,10 @@ namespace QuaviTo
                                     // special format per SDK which simply consists of '00H+80H' so the vlue is shifted with 80h (128)
                                     if (int.TryParse(txtbx.Text, out _))
                                     {
-                                        // The value is stored already shifted by 0x80 as one
-                                        // character, so "3" becomes byte 0x83. Input that parses
-                                        // as a decimal but not as an integer leaves the previous
-                                        // value.
-                                        var e = Normevio.FP.TextEncoding;
-                                        currArg.SetValue(e.GetString(new byte[] { ((byte)(int.Parse(txtbx.Text) + 0x80)) }));
+                                        // The integer is stored as typed; BuildPayload shifts it
+                                        // by 0x80. Input that parses as a decimal but not as an
+                                        // integer leaves the previous value.
+                                        currArg.SetValue(txtbx.Text);
                                     }                                    
                                 }
                                 else
