@@ -406,13 +406,13 @@ internal sealed partial class ParameterEditor  {
                 // replacement is scanned again from a position near it.
                 if (ext_text.Length >= int_index + 5 + 1)
                 {
-                    if (ext_text[int_index + 5] == ']')
+                    // A marker whose two characters are not hex digits is left as it is.
+                    if (ext_text[int_index + 5] == ']' && byte.TryParse(ext_text.Substring(int_index + 3, 2), System.Globalization.NumberStyles.HexNumber, null, out byte hex))
                     {
                         string text1 = ext_text.Substring(0, int_index);
-                        string text2 = ext_text.Substring(int_index + 3, 2);
                         string text3 = ext_text.Substring(int_index + 6);
 
-                        string new_str = FiscalPrinter.Cp1252.GetString(new byte[] { byte.Parse(text2, System.Globalization.NumberStyles.HexNumber) });
+                        string new_str = FiscalPrinter.Cp1252.GetString(new byte[] { hex });
                         ext_text = text1 + new_str + text3;
                     }
                 }

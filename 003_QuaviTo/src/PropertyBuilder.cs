@@ -50,8 +50,8 @@ public sealed class ProxyPair
 public static class ProxyFactory
 {
     /// <summary>
-    /// FamANDAssem combined with Family gives FamORAssem, so generated accessors are protected
-    /// internal and special-name, not public.
+    /// FamANDAssem (2) combined with Family (4) gives Public (6), so generated accessors are public
+    /// and special-name.
     /// </summary>
     private const MethodAttributes MethodAttrs = MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.HideBySig | MethodAttributes.SpecialName;
     public static ProxyPair CreateProxy(object currentObject)
@@ -95,9 +95,9 @@ public static class ProxyFactory
         }
 
         AssemblyName assemblyName = new AssemblyName("DynamicAssemblyBuilderName");
-        // Every call defines a new dynamic assembly with the same names, and these assemblies are
-        // not unloaded, so each proxy adds to memory for the life of the domain.
-        AssemblyBuilder assemblyBuilder = System.Threading.Thread.GetDomain().DefineDynamicAssembly(assemblyName, AssemblyBuilderAccess.RunAndSave);
+        // Every call defines a new dynamic assembly with the same names; it is collectible, so it
+        // is freed once its proxy is no longer referenced.
+        AssemblyBuilder assemblyBuilder = System.Threading.Thread.GetDomain().DefineDynamicAssembly(assemblyName, AssemblyBuilderAccess.RunAndCollect);
         ModuleBuilder moduleBuilder = assemblyBuilder.DefineDynamicModule("DynamicModuleBuilder");
         TypeBuilder typeBuilder = moduleBuilder.DefineType("DynamicTypeBuilder", TypeAttributes.Public);
         // The field is typed as the runtime type of the object, so the proxy constructor accepts
