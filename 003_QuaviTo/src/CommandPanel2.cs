@@ -629,7 +629,7 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 		state.Signaled = false;
 
 		// The buffer holds 524,000 bytes, and each read asks for no more than BytesToRead at that
-		// moment.
+		// moment, or for one byte when nothing is waiting, so the read waits for the timeout.
 		byte[] buffer = new byte[524 * 1000];
 
 		try
@@ -643,9 +643,8 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 			{
 				try
 				{
-					if (printer.Port.BytesToRead > 0)
 					{
-						var count = printer.Port.Read(buffer, 0, printer.Port.BytesToRead);
+						var count = printer.Port.Read(buffer, 0, Math.Max(1, printer.Port.BytesToRead));
 						// Every successful read resets the main form's start time while data is
 						// still arriving.
 						MainForm.Instance.startTime = DateTime.Now;

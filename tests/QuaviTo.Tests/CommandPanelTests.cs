@@ -33,13 +33,13 @@ public class CommandPanelTests
     }
 
     /// <summary>The main window pointed at a stand-in printer on 127.0.0.1, the panel's button pressed, its job waited for.</summary>
-    static void Run(FakePrinter device, CtrlCmdBase panel)
+    static void Run(FakePrinter device, CtrlCmdBase panel, int waits = 500)
     {
         var s = QuaviTo.Properties.Settings.Default;
         s.comport_connection = true; s.tcp_ip = "127.0.0.1"; s.tcp_port = device.ListenTcp(0); s.tcp_psw = "";
         var form = new MainForm();
         Find<CmdButton>(panel, "b1").PerformClick();
-        for (int i = 0; i < 500 && form.UseWaitCursor; i++)
+        for (int i = 0; i < waits && form.UseWaitCursor; i++)
             Thread.Sleep(20);
         Assert.False(form.UseWaitCursor);
     }
@@ -115,5 +115,14 @@ public class CommandPanelTests
         var box = Find<TextBox>(panel, "txtResponseGraph");
         Assert.Equal(new FiscalException(0x23).Message, box.Text);
         Assert.Equal(Palette.AccentColor, box.ForeColor);
+    }
+
+    [Fact]
+    public void StreamThatNeverComesEndsAtTheReadTimeout()
+    {
+        // 'X' with no fields answers empty, so the locked command waits for a stream that never comes.
+        var editor = Editor('X');
+        editor.IsLocked(true);
+        Run(new FakePrinter(), (CommandPanel2)editor.CreateCommandHandler(), 1500);
     }
 }
