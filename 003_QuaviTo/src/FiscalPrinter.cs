@@ -61,9 +61,11 @@ public sealed partial class FiscalPrinter : IDisposable {
                 int t = c.Length - 1;
                 int ac;
                 // The count decides how many amounts come before the seven option flags. For
-                // example, with 12 fields in all, t is 11, so 3 amounts are read.
+                // example, with 12 fields in all, t is 11, so 1 amount is read.
                 switch (t) {
                     case 11:
+                        ac = 1;
+                        break;
                     case 18:
                         ac = 3;
                         break;
@@ -397,9 +399,9 @@ public sealed class FiscalException : Exception {
 	public FiscalException(ErrorCode c, Exception p) { Code = (int)c; LastError = c; inner = p; }
 	public static string Language = ResourceTextLookup.LookupString(1106193301);
 	/// <summary>
-	/// When no inner exception was given, this returns null rather than the exception itself.
+	/// When no inner exception was given, this returns the exception itself.
 	/// </summary>
-	public override Exception GetBaseException() { return inner; }
+	public override Exception GetBaseException() { return inner ?? this; }
 
 	Exception inner;
 	public int Code;

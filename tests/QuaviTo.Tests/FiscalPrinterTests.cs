@@ -76,6 +76,24 @@ public class FiscalPrinterTests {
 	}
 
 	[Fact]
+	public void ReceiptHeaderOfTwelveFieldsHasOneAmount() {
+		using (var printer = Tcp(new FakePrinter())) {
+			var header = new FiscalPrinter.ReceiptHeader(printer.Send("XS1106193340;7;1.50;F;F;F;F;F;F;F;1.50;0").Split(printer.Delimiter));
+			Assert.Equal(new decimal[] { 1.50m, 0, 0, 0, 0, 0, 0, 0 }, header.bru());
+		}
+	}
+
+	[Fact]
+	public void DeviceErrorIsItsOwnBaseException() {
+		var device = new FakePrinter();
+		device.Errors['X'] = 0x23;
+		using (var printer = Tcp(device)) {
+			var e = Assert.Throws<FiscalException>(() => printer.Send("X1"));
+			Assert.Same(e, e.GetBaseException());
+		}
+	}
+
+	[Fact]
 	public void WaitReadyWaitsOutPrinting() {
 		var device = new FakePrinter { BusyMs = 600 };
 		using (var printer = Tcp(device)) {
