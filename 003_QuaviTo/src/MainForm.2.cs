@@ -90,9 +90,9 @@ public sealed partial class MainForm : Form {
 			}
 			if (!string.IsNullOrEmpty(formSettings.port)) {
 				comPort_select.SelectedItem = formSettings.port;
-			} else {
-				// Throws when no COM ports are listed; the catch below then skips the remaining
-				// saved settings.
+			} else if (comPort_select.Items.Count > 0) {
+				// With no COM ports listed nothing is selected, and the remaining saved settings
+				// are still restored.
 				comPort_select.SelectedIndex=0;
 			}
 			keepOpen_checkBox.Checked = formSettings.keep_comport_open;

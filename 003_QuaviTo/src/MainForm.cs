@@ -68,12 +68,12 @@ aht.SelectedItem = settings.baud;
 else {
 aht.SelectedIndex = 4;
 }
-// An empty saved port selects the first entry. If the list is empty, SelectedIndex 0 throws, and
-// the catch then skips the remaining restores.
+// An empty saved port selects the first entry. If the list is empty, nothing is selected, and the
+// remaining restores still run.
 if (!string.IsNullOrEmpty(settings.port)) {
 ahs.SelectedItem = settings.port;
 }
-else {
+else if (ahs.Items.Count > 0) {
 ahs.SelectedIndex = 0;
 }
 ahv.Checked = settings.keep_comport_open;

@@ -58,4 +58,26 @@ public class MainWindowTests
             Settings.Default.Save();
         }
     }
+
+    [Fact]
+    public void TcpSettingsAreRestoredWithNoSavedPort()
+    {
+        // Shows only where no serial port is listed at all (a machine without /dev/tty*).
+        var s = Settings.Default;
+        string port = s.port;
+        try
+        {
+            s.port = ""; s.comport_connection = true; s.tcp_port = 9124;
+            using (var form = new MainForm())
+            {
+                Assert.True(Field<RadioButton>(form, "tcpip").Checked);
+                Assert.Equal("9124", Field<TextBox>(form, "tcp_port").Text);
+            }
+        }
+        finally
+        {
+            s.Reload();
+            s.port = port;
+        }
+    }
 }
