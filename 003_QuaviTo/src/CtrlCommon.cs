@@ -449,8 +449,8 @@ internal sealed partial class ScriptParameterPanel : CtrlCmdBase
                     var innstr = Arguments[e];
                     // Every occurrence of every variable is replaced by cutting the line at
                     // IndexOf and rejoining the two sides around the value. Keys are processed in
-                    // dictionary order.
-                    foreach (var a in _hensuus)
+                    // dictionary order, from a copy, as the boxes may change values meanwhile.
+                    foreach (var a in _hensuus.ToArray())
                     {
                         while (innstr.Contains(a.Key))
                         {
@@ -531,7 +531,6 @@ internal sealed partial class ScriptParameterPanel : CtrlCmdBase
                             // BusyIndicator is shown on the UI thread before the device is
                             // contacted.
                             onui(TekiYou);
-                            using (device)
                             {
                                 try
                                 {

@@ -387,10 +387,10 @@ namespace QuaviTo
                     {
                         var item = new CommandItem { Command = commands[i] };
 
-                        foreach (KeyValuePair<string, string> pair in parameters)
+                        foreach (KeyValuePair<string, string> pair in parameters.ToArray())
                         {
                             // Replaces every occurrence of the placeholder in the line, not only
-                            // the first.
+                            // the first. A copy is read, as the boxes may change values meanwhile.
                             while (item.Command.Contains(pair.Key))
                             {
                                 string before = item.Command.Substring(0, item.Command.IndexOf(pair.Key));
