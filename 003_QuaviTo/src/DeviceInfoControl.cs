@@ -126,13 +126,13 @@ internal sealed class DeviceInfoControl : CtrlCmdBase
             }
             catch (Exception ex)
             {
-                // Unlike the system panel, the text colour is left as it is before the message is
-                // shown; the exception is then rethrown.
+                // The message is shown in the accent colour; the exception is then rethrown.
                 onui(delegate
                 {
+                    resultBox.ForeColor = Palette.AccentColor;
                     resultBox.Text = ex.Message;
                 });
-                throw ex;
+                throw;
             }
         }
     }

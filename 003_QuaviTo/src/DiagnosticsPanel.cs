@@ -157,7 +157,7 @@ internal sealed class DiagnosticsPanel : CtrlCmdBase
 					txtBoxWarn16.ForeColor = AppEnvironment.AccentColor;
 				};
 				onui(method2);
-				throw ex;
+				throw;
 			}
 		}
 	}

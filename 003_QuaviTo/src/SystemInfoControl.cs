@@ -153,14 +153,14 @@ internal sealed class SystemInfoControl : CtrlCmdBase
             }
             catch (Exception ex)
             {
-                // The error text is shown before rethrowing so the caller still sees the failure;
-                // throw ex resets the stack trace to this line.
+                // The error text is shown in the accent colour before rethrowing so the caller still
+                // sees the failure.
                 onui(delegate
                 {
-                    resultBox.ForeColor = Color.Black;
+                    resultBox.ForeColor = Palette.AccentColor;
                     resultBox.Text = ex.Message;
                 });
-                throw ex;
+                throw;
             }
         }
     }
