@@ -469,9 +469,9 @@ namespace QuaviTo {
           
           using (Pen light = new Pen(ControlPaint.Light(sb1.Color)))
           using (Pen dark = new Pen(ControlPaint.Dark(sb1.Color))) {
-          e.Graphics.DrawLine(light, p1a, p1b);
-          e.Graphics.DrawLine(light, p1b, p2a);
-          e.Graphics.DrawLine(dark, p2a, p2b);
+            e.Graphics.DrawLine(light, p1a, p1b);
+            e.Graphics.DrawLine(light, p1b, p2a);
+            e.Graphics.DrawLine(dark, p2a, p2b);
           }
         }
         
