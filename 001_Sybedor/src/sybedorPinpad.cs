@@ -357,7 +357,7 @@ namespace Sybedor
             // payload and one check byte, e.g. len 10 gives 16 bytes.
             int len = (rxBuf[3] << 8) | rxBuf[4];
             //Calculate expected message length
-            int expectedPacketSize = 5+len + 1;
+            int expectedPacketSize = HDR_SIZE_PPAD + len + 1;
 
             //Check if not corrupted. Clear if so
             if (len > 2048)
@@ -460,7 +460,7 @@ namespace Sybedor
                         //If not corrupted - process
                         if (len <= 2048)
                         {
-                            int dataLen = 5 + len + 1;
+                            int dataLen = HDR_SIZE_PPAD + len + 1;
                             // Byte 1 of zero marks a reply to a command sent by this class; any
                             // other value is an event code from the device.
                             if (rxBuf[1] == 0) //command incoming
@@ -477,7 +477,7 @@ namespace Sybedor
                             else //event incoming
                             {
                                 byte[] packet = new byte[len];
-                                Array.Copy(rxBuf, 5, packet, 0, len);
+                                Array.Copy(rxBuf, HDR_SIZE_PPAD, packet, 0, len);
                                 try { ProcessEvent(rxBuf[1], packet); }
                                 catch { /* a failing listener must not leave the frame unconsumed */ }
                             }
@@ -647,7 +647,7 @@ namespace Sybedor
 
                     // Five bytes is the reply header; the receive handler only stores a reply once
                     // the whole frame is in.
-                    commWait(5, timeout);
+                    commWait(HDR_SIZE_PPAD, timeout);
 
                     //get response data
                     UInt16 recvlen = (UInt16)((cmdBuf[3] << 8) + cmdBuf[4]);
@@ -659,7 +659,7 @@ namespace Sybedor
                     }
 
                     byte[] recvData = new byte[recvlen];
-                    Array.Copy(cmdBuf, 5, recvData, 0, recvlen);
+                    Array.Copy(cmdBuf, HDR_SIZE_PPAD, recvData, 0, recvlen);
 
                     return recvData;
                 } 
@@ -820,19 +820,19 @@ namespace Sybedor
         private void sysSetMenuMode(Boolean enabled)
         {
             // The device takes 0 to turn menu mode on and 1 to turn it off.
-            sendCommand(0x36, 0x16, new byte[] { 0x01, (byte)((enabled) ? 0 : 1) });
+            sendCommand(0x36, 0x16, new byte[] { SETTINGS_MENU_MODE, (byte)((enabled) ? 0 : 1) });
         }
 
         // Set Auto off time in minutes
         private void sysSetAutoOffTimeMin(Int32 minutes)
         {
             // Minutes are sent as two little-endian bytes.
-            sendCommand(0x36, 0x16, new byte[] { 0x03, (byte)(minutes), (byte)(minutes >> 8) });
+            sendCommand(0x36, 0x16, new byte[] { SETTINGS_AUTO_OFF_TIME, (byte)(minutes), (byte)(minutes >> 8) });
         }
 
         private void sysSetBatteryWarningLevelPercent(Int32 percent)
         {
-            sendCommand(0x36, 0x16, new byte[] { 0x02, (byte)percent });
+            sendCommand(0x36, 0x16, new byte[] { SETTINGS_BATTERY_WARNING, (byte)percent });
         }
 
         private const int SETTINGS_MENU_MODE = 0x01;
