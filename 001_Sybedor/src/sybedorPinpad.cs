@@ -265,13 +265,13 @@ namespace Sybedor
             try
             {
                 // Read timeout is cut to 300 ms for the probe and put back only when it succeeds.
-                var oldWriteTimeout = com.ReadTimeout;
+                var oldReadTimeout = com.ReadTimeout;
                 com.ReadTimeout = 300;
                 // Set early because _sendCommand refuses to send while not connected.
                 connected = true;
                 getDeviceInfo(true);
                 clearReceive();
-                com.ReadTimeout = oldWriteTimeout;
+                com.ReadTimeout = oldReadTimeout;
                 return true;
             }
             catch (Exception)
@@ -623,9 +623,9 @@ namespace Sybedor
                     cmd[pos++] = 0;
                     // Length field counts the optional subcommand byte plus the data, written
                     // big-endian below.
-                    int tempLen = (subCommand == -1 ? 0 : 1) + length;
-                    cmd[pos++] = (byte)(tempLen >> 8);
-                    cmd[pos++] = (byte)(tempLen);
+                    int payloadLen = (subCommand == -1 ? 0 : 1) + length;
+                    cmd[pos++] = (byte)(payloadLen >> 8);
+                    cmd[pos++] = (byte)(payloadLen);
                     if (subCommand != -1)
                         cmd[pos++] = (byte)subCommand;
 
