@@ -784,11 +784,10 @@ namespace Sybedor
             var recvData = sendCommand(0x36, 1, null);
             // The device gives the year as an offset from 2000, with bytes in the order year,
             // month, day, hour, minute, second.
-            DateTime ret = new DateTime(
+            return new DateTime(
     recvData[0] + 2000, recvData[1],
     recvData[2], recvData[3],
     recvData[4], recvData[5]);
-            return ret;
         }
 
         public void rtcSetCurrentDateTime()
