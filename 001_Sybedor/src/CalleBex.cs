@@ -396,7 +396,7 @@ namespace Sybedor
                 tags.AddRange(intermediate);
                 tags.AddRange(finaltags);
 
-                tags.Add(TLV.tlvWithInt(57104, (int)lastTransactionType, 2));
+                tags.Add(TLV.tlvWithInt((int)BORICA_TAGS.TAG_DF10_TRANSACTION_TYPE, (int)lastTransactionType, 2));
                 OnTransactionComplete(tags.ToArray());
             }
 
@@ -834,21 +834,21 @@ namespace Sybedor
                     rtype = TRANSACTION_RECORD_TYPE.NEXT_RECORDS;
                     // A record is kept only if its status tag 57093 is 0, its remark tag 57106 is
                     // present and not 1, and its transaction type tag, if any, is not 5 or 9.
-                    TLV stat = TLV.findLastTag(57093, report);
+                    TLV stat = TLV.findLastTag((int)BORICA_TAGS.TAG_DF05_TRANSACTION_RESULT, report);
                     if (stat == null)
                         continue;
 
                     if (stat.IntValue != 0)
                         continue;
 
-                    TLV remark = TLV.findLastTag(57106, report);
+                    TLV remark = TLV.findLastTag((int)BORICA_TAGS.TAG_DF12_REMARK, report);
                     if (remark == null)
                         continue;
                     if (remark.IntValue == 1)
                         continue;
 
-                    TLV transType = TLV.findLastTag(57104, report);
-                    if (transType != null && (transType.IntValue == 5 || transType.IntValue == 9))
+                    TLV transType = TLV.findLastTag((int)BORICA_TAGS.TAG_DF10_TRANSACTION_TYPE, report);
+                    if (transType != null && (transType.IntValue == (int)BORICA_TRANSACTION_TYPE.AUTHORIZATION || transType.IntValue == (int)BORICA_TRANSACTION_TYPE.VOID_AUTHORIZATION))
                         continue;
 
                     trs.Add(report);
