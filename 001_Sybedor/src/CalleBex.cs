@@ -883,10 +883,10 @@ namespace Sybedor
             byte[] cmd = new byte[] { (byte)(val >> 8), (byte)(val) };
             byte[] tagBuffer = TLV.makeTagList(Array.ConvertAll(tags, value => (ulong)(int)value));
 
-            List<byte> btags2 = new List<byte>();
-            btags2.AddRange(cmd);
-            btags2.AddRange(tagBuffer);
-            TLV[] tlvs=TLV.decodeTags(BoricaCommand(0x04, btags2.ToArray()));
+            List<byte> request = new List<byte>();
+            request.AddRange(cmd);
+            request.AddRange(tagBuffer);
+            TLV[] tlvs=TLV.decodeTags(BoricaCommand(0x04, request.ToArray()));
             DebugPrintTags(tags, tlvs, "GetReportTags");
             return tlvs;
         }
@@ -918,16 +918,16 @@ namespace Sybedor
         {
             // The layout mirrors GetDateTime. The year is sent as a single byte, counted from
             // 2000.
-            byte[] result = new byte[6];
+            byte[] cmd = new byte[6];
 
-            result[0] = (byte)(date.Year - 2000);
-            result[1] = (byte)date.Month;
-            result[2] = (byte)date.Day;
-            result[3] = (byte)date.Hour;
-            result[4] = (byte)date.Minute;
-            result[5] = (byte)date.Second;
+            cmd[0] = (byte)(date.Year - 2000);
+            cmd[1] = (byte)date.Month;
+            cmd[2] = (byte)date.Day;
+            cmd[3] = (byte)date.Hour;
+            cmd[4] = (byte)date.Minute;
+            cmd[5] = (byte)date.Second;
 
-            BoricaCommand(0x08, result);
+            BoricaCommand(0x08, cmd);
         }
 
         public PinPadStatus GetPinPadStatus()
@@ -952,11 +952,11 @@ namespace Sybedor
             byte[] param = new byte[] { (byte)(transactionNum >> 24), (byte)(transactionNum >> 16), (byte)(transactionNum >> 8), (byte)(transactionNum) };
             byte[] data = TLV.makeTagList(Array.ConvertAll(boricaTags, value => (ulong)(int)value));
 
-            List<byte> len = new List<byte>();
-            len.AddRange(param);
-            len.AddRange(data);
+            List<byte> request = new List<byte>();
+            request.AddRange(param);
+            request.AddRange(data);
 
-            return TLV.decodeTags(BoricaCommand(0x24, len.ToArray()));
+            return TLV.decodeTags(BoricaCommand(0x24, request.ToArray()));
         }
 
         public void DeleteBatch(string password)
