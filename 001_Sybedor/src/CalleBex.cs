@@ -493,7 +493,7 @@ namespace Sybedor
         public TLV[] GetReceiptTags_AsTLV(BORICA_TAGS[] tags)
         {
             // Each enum value is the numeric tag sent in the tag-list request.
-            byte[] btags = TLV.makeTagList(Array.ConvertAll(tags, value => (ulong)(int)value));
+            byte[] btags = TLV.makeTagList(Array.ConvertAll(tags, value => (ulong)value));
             byte[] tagsresponse = BoricaCommand(0x02, btags);
             TLV[] ret = TLV.decodeTags(tagsresponse);
             DebugPrintTags(tags, ret, "GetReceiptTags");
@@ -881,7 +881,7 @@ namespace Sybedor
             int val = (int)type;
             // The record type is sent as a 16-bit big-endian value before the tag list.
             byte[] cmd = new byte[] { (byte)(val >> 8), (byte)(val) };
-            byte[] tagBuffer = TLV.makeTagList(Array.ConvertAll(tags, value => (ulong)(int)value));
+            byte[] tagBuffer = TLV.makeTagList(Array.ConvertAll(tags, value => (ulong)value));
 
             List<byte> request = new List<byte>();
             request.AddRange(cmd);
@@ -950,7 +950,7 @@ namespace Sybedor
             // The transaction number is sent as a 32-bit big-endian value, followed by the tag
             // list.
             byte[] param = new byte[] { (byte)(transactionNum >> 24), (byte)(transactionNum >> 16), (byte)(transactionNum >> 8), (byte)(transactionNum) };
-            byte[] data = TLV.makeTagList(Array.ConvertAll(boricaTags, value => (ulong)(int)value));
+            byte[] data = TLV.makeTagList(Array.ConvertAll(boricaTags, value => (ulong)value));
 
             List<byte> request = new List<byte>();
             request.AddRange(param);
