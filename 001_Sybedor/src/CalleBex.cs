@@ -679,7 +679,7 @@ namespace Sybedor
             StartTransaction(BORICA_TRANSACTION_TYPE.PURCHASE, ConvertStringToInt(amount), 0, "", "", 0);
         }
 
-        public void StartPurchaseGratuity(string amount, string dTips)
+        public void StartPurchaseGratuity(string amount, string tip)
         {
             if (amount.Contains("-"))
             {
@@ -693,7 +693,7 @@ namespace Sybedor
                     throw new ArgumentException("Невалиден параметър 'amount'");
                 }
             }
-            if (dTips.Contains("-"))
+            if (tip.Contains("-"))
             {
                 if (Language.GetCurrentLanguage() == 0)
                 {
@@ -705,7 +705,7 @@ namespace Sybedor
                     throw new ArgumentException("Невалиден параметър 'tip'");
                 }
             }
-            StartTransaction(BORICA_TRANSACTION_TYPE.PURCHASE, ConvertStringToInt(amount), 0, "", "", ConvertStringToInt(dTips));
+            StartTransaction(BORICA_TRANSACTION_TYPE.PURCHASE, ConvertStringToInt(amount), 0, "", "", ConvertStringToInt(tip));
         }
 
         public void StartPurchaseCashback(string amount, string amountOther)
