@@ -297,7 +297,7 @@ namespace Sybedor
                     // big-endian. For example, mtu 1024 gives 04 00.
                     BoricaInetCommand(2, new byte[] { 1, 0, (byte)(mtu >> 8), (byte)mtu });
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     // This reply means open failed (1, 1). The fields are nulled before
                     // SocketDisconnect, so the half-open socket is dropped rather than closed.
@@ -374,7 +374,7 @@ namespace Sybedor
                     cur += part;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
         }
