@@ -192,14 +192,14 @@ namespace MelvaTia
         /// Process-wide set of ports that have a transaction in progress, shared by all sender
         /// instances.
         /// </summary>
-        static ConcurrentHashSet<string> comPornNameSet = new ConcurrentHashSet<string>();
+        static ConcurrentHashSet<string> comPortNameSet = new ConcurrentHashSet<string>();
         public QuanorioMessage MakeTransaction(QuanorioMessage request)
         {
             try
             {
                 // Polls once a second until this call reserves the port; Add fails while another
                 // transaction holds it, so checking and reserving are one step.
-                while (!comPornNameSet.Add(_comPortName))
+                while (!comPortNameSet.Add(_comPortName))
                 {
                     Thread.Sleep(1000);
                 }
@@ -215,7 +215,7 @@ namespace MelvaTia
             {
                 // Frees the port even when the transaction throws, so that waiting callers can
                 // continue.
-                comPornNameSet.Remove(_comPortName);
+                comPortNameSet.Remove(_comPortName);
             }
 
         }
@@ -230,7 +230,7 @@ namespace MelvaTia
             try
             {
                 _log.Debug("123123");
-                while (!comPornNameSet.Add(_comPortName))
+                while (!comPortNameSet.Add(_comPortName))
                 {
                     Thread.Sleep(1000);
                 }
@@ -244,7 +244,7 @@ namespace MelvaTia
             }
             finally
             {
-                comPornNameSet.Remove(_comPortName);
+                comPortNameSet.Remove(_comPortName);
             }
         }
 
@@ -255,7 +255,7 @@ namespace MelvaTia
         {
             try
             {
-                while (!comPornNameSet.Add(_comPortName))
+                while (!comPortNameSet.Add(_comPortName))
                 {
                     Thread.Sleep(1000);
                 }
@@ -269,7 +269,7 @@ namespace MelvaTia
             }
             finally
             {
-                comPornNameSet.Remove(_comPortName);
+                comPortNameSet.Remove(_comPortName);
             }
         }
 
@@ -280,7 +280,7 @@ namespace MelvaTia
         {
             try
             {
-                while (!comPornNameSet.Add(_comPortName))
+                while (!comPortNameSet.Add(_comPortName))
                 {
                     Thread.Sleep(1000);
                 }
@@ -294,7 +294,7 @@ namespace MelvaTia
             }
             finally
             {
-                comPornNameSet.Remove(_comPortName);
+                comPortNameSet.Remove(_comPortName);
             }
 
         }
