@@ -70,7 +70,7 @@ namespace MelvaTia
         public QuanorioMessage SendAckAndReceiveResponse(SerialPortSender serialPortSender, int tryNumber, byte[] received = null)
         {
             var ackData = new byte[] { (byte)QuanorioMessage.Constants.Ack };
-            var ackData21 = new byte[] { (byte)QuanorioMessage.Constants.Nack };
+            var nackData = new byte[] { (byte)QuanorioMessage.Constants.Nack };
             if (tryNumber < 3)
             {
                 try
@@ -100,7 +100,7 @@ namespace MelvaTia
                 }
                 catch (CalculateCrcException)
                 {
-                    serialPortSender.SendMessage(ackData21);
+                    serialPortSender.SendMessage(nackData);
                     return SendAckAndReceiveResponse(serialPortSender, ++tryNumber);
 
                 }
