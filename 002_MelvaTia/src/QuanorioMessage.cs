@@ -86,10 +86,10 @@ namespace MelvaTia
 
                 // The bytes left after this entry are copied and parsed again; an empty remainder
                 // ends the recursion.
-                var reminder = tagsDataB.Length - (tag.Length + len.Length + pkgLen);
-                var newRemind = new byte[reminder];
-                Array.Copy(tagsDataB, (tag.Length + len.Length + pkgLen), newRemind, 0, reminder);
-                ParseTagData(newRemind);
+                var remainingLength = tagsDataB.Length - (tag.Length + len.Length + pkgLen);
+                var remainder = new byte[remainingLength];
+                Array.Copy(tagsDataB, (tag.Length + len.Length + pkgLen), remainder, 0, remainingLength);
+                ParseTagData(remainder);
 
             }
         }
