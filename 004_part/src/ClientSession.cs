@@ -440,8 +440,8 @@ public sealed class ClientSession
             while (true)
             {
                 var sock = new System.Net.Sockets.Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                SocketHelper.wm(sock);
-                SocketHelper.wk(sock, fp.ip, fp.port, 6666);
+                SocketHelper.SetNoDelay(sock);
+                SocketHelper.Connect(sock, fp.ip, fp.port, 6666);
                 Logger.Info(this + " socket " + fp.ip + ":" + fp.port);
 
                 if (sock.Connected)
@@ -451,23 +451,23 @@ public sealed class ClientSession
 
                     // This checks the socket after connecting and closes it before throwing, so a
                     // failed handshake leaves no socket open.
-                    if (!SocketHelper.wk(sock))
+                    if (!SocketHelper.IsConnected(sock))
                     {
-                        SocketHelper.wl(sock);
+                        SocketHelper.Close(sock);
                         throw new ProtocolException(ErrorCode2.ServSockConnectionFailed, "(1345)!");
                     }
 
 
-                    SocketHelper.amo(sock); //wait for answer
-                    SocketHelper.wk(sock, new byte[] { 9 }); //send handshake
+                    SocketHelper.DiscardAvailable(sock); //wait for answer
+                    SocketHelper.Send(sock, new byte[] { 9 }); //send handshake
 
 
                     Logger.Info(this + " wait for data service...");
                     // Zero means nothing arrived within the wait. The static setting on
                     // ClientTransport overrides the default when it is set.
-                    if (SocketHelper.wk(sock, ClientTransport.gp ?? 4222) == 0)
+                    if (SocketHelper.WaitForData(sock, ClientTransport.gp ?? 4222) == 0)
                     {
-                        SocketHelper.wl(sock);
+                        SocketHelper.Close(sock);
                         throw new ProtocolException(ErrorCode2.ServTCPAuth, "(2025)!");
                     }
 
@@ -490,12 +490,12 @@ public sealed class ClientSession
                         if (Debugger.IsAttached)
                             Logger.Info(this + " authorization request :[***]");
                         sock.Send(Encoding.ASCII.GetBytes(str));
-                        SocketHelper.wk(sock, new byte[] { 9 }); //send handshake
+                        SocketHelper.Send(sock, new byte[] { 9 }); //send handshake
 
                         Logger.Info(this + " wait for service answer...");
-                        if (SocketHelper.wk(sock, ClientTransport.gp ?? 4222) == 0)
+                        if (SocketHelper.WaitForData(sock, ClientTransport.gp ?? 4222) == 0)
                         {
-                            SocketHelper.wl(sock);
+                            SocketHelper.Close(sock);
                             throw new ProtocolException(ErrorCode2.ServTCPAuth, "(2112).");
                         }
 
@@ -534,14 +534,14 @@ public sealed class ClientSession
                             Logger.Info(this + " connection established.");
                             break;
                         case 0x50:
-                            SocketHelper.wl(sock);
+                            SocketHelper.Close(sock);
                             throw new ProtocolException(ErrorCode2.ServTCPAuth, "user incorrect" + auth_resultstr);
                         // An expired license is only logged, and the connection is still accepted.
                         case 0x60:
                             Logger.Info(this + " your license is expired." + auth_resultstr);
                             break;
                         case 0x70:
-                            SocketHelper.wl(sock);
+                            SocketHelper.Close(sock);
                             throw new ProtocolException(ErrorCode2.ServTCPAuth, "service error" + auth_resultstr);
                         default:
                             Logger.Info(this + " obsolete service!");
@@ -559,7 +559,7 @@ public sealed class ClientSession
                     break;
                 }
 
-                SocketHelper.wl(sock);
+                SocketHelper.Close(sock);
 
                 // The counter starts at 0, so the first failed connect already throws and the log
                 // line below is not reached.

@@ -34,21 +34,21 @@ internal sealed class Command
     internal static void ApplyVersion(XElement version)
     {
         wn = version.Elements("Command").Select(item => new Command(item)).ToDictionary(item => item.GetName());
-        ConfigPaths.DefaultVersion = SocketHelper.wk(version, "Name") ?? ConfigPaths.DefaultVersion;
+        ConfigPaths.DefaultVersion = SocketHelper.readXAttribute(version, "Name") ?? ConfigPaths.DefaultVersion;
     }
 
     /// <summary>A command that no loaded definition names is an invalid instruction.</summary>
     internal static Command Parse(XElement request)
     {
         Command definition;
-        string name = SocketHelper.wk(request, "Name") ?? string.Empty;
+        string name = SocketHelper.readXAttribute(request, "Name") ?? string.Empty;
         if (!wn.TryGetValue(name, out definition))
             throw new ProtocolException(ErrorCode2.ServInvalidInstruction, name);
         Command command = new Command(definition.definition);
-        List<Arg> given = request.Descendants("Arg").Select(item => new Arg(SocketHelper.wk(item, "Name") ?? string.Empty, SocketHelper.wl(item, "Value"))).ToList();
+        List<Arg> given = request.Descendants("Arg").Select(item => new Arg(SocketHelper.readXAttribute(item, "Name") ?? string.Empty, SocketHelper.readXElement(item, "Value"))).ToList();
         command.Headers.AddRange(command.definition.Elements("Arg").Select((item, i) =>
         {
-            string argName = SocketHelper.wk(item, "Name");
+            string argName = SocketHelper.readXAttribute(item, "Name");
             Arg arg = given.FirstOrDefault(g => g.GetName() == argName) ?? (i < given.Count && given[i].GetName().Length == 0 ? given[i] : null);
             return new Arg(argName, arg == null ? string.Empty : arg.GetValue());
         }));
@@ -65,11 +65,11 @@ internal sealed class Command
 
     private bool Is(string attribute, string value)
     {
-        return SocketHelper.wk(this.definition, attribute) == value;
+        return SocketHelper.readXAttribute(this.definition, attribute) == value;
     }
 
-    internal string GetName() { return SocketHelper.wk(this.definition, "Name"); }
-    internal int GetCode() { return Convert.ToInt32(SocketHelper.wk(this.definition, "Code") ?? "0", 16); }
+    internal string GetName() { return SocketHelper.readXAttribute(this.definition, "Name"); }
+    internal int GetCode() { return Convert.ToInt32(SocketHelper.readXAttribute(this.definition, "Code") ?? "0", 16); }
     internal bool IsRawWrite() { return this.Is("Raw", "Write"); }
     internal bool IsRawRead() { return this.Is("Raw", "Read"); }
     internal bool IsWithoutAnswer() { return this.Is("Answer", "0") || this.IsRawWrite(); }
@@ -81,7 +81,7 @@ internal sealed class Command
     /// <summary>The URL form: /Name(Arg1,Arg2).</summary>
     internal string anh()
     {
-        return "/" + this.GetName() + "(" + string.Join(",", this.definition.Elements("Arg").Select(item => SocketHelper.wk(item, "Name")).ToArray()) + ")";
+        return "/" + this.GetName() + "(" + string.Join(",", this.definition.Elements("Arg").Select(item => SocketHelper.readXAttribute(item, "Name")).ToArray()) + ")";
     }
 
     internal string Describe()
@@ -96,7 +96,7 @@ internal sealed class Command
 
     internal IEnumerable<XElement> BuildAnswer(string answer)
     {
-        List<string> names = this.definition.Elements("RES").Select(item => SocketHelper.wk(item, "Name")).ToList();
+        List<string> names = this.definition.Elements("RES").Select(item => SocketHelper.readXAttribute(item, "Name")).ToList();
         return answer.Split(';').Select((value, i) => new XElement("RES", new XAttribute("Name", i < names.Count ? names[i] : i.ToString(CultureInfo.InvariantCulture)), new XAttribute("Value", value)));
     }
 

@@ -112,7 +112,7 @@ internal static partial class CommandHandler
                             "command exmaple : 192.168.1.1/LOGIN(PASSWORD)");
         }
 
-        var command = SocketHelper.wk(commandElement,
+        var command = SocketHelper.readXAttribute(commandElement,
                 "Name");
 
         switch (command)
@@ -179,10 +179,10 @@ internal static partial class CommandHandler
         {
             foreach (var arg in args)
             {
-                var value = SocketHelper.wk(arg,
+                var value = SocketHelper.readXAttribute(arg,
                         "Value");
 
-                var name = SocketHelper.wk(arg,
+                var name = SocketHelper.readXAttribute(arg,
                         "Name");
 
                 switch (name)
@@ -209,14 +209,14 @@ internal static partial class CommandHandler
 
         return args.Any()
                 ? null
-                : (XElement)SocketHelper.wk(Logger.zb(),
+                : (XElement)SocketHelper.ToXElement(Logger.zb(),
                         "Licensed");
     }
     private static XElement GetLicenseInfo()
     {
         var urls = from command in Command.wn.Values
         select command.anh();
-        var result = SocketHelper.wk(new [] {
+        var result = SocketHelper.ToXElement(new [] {
                 serverVersionText,
                 inUseText,
                 errorConnectionText,
@@ -229,7 +229,7 @@ internal static partial class CommandHandler
                 : portComText
         },
                 "Result");
-        var serverData = SocketHelper.wk(
+        var serverData = SocketHelper.ToXElement(
                 urls,
                 "ServerData");
         return new XElement("License",
@@ -353,11 +353,11 @@ internal static partial class CommandHandler
             foreach (var arg in args)
             {
                 var value =
-                        SocketHelper.wl(arg,
+                        SocketHelper.readXElement(arg,
                                 "Value");
 
                 var name =
-                        SocketHelper.wk(arg,
+                        SocketHelper.readXAttribute(arg,
                                 "Name");
 
                 switch (name)
@@ -491,7 +491,7 @@ internal static partial class CommandHandler
                         }
 
                         return
-                                SocketHelper.wk(
+                                SocketHelper.ToXElement(
                                         new PortSettings<string, int>(
                                                 portNames[i],
                                                 bauds[j]),
@@ -512,7 +512,7 @@ internal static partial class CommandHandler
         );
 
         return
-                SocketHelper.wk(
+                SocketHelper.ToXElement(
                         new PortSettings<string, int>(
                                 string.Empty,
                                 0));
@@ -533,11 +533,11 @@ internal static partial class CommandHandler
             foreach (var arg in args)
             {
                 var value =
-                        SocketHelper.wl(arg,
+                        SocketHelper.readXElement(arg,
                                 "Value");
 
                 var name =
-                        SocketHelper.wk(arg,
+                        SocketHelper.readXAttribute(arg,
                                 "Name");
 
                 switch (name.Trim())
@@ -681,11 +681,11 @@ internal static partial class CommandHandler
             foreach (var arg in args)
             {
                 var value =
-                        SocketHelper.wk(arg,
+                        SocketHelper.readXAttribute(arg,
                                 "Value").Trim();
 
                 var name =
-                        SocketHelper.wk(arg,
+                        SocketHelper.readXAttribute(arg,
                                 "Name").Trim();
 
                 switch (name)
@@ -826,7 +826,7 @@ internal static partial class CommandHandler
 
     private static XElement CreateActivationInfo(ClientSession client)
     {
-        return SocketHelper.wk(
+        return SocketHelper.ToXElement(
                 new DeviceStatus<string, DateTime, FPSettings, bool>(
                         client.ToString(),
                         client.GetLastAccess(),

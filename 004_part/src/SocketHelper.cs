@@ -9,13 +9,13 @@ using System.Xml.Linq;
 /// <summary>Socket steps of the TCP login and the XML helpers of the server's files.</summary>
 internal static class SocketHelper
 {
-    internal static void wm(Socket socket)
+    internal static void SetNoDelay(Socket socket)
     {
         socket.NoDelay = true;
     }
 
     /// <summary>Connects within the timeout (ms); a failure leaves the socket unconnected.</summary>
-    internal static void wk(Socket socket, string ip, int port, int timeout)
+    internal static void Connect(Socket socket, string ip, int port, int timeout)
     {
         try
         {
@@ -30,31 +30,31 @@ internal static class SocketHelper
     }
 
     /// <summary>True while the socket is connected and not closed by the other side.</summary>
-    internal static bool wk(Socket socket)
+    internal static bool IsConnected(Socket socket)
     {
         return socket.Connected && !(socket.Poll(0, SelectMode.SelectRead) && socket.Available == 0);
     }
 
-    internal static void wk(Socket socket, byte[] data)
+    internal static void Send(Socket socket, byte[] data)
     {
         socket.Send(data);
     }
 
     /// <summary>Waits up to timeout ms for data; returns the bytes available, 0 when none came.</summary>
-    internal static int wk(Socket socket, int timeout)
+    internal static int WaitForData(Socket socket, int timeout)
     {
         return socket.Poll(timeout * 1000, SelectMode.SelectRead) ? socket.Available : 0;
     }
 
     /// <summary>Drops what arrived before the ping, so the next read is its answer.</summary>
-    internal static void amo(Socket socket)
+    internal static void DiscardAvailable(Socket socket)
     {
         byte[] buffer = new byte[256];
         while (socket.Available > 0)
             socket.Receive(buffer);
     }
 
-    internal static void wl(Socket socket)
+    internal static void Close(Socket socket)
     {
         try
         {
@@ -65,24 +65,24 @@ internal static class SocketHelper
         }
     }
 
-    internal static string wk(XElement element, string name)
+    internal static string readXAttribute(XElement element, string name)
     {
         return (string)element.Attribute(name);
     }
 
     /// <summary>The attribute, else the child element of that name; empty when there is neither.</summary>
-    internal static string wl(XElement element, string name)
+    internal static string readXElement(XElement element, string name)
     {
         return (string)element.Attribute(name) ?? (string)element.Element(name) ?? string.Empty;
     }
 
-    internal static XElement wk(IEnumerable<string> values, string name)
+    internal static XElement ToXElement(IEnumerable<string> values, string name)
     {
         return new XElement(name, values.Select(value => new XElement("Value", value)));
     }
 
     /// <summary>An element with one child per public property of the value.</summary>
-    internal static XElement wk(object value, string name = null)
+    internal static XElement ToXElement(object value, string name = null)
     {
         Type type = value.GetType();
         return new XElement(name ?? type.Name.Split('`')[0], type.IsPrimitive ? value : (object)type.GetProperties().Select(p => new XElement(p.Name, p.GetValue(value, null))));
