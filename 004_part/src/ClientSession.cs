@@ -459,7 +459,7 @@ public sealed class ClientSession
 
 
                     SocketHelper.DiscardAvailable(sock); //wait for answer
-                    SocketHelper.Send(sock, new byte[] { 9 }); //send handshake
+                    SocketHelper.Send(sock, handshake); //send handshake
 
 
                     Logger.Info(this + " wait for data service...");
@@ -490,7 +490,7 @@ public sealed class ClientSession
                         if (Debugger.IsAttached)
                             Logger.Info(this + " authorization request :[***]");
                         sock.Send(Encoding.ASCII.GetBytes(str));
-                        SocketHelper.Send(sock, new byte[] { 9 }); //send handshake
+                        SocketHelper.Send(sock, handshake); //send handshake
 
                         Logger.Info(this + " wait for service answer...");
                         if (SocketHelper.WaitForData(sock, ClientTransport.gp ?? 4222) == 0)
