@@ -404,7 +404,7 @@ public sealed class ClientSession
         {
             if (fp.tcp || fp.keepPortOpen)
             {
-                transport.hb = true;
+                transport.KeepPortOpen = true;
                 return transport;
             }
         }
@@ -418,10 +418,10 @@ public sealed class ClientSession
         if (!fp.tcp)
         {
             CloseTransport();
-            this.transport = new ClientTransport() { ha = fp.test, PortName = fp.com, BaudRate = fp.baud };
+            this.transport = new ClientTransport() { TestMode = fp.test, PortName = fp.com, BaudRate = fp.baud };
             this.AttachTransport(transport);
 
-            this.transport.hb = fp.keepPortOpen;
+            this.transport.KeepPortOpen = fp.keepPortOpen;
 
         }
         else
@@ -465,7 +465,7 @@ public sealed class ClientSession
                     Logger.Info(this + " wait for data service...");
                     // Zero means nothing arrived within the wait. The static setting on
                     // ClientTransport overrides the default when it is set.
-                    if (SocketHelper.WaitForData(sock, ClientTransport.gp ?? 4222) == 0)
+                    if (SocketHelper.WaitForData(sock, ClientTransport.AttemptPauseMs ?? 4222) == 0)
                     {
                         SocketHelper.Close(sock);
                         throw new ProtocolException(ErrorCode2.ServTCPAuth, "(2025)!");
@@ -493,7 +493,7 @@ public sealed class ClientSession
                         SocketHelper.Send(sock, handshake); //send handshake
 
                         Logger.Info(this + " wait for service answer...");
-                        if (SocketHelper.WaitForData(sock, ClientTransport.gp ?? 4222) == 0)
+                        if (SocketHelper.WaitForData(sock, ClientTransport.AttemptPauseMs ?? 4222) == 0)
                         {
                             SocketHelper.Close(sock);
                             throw new ProtocolException(ErrorCode2.ServTCPAuth, "(2112).");
@@ -551,10 +551,10 @@ public sealed class ClientSession
 
                     // The socket is handed to the transport only after the handshake succeeds, and
                     // a TCP transport is always kept open.
-                    this.transport = new ClientTransport() { ha = fp.test, gy = sock };
+                    this.transport = new ClientTransport() { TestMode = fp.test, LoggedInSocket = sock };
                     this.AttachTransport(transport);
 
-                    this.transport.hb = true;
+                    this.transport.KeepPortOpen = true;
 
                     break;
                 }
@@ -638,7 +638,7 @@ public sealed class ClientSession
                 Logger.LogDebug("   Close/drop socket for " + this + "...");
                 // The keep-open flag is cleared before dispose so that the transport is not
                 // treated as reusable while it is being closed.
-                transport.hb = false;
+                transport.KeepPortOpen = false;
                 try
                 {
                     transport.Dispose();
@@ -681,7 +681,7 @@ public sealed class ClientSession
         // one's log.
         pendingText = string.Empty;
         pendingHex = string.Empty;
-        value.he(new ClientTransport.FrameHandler(this.OnTransportData));
+        value.SetFrameHandler(new ClientTransport.FrameHandler(this.OnTransportData));
     }
 
     private void OnTransportData(byte[] data, int codePage, FrameArgs kind)

@@ -6,24 +6,24 @@ using System.Net.Sockets;
 
 public sealed partial class FiscalPrinter {
 	/// <summary>The session's test flag (FPSettings.test).</summary>
-	public bool ha;
+	public bool TestMode;
 	/// <summary>A logged-in socket from ClientSession.Connect becomes the port.</summary>
-	public Socket gy { set { Connection = value; Port = new TcpLink(value) { ReadTimeout = ReadTimeoutMs }; } }
+	public Socket LoggedInSocket { set { Connection = value; Port = new TcpLink(value) { ReadTimeout = ReadTimeoutMs }; } }
 	/// <summary>Keep the port open: while set, Dispose (the server's using block) leaves it open.</summary>
-	public bool hb { get { return Disposed; } set { Disposed = value; } }
+	public bool KeepPortOpen { get { return Disposed; } set { Disposed = value; } }
 	public byte[] LastAnswer { get { return Buffer ?? new byte[0]; } }
 	public bool AsyncMode;
 	/// <summary>Settings of Port.GetSettings: NACK attempts, attempt pause, and a flag kept as given.</summary>
-	public static int gn = 3;
-	public static int? gp;
-	public static bool gq;
+	public static int NackAttempts = 3;
+	public static int? AttemptPauseMs;
+	public static bool UsePinIntChessBoardNoEcho;
 	public static int? ReadTimeoutOverride;
 
-	public void he(FrameHandler c) { frameHandler = c; }
+	public void SetFrameHandler(FrameHandler c) { frameHandler = c; }
 	/// <summary>Takes the settings above and opens the port (a serial port is opened here).</summary>
 	public void Attach(ClientSession c) {
-		maxRetries = gn;
-		WriteDelayMs = gp ?? WriteDelayMs;
+		maxRetries = NackAttempts;
+		WriteDelayMs = AttemptPauseMs ?? WriteDelayMs;
 		Open();
 	}
 }

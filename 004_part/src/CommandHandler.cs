@@ -601,19 +601,19 @@ internal static partial class CommandHandler
                         break;
 
                     case "FPNackAttempts":
-                        ClientTransport.gn =
+                        ClientTransport.NackAttempts =
                                 int.Parse(
                                         value);
 
                         break;
                     case "FPAttemptPauseMs":
-                        ClientTransport.gp =
+                        ClientTransport.AttemptPauseMs =
                                 int.Parse(
                                         value);
 
                         break;
                     case "FPUsePinIntChessBoardNoEcho":
-                        ClientTransport.gq =
+                        ClientTransport.UsePinIntChessBoardNoEcho =
                                 int.Parse(
                                         value) >
                                         0;
