@@ -21,7 +21,7 @@ using System.Xml.Linq;
 /// </summary>
 internal sealed class Command
 {
-    internal static Dictionary<string, Command> wn = new Dictionary<string, Command>();
+    internal static Dictionary<string, Command> Definitions = new Dictionary<string, Command>();
     private const string RawPrefix = "raw:";
     private readonly XElement definition;
     internal readonly List<Arg> Headers = new List<Arg>();
@@ -33,7 +33,7 @@ internal sealed class Command
 
     internal static void ApplyVersion(XElement version)
     {
-        wn = version.Elements("Command").Select(item => new Command(item)).ToDictionary(item => item.GetName());
+        Definitions = version.Elements("Command").Select(item => new Command(item)).ToDictionary(item => item.GetName());
         ConfigPaths.DefaultVersion = SocketHelper.readXAttribute(version, "Name") ?? ConfigPaths.DefaultVersion;
     }
 
@@ -42,7 +42,7 @@ internal sealed class Command
     {
         Command definition;
         string name = SocketHelper.readXAttribute(request, "Name") ?? string.Empty;
-        if (!wn.TryGetValue(name, out definition))
+        if (!Definitions.TryGetValue(name, out definition))
             throw new ProtocolException(ErrorCode2.ServInvalidInstruction, name);
         Command command = new Command(definition.definition);
         List<Arg> given = request.Descendants("Arg").Select(item => new Arg(SocketHelper.readXAttribute(item, "Name") ?? string.Empty, SocketHelper.readXElement(item, "Value"))).ToList();
@@ -76,10 +76,10 @@ internal sealed class Command
     internal bool IsLongOperation() { return this.Is("Long", "1"); }
     internal bool IsQuery() { return this.Is("Query", "1"); }
     internal bool IsSimulated() { return this.Is("Simulated", "1"); }
-    internal string ana() { return this.definition.ToString(); }
+    internal string GetDefinitionXml() { return this.definition.ToString(); }
 
     /// <summary>The URL form: /Name(Arg1,Arg2).</summary>
-    internal string anh()
+    internal string GetUrl()
     {
         return "/" + this.GetName() + "(" + string.Join(",", this.definition.Elements("Arg").Select(item => SocketHelper.readXAttribute(item, "Name")).ToArray()) + ")";
     }

@@ -8,7 +8,7 @@ internal static partial class CommandHandler
         /// One URL argument: "Name=Value" gives a named Arg, a bare value an Arg with an empty name
         /// (taken by position). The ')' that closes the argument list is dropped.
         /// </summary>
-        public XElement nh(string token)
+        public XElement ParseArg(string token)
         {
             token = token.TrimEnd(')');
             int i = token.IndexOf('=');

@@ -101,7 +101,7 @@ internal static partial class CommandHandler
                     args == null
                             ? null
                             : new XElement("Args",
-                                    args.Select<string, XElement>(holder.nh).ToArray())
+                                    args.Select<string, XElement>(holder.ParseArg).ToArray())
             );
         }
         catch (Exception e)
@@ -214,8 +214,8 @@ internal static partial class CommandHandler
     }
     private static XElement GetLicenseInfo()
     {
-        var urls = from command in Command.wn.Values
-        select command.anh();
+        var urls = from command in Command.Definitions.Values
+        select command.GetUrl();
         var result = SocketHelper.ToXElement(new [] {
                 serverVersionText,
                 inUseText,
@@ -239,12 +239,12 @@ internal static partial class CommandHandler
 
     private static string GetCommandsJson()
     {
-        var commands = from command in Command.wn.Values
+        var commands = from command in Command.Definitions.Values
             select command;
        
 
         return JsonConvert.SerializeObject(
-            from command in commands where !string.IsNullOrEmpty(command.ana())
+            from command in commands where !string.IsNullOrEmpty(command.GetDefinitionXml())
                 select CreateCommandInfo(command)
         );
     }
@@ -253,7 +253,7 @@ internal static partial class CommandHandler
     {
         try
         {
-            var doc = XElement.Parse(command.ana());
+            var doc = XElement.Parse(command.GetDefinitionXml());
             string args = null;
             string results = null;
 
@@ -278,8 +278,8 @@ internal static partial class CommandHandler
             return new Cmdjson()
             {
                 Name = command.GetName(),
-                Url = command.anh(),
-                Doc = command.ana(),
+                Url = command.GetUrl(),
+                Doc = command.GetDefinitionXml(),
                 FpOperation = doc.Element("Operation") != null ? doc.Element("Operation").Value : string.Empty,
                 Args = args ?? "Result are emptyArgs.",
                 Reses = results ?? "Result are emptyArgs."
