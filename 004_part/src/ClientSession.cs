@@ -662,7 +662,7 @@ public sealed class ClientSession
     {
         // Buffered received bytes are written as one block: a header, the hex line, then the text
         // line. The buffers are emptied afterwards.
-        if (Logger.yz && pendingHex.Length > 0)
+        if (Logger.LogFrames && pendingHex.Length > 0)
         {
             WriteLog("{ #" + this);
             WriteLog(pendingHex);
@@ -687,7 +687,7 @@ public sealed class ClientSession
     private void OnTransportData(byte[] data, int codePage, FrameArgs kind)
     {
         // Nothing is formatted or buffered while device logging is off.
-        if (!Logger.yz)
+        if (!Logger.LogFrames)
             return;
 
         try

@@ -18,7 +18,7 @@ internal static partial class CommandHandler
     private static string errorConnectionText = "Error connection";
     private static string serverVersionText = "Server version";
     private static string inUseText = "is in use";
-    private static string wrongPortValuesText = "COMPortName" + ConfigPaths.zn + "BaudRate values passed are wrong!";
+    private static string wrongPortValuesText = "COMPortName" + ConfigPaths.LineFeed + "BaudRate values passed are wrong!";
     private static string okText = "OK";
     private static string errorText = "Error";
     private static string portComText = "Port COM";
@@ -58,7 +58,7 @@ internal static partial class CommandHandler
                 return null;
             
             if (EnvironmentInfo.IsPortable())
-                Logging.ud.ui(path);
+                Logging.Urls.Add(path);
             Logger.Info(session + path);
 
             path = Regex.Replace(path, "/.+!dynamic", string.Empty);
@@ -108,7 +108,7 @@ internal static partial class CommandHandler
         {
             throw new ProtocolException(ErrorCode2.ClientInvalidGetFormat,
                     e,
-                    "format : 192.168.1.1/COMMAND(ARG1,ARG2...)" + ConfigPaths.zn +
+                    "format : 192.168.1.1/COMMAND(ARG1,ARG2...)" + ConfigPaths.LineFeed +
                             "command exmaple : 192.168.1.1/LOGIN(PASSWORD)");
         }
 
@@ -166,7 +166,7 @@ internal static partial class CommandHandler
         }
 
         if (EnvironmentInfo.IsPortable())
-            Logging.ud.ui(path + ConfigPaths.zn + "get withOUT operation!" + ConfigPaths.zn + commandElement);
+            Logging.Urls.Add(path + ConfigPaths.LineFeed + "get withOUT operation!" + ConfigPaths.LineFeed + commandElement);
 
         return commandElement;
     }
@@ -188,7 +188,7 @@ internal static partial class CommandHandler
                 switch (name)
                 {
                     case "GetDetails":
-                        Logger.yz =
+                        Logger.LogFrames =
                                 value != "0";
 
                         break;
@@ -209,7 +209,7 @@ internal static partial class CommandHandler
 
         return args.Any()
                 ? null
-                : (XElement)SocketHelper.ToXElement(Logger.zb(),
+                : SocketHelper.ToXElement(Logger.GetLogFrames(),
                         "Licensed");
     }
     private static XElement GetLicenseInfo()
@@ -263,7 +263,7 @@ internal static partial class CommandHandler
                 args += arg.Element("Value") != null
                         ? ";" + arg.Element("Value").Value
                         : string.Empty;
-                args += ConfigPaths.zn;
+                args += ConfigPaths.LineFeed;
             }
 
             foreach (var res in doc.Descendants("RES").Where(item => item.Attribute("PassedValuesFormat") != null && item.Attribute("PassedValuesFormat").Value != "NA"))
@@ -272,7 +272,7 @@ internal static partial class CommandHandler
                 results += res.Element("Value") != null
                         ? ";" + res.Element("Value").Value
                         : string.Empty;
-                results += ConfigPaths.zn;
+                results += ConfigPaths.LineFeed;
             }
 
             return new Cmdjson()

@@ -9,7 +9,7 @@ internal static class ConfigPaths
     /// <summary>Name of the last command set a version element loaded.</summary>
     internal static string DefaultVersion = string.Empty;
     internal static readonly string NewLine = Environment.NewLine;
-    internal static readonly string zn = "\n";
+    internal static readonly string LineFeed = "\n";
 
     internal static string Timestamp()
     {

@@ -5,7 +5,7 @@ using System.Text;
 internal static class Logger
 {
     /// <summary>Device frames are logged (License(GetDetails=1)).</summary>
-    internal static bool yz;
+    internal static bool LogFrames;
     internal static bool ExtendedMode;
 
     internal static void Info(string text) { Write("INFO ", text); }
@@ -13,9 +13,9 @@ internal static class Logger
     internal static void Error(string text) { Write("ERROR", text); }
     internal static void LogDebug(string text) { Write("DEBUG", text); }
 
-    internal static bool zb()
+    internal static bool GetLogFrames()
     {
-        return yz;
+        return LogFrames;
     }
 
     private static void Write(string level, string text)
@@ -38,8 +38,8 @@ internal static class Logging
         internal static void Add(string text) { lock (Text) Text.AppendLine(text); }
     }
 
-    internal static class ud
+    internal static class Urls
     {
-        internal static void ui(string text) { Trace.Add(text); }
+        internal static void Add(string text) { Trace.Add(text); }
     }
 }
