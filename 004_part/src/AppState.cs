@@ -9,8 +9,8 @@ internal sealed class AppState
     internal static bool IsSuspended;
     internal static bool KeepAliveMode;
     internal static bool rn;
-    /// <summary>Opens (rt) and closes (rs) the device ports of the client sessions (Port.Open, Port.Close).</summary>
-    internal static readonly PortControl rf = new PortControl();
+    /// <summary>Opens and closes the device ports of the client sessions (Port.Open, Port.Close).</summary>
+    internal static readonly PortControl Ports = new PortControl();
     internal string ServiceName = InstallNames.LabserverService;
     private HttpBridge bridge;
 
@@ -33,14 +33,14 @@ internal sealed class AppState
 
     internal sealed class PortControl
     {
-        internal void rt()
+        internal void OpenAll()
         {
             foreach (ClientSession session in ClientSession.Sessions.ToArray())
                 if (session.GetSettings().Initialized)
                     session.Connect().Attach(session);
         }
 
-        internal void rs()
+        internal void CloseAll()
         {
             ClientSession.DisconnectAll();
         }

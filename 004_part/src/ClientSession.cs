@@ -42,7 +42,7 @@ public sealed class ClientSession
     private ClientSession()
     {
         FPSettings initial = new FPSettings();
-        initial.cl = this;
+        initial.session = this;
         this.SetSettings(initial);
         this.SetLastAccess(DateTime.Now);
     }

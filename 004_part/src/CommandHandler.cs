@@ -785,7 +785,7 @@ internal static partial class CommandHandler
             throw new ProtocolException(ErrorCode2.ServInvalidInstruction,
                     "Close instruction is not allowed by application!");
 
-        AppState.rf.rt();
+        AppState.Ports.OpenAll();
 
         return null;
     }
@@ -820,7 +820,7 @@ internal static partial class CommandHandler
                     Thread.Sleep(
                             200);
 
-                    AppState.rf.rs();
+                    AppState.Ports.CloseAll();
                 });
     }
 

@@ -16,7 +16,7 @@ namespace ZFPlabTranslator.Server
         internal static int ReleaseCOMInactiveTimeOut = 10;
         internal static int ReleaseCOMChecInterval = 1;
 
-        internal ClientSession cl;
+        internal ClientSession session;
         internal string com;
         internal int baud = 115200;
         internal bool tcp;
