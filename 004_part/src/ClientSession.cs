@@ -280,12 +280,12 @@ public sealed class ClientSession
     /// </summary>
     public bool IsSameConnection(ClientSession other)
     {
-        FPSettings b = other.GetSettings();
-        FPSettings c = GetSettings();
-        bool d = b.tcp && c.tcp && b.ip == c.ip && b.port == c.port;
-        bool e = !b.tcp && !c.tcp && b.com.ToLower() == c.com.ToLower();
+        FPSettings theirs = other.GetSettings();
+        FPSettings mine = GetSettings();
+        bool sameTcp = theirs.tcp && mine.tcp && theirs.ip == mine.ip && theirs.port == mine.port;
+        bool sameCom = !theirs.tcp && !mine.tcp && theirs.com.ToLower() == mine.com.ToLower();
 
-        return b.Initialized == c.Initialized && b.Valid == c.Valid && (d || e);
+        return theirs.Initialized == mine.Initialized && theirs.Valid == mine.Valid && (sameTcp || sameCom);
     }
     internal ClientSession AcquireFromPeer()
     {
