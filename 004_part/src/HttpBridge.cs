@@ -122,7 +122,7 @@ internal sealed class HttpBridge
             {
                 try
                 {
-                    ServiceElevation.RestartAsAdmin(HttpBridge.listenerPrefix);
+                    ServiceElevation.RunElevatedHelper(HttpBridge.listenerPrefix);
                     this.StartListener();
                     result = true;
                 }

@@ -3,11 +3,11 @@ internal static class ServiceElevation
     /// <summary>
     /// Runs the elevated helper for the current user's domain and name, and blocks until it exits.
     /// </summary>
-    internal static void RestartAsAdmin(string prefix)
+    internal static void RunElevatedHelper(string prefix)
     {
-        RestartAsAdminWithUser(prefix, System.Environment.UserDomainName, System.Environment.UserName);
+        RunElevatedHelperForUser(prefix, System.Environment.UserDomainName, System.Environment.UserName);
     }
-    internal static void RestartAsAdminWithUser(string prefix, string domain, string user)
+    internal static void RunElevatedHelperForUser(string prefix, string domain, string user)
     {
         string command = string.Format(StringDecryptor.Decrypt(456132743), prefix, domain, user);
         var startInfo = new System.Diagnostics.ProcessStartInfo(StringDecryptor.Decrypt(456132798), command);
