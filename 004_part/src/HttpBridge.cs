@@ -186,7 +186,7 @@ internal sealed class HttpBridge
                 xElemCommand = result as XElement;
                 // A handler result that is not the command element is sent back as is. Only the
                 // command element falls through to device execution.
-                if (xElemCommand == null || xElemCommand.Name != (XName)StringDecryptor.Decrypt(456194488))
+                if (xElemCommand == null || xElemCommand.Name != StringDecryptor.Decrypt(456194488))
                     return this.SendResult(null, null, xElemCommand);
             }
             else
@@ -194,7 +194,7 @@ internal sealed class HttpBridge
                 xElemCommand = this.ReadCommand(null, request);
                 // A version element only updates the version settings and is answered with the ok
                 // reply. It never reaches the device.
-                if (xElemCommand.Name == (XName)StringDecryptor.Decrypt(456134195))
+                if (xElemCommand.Name == StringDecryptor.Decrypt(456134195))
                 {
                     Command.ApplyVersion(xElemCommand);
                     connectionProps.GetSettings().defVer = ConfigPaths.DefaultVersion;
@@ -278,7 +278,7 @@ internal sealed class HttpBridge
                     return;
                 }
                 xElemCommand = result as XElement;
-                if (xElemCommand == null || xElemCommand.Name != (XName)StringDecryptor.Decrypt(456194488))
+                if (xElemCommand == null || xElemCommand.Name != StringDecryptor.Decrypt(456194488))
                 {
                     this.SendResult(response, null, xElemCommand);
                     return;
@@ -287,7 +287,7 @@ internal sealed class HttpBridge
             else
             {
                 xElemCommand = this.ReadCommand(request, null);
-                if (xElemCommand.Name == (XName)StringDecryptor.Decrypt(456134195))
+                if (xElemCommand.Name == StringDecryptor.Decrypt(456134195))
                 {
                     Command.ApplyVersion(xElemCommand);
                     connectionProps.GetSettings().defVer = ConfigPaths.DefaultVersion;
@@ -397,7 +397,7 @@ internal sealed class HttpBridge
         response.StatusCode = (int)HttpStatusCode.OK;
         // KeepAlive is false, so every connection carries exactly one command.
         response.KeepAlive = false;
-        response.ContentLength64 = (long)obj.Length;
+        response.ContentLength64 = obj.Length;
         response.ContentEncoding = Encoding.UTF8;
         response.ContentType = contentType;
         Stream output = response.OutputStream;
