@@ -207,8 +207,7 @@ internal sealed class HttpBridge
             string reqRes = this.ExecuteCommand(commandObj, connectionProps);
             if (!commandObj.IsWithoutAnswer())
             {
-                IEnumerable<XElement> xElem = commandObj.BuildAnswer(reqRes);
-                return this.SendResult(null, null, xElem);
+                return this.SendResult(null, null, commandObj.BuildAnswer(reqRes));
             }
             else
                 return this.SendResult(null, null, this.okElement);
@@ -301,8 +300,7 @@ internal sealed class HttpBridge
             string str2 = this.ExecuteCommand(commandObj, connectionProps);
             if (!commandObj.IsWithoutAnswer())
             {
-                IEnumerable<XElement> xElem = commandObj.BuildAnswer(str2);
-                this.SendResult(response, null, xElem);
+                this.SendResult(response, null, commandObj.BuildAnswer(str2));
             }
             else
             {
@@ -485,8 +483,7 @@ internal sealed class HttpBridge
             if (command.IsSimulated())
             {
                 Logger.Info(StringDecryptor.Decrypt(456133717) + command.GetData());
-                char c = '\u0083';
-                str2 = StringDecryptor.Decrypt(456133730) + c + StringDecryptor.Decrypt(456133506);
+                str2 = StringDecryptor.Decrypt(456133730) + '\u0083' + StringDecryptor.Decrypt(456133506);
                 Logger.Info(StringDecryptor.Decrypt(456133601) + str2);
                 return str2;
             }
@@ -523,8 +520,7 @@ internal sealed class HttpBridge
                                     // Pads the string to a multiple of 4 with '=' before decoding.
                                     // For example, 6 characters get 2 padding characters, making
                                     // 8.
-                                    string hex = hexStr.PadRight(hexStr.Length + (4 - hexStr.Length % 4) % 4, '=');
-                                    data = Convert.FromBase64String(hex);
+                                    data = Convert.FromBase64String(hexStr.PadRight(hexStr.Length + (4 - hexStr.Length % 4) % 4, '='));
                                 }
                                 access.Port.Write(data, 0, data.Length);
                                 Logger.Info(session + StringDecryptor.Decrypt(456133473));
