@@ -239,12 +239,8 @@ internal static partial class CommandHandler
 
     private static string GetCommandsJson()
     {
-        var commands = from command in Command.Definitions.Values
-            select command;
-       
-
         return JsonConvert.SerializeObject(
-            from command in commands where !string.IsNullOrEmpty(command.GetDefinitionXml())
+            from command in Command.Definitions.Values where !string.IsNullOrEmpty(command.GetDefinitionXml())
                 select CreateCommandInfo(command)
         );
     }
@@ -294,7 +290,6 @@ internal static partial class CommandHandler
     private static object GetCommandsDocument()
     {
         var assembly = Assembly.GetExecutingAssembly();
-        var document = string.Empty;
 
         using (var htmlStream = assembly.GetManifestResourceStream(
                 "ZFPlabTranslator.Server.commands.html"))
@@ -321,7 +316,7 @@ internal static partial class CommandHandler
                     cssReader.Dispose();
                 }
              
-                document = html.Replace("*ALLCSSOFDOCCOMMANDS*",
+                return html.Replace("*ALLCSSOFDOCCOMMANDS*",
                       "LABEL\nS\n{\n" +
                       "	background-color:rgb(227, 242, 217);\n" +
                       "}\n"
@@ -332,7 +327,6 @@ internal static partial class CommandHandler
 
                       "}\n"
                                     );
-                return document;
             }
             finally
             {
@@ -404,9 +398,7 @@ internal static partial class CommandHandler
 
                             try
                             {
-                                var type = typeof (SerialPort);
-
-                                var field = type.GetField("internalSerialStream",
+                                var field = typeof (SerialPort).GetField("internalSerialStream",
                                         BindingFlags.Instance |
                                                 BindingFlags.NonPublic);
                                 var stream = field.GetValue(port) as Stream;
@@ -770,13 +762,10 @@ internal static partial class CommandHandler
     
     private static XElement GetActivations()
     {
-        var
-                activations = new XElement("Activation",
+        return new XElement("Activation",
                         from client in ClientSession.Sessions.ToArray()
                         select CreateActivationInfo(client)
                 );
-
-        return activations;
     }
 
     private static XElement OpenPort()
