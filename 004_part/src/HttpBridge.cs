@@ -297,10 +297,10 @@ internal sealed class HttpBridge
             Command commandObj = Command.Parse(xElemCommand);
             if (EnvironmentInfo.IsPortable())
                 Logging.Trace.LogCommand(commandObj.Describe());
-            string str2 = this.ExecuteCommand(commandObj, connectionProps);
+            string answer = this.ExecuteCommand(commandObj, connectionProps);
             if (!commandObj.IsWithoutAnswer())
             {
-                this.SendResult(response, null, commandObj.BuildAnswer(str2));
+                this.SendResult(response, null, commandObj.BuildAnswer(answer));
             }
             else
             {
@@ -464,7 +464,7 @@ internal sealed class HttpBridge
             session.WaitForPreviousCommand();
             session.isBusy = true;
             Logger.Info(session + StringDecryptor.Decrypt(456133885) + ConfigPaths.Timestamp());
-            string str2 = string.Empty;
+            string answer = string.Empty;
             try
             {
                 // Takes the device over from another session that holds it. That peer is only
@@ -483,18 +483,18 @@ internal sealed class HttpBridge
             if (command.IsSimulated())
             {
                 Logger.Info(StringDecryptor.Decrypt(456133717) + command.GetData());
-                str2 = StringDecryptor.Decrypt(456133730) + '\u0083' + StringDecryptor.Decrypt(456133506);
-                Logger.Info(StringDecryptor.Decrypt(456133601) + str2);
-                return str2;
+                answer = StringDecryptor.Decrypt(456133730) + '\u0083' + StringDecryptor.Decrypt(456133506);
+                Logger.Info(StringDecryptor.Decrypt(456133601) + answer);
+                return answer;
             }
             ClientTransport access = session.Connect();
             Logger.Info(session + StringDecryptor.Decrypt(456133630) + command.GetName() + StringDecryptor.Decrypt(456192414) + session.GetSettings());
-            string hexStr = command.GetData();
-            Logger.Info(session + StringDecryptor.Decrypt(456133398) + hexStr + StringDecryptor.Decrypt(456133423) + (HttpBridge.commandCounter = HttpBridge.commandCounter + 1));
+            string commandData = command.GetData();
+            Logger.Info(session + StringDecryptor.Decrypt(456133398) + commandData + StringDecryptor.Decrypt(456133423) + (HttpBridge.commandCounter = HttpBridge.commandCounter + 1));
             using (access)
             {
                 // An empty data string is rejected before the port is locked.
-                if (hexStr.Length == 0)
+                if (commandData.Length == 0)
                     throw new ProtocolException(ErrorCode2.ClientArgValueWrongFormat, null, StringDecryptor.Decrypt(456133445));
                 try
                 {
@@ -511,16 +511,16 @@ internal sealed class HttpBridge
                                 byte[] data = null;
                                 // A raw prefix means the payload is text in the transport
                                 // encoding; otherwise it is base64.
-                                if (Command.StripRawPrefix(ref hexStr) > 0)
+                                if (Command.StripRawPrefix(ref commandData) > 0)
                                 {
-                                    data = ClientTransport.TextEncoding.GetBytes(hexStr);
+                                    data = ClientTransport.TextEncoding.GetBytes(commandData);
                                 }
                                 else
                                 {
                                     // Pads the string to a multiple of 4 with '=' before decoding.
                                     // For example, 6 characters get 2 padding characters, making
                                     // 8.
-                                    data = Convert.FromBase64String(hexStr.PadRight(hexStr.Length + (4 - hexStr.Length % 4) % 4, '='));
+                                    data = Convert.FromBase64String(commandData.PadRight(commandData.Length + (4 - commandData.Length % 4) % 4, '='));
                                 }
                                 access.Port.Write(data, 0, data.Length);
                                 Logger.Info(session + StringDecryptor.Decrypt(456133473));
@@ -569,12 +569,12 @@ internal sealed class HttpBridge
                                                 {
                                                     session.SetLastAccess(DateTime.Now);
                                                     lastRead = DateTime.Now;
-                                                    IEnumerable<byte> buffHex = buff.Take(read);
-                                                    returnByteA.AddRange(buffHex);
+                                                    IEnumerable<byte> received = buff.Take(read);
+                                                    returnByteA.AddRange(received);
                                                     if (read % 2 == 0)
                                                         Logger.Info(StringDecryptor.Decrypt(456133302) + read + StringDecryptor.Decrypt(456133311) + returnByteA.Count);
 
-                                                    if (buffHex.Contains((byte)startReadChar[0]))
+                                                    if (received.Contains((byte)startReadChar[0]))
                                                     {
                                                         lastIndex = returnByteA.LastIndexOf((byte)startReadChar[0]);
                                                         // For '@' the terminator is accepted only if
@@ -654,7 +654,7 @@ internal sealed class HttpBridge
                                 {
                                     if (access.AsyncMode)
                                     {
-                                        access.SendCommand(false, hexStr);
+                                        access.SendCommand(false, commandData);
                                     }
                                     else
                                     {
@@ -669,7 +669,7 @@ internal sealed class HttpBridge
                                                 access.Port.ReadTimeout = ClientTransport.ReadTimeoutOverride ?? 60000;
                                             }
 
-                                            str2 = access.Send(hexStr);
+                                            answer = access.Send(commandData);
                                         }
                                         finally
                                         {
@@ -694,7 +694,7 @@ internal sealed class HttpBridge
                                                 catch { }
                                             }
                                         }
-                                        return str2;
+                                        return answer;
                                     }
                                 }
                             }
