@@ -692,7 +692,7 @@ public sealed class ClientSession
 
         try
         {
-            string available_ascii = string.Empty;
+            string available_hex = string.Empty;
             string available_port_row_strings = string.Empty;
 
             if (data != null)
@@ -703,7 +703,7 @@ public sealed class ClientSession
                 var m_str = m.GetString(data, 0, data.Length).Replace("\0", string.Empty);
                 // Each byte is written as uppercase hex padded to 3 characters. For example, bytes
                 // 0x05 and 0x1B become "5  1B ".
-                available_ascii = string.Concat(data.Select(x => x.ToString("X").PadRight(3, ' ')).ToArray());
+                available_hex = string.Concat(data.Select(x => x.ToString("X").PadRight(3, ' ')).ToArray());
                 available_port_row_strings = string.Concat(m_str.Select(x => x.ToString().Trim().PadRight(3, ' ')).ToArray());
             }
 
@@ -711,21 +711,21 @@ public sealed class ClientSession
             {
                 case FrameArgs.out_:
                     WriteLog("{ #" + this);
-                    WriteLog(available_ascii);
+                    WriteLog(available_hex);
                     break;
                 case FrameArgs.in_p:
-                    pendingHex += available_ascii;
+                    pendingHex += available_hex;
                     pendingText += available_port_row_strings;
                     break;
                 case FrameArgs.end:
                     FlushLog();//write everything in queue
                     WriteLog("} #" + this); //write last result
-                    WriteLog(available_ascii);
+                    WriteLog(available_hex);
                     break;
                 case FrameArgs.in_a:
                     FlushLog();
                     WriteLog("} #" + this);
-                    WriteLog(available_ascii);
+                    WriteLog(available_hex);
                     WriteLog("  " + available_port_row_strings);
                     break;
             }
