@@ -42,7 +42,7 @@ public sealed class ClientSession
     private ClientSession()
     {
         FPSettings initial = new FPSettings();
-        initial.cl = this;
+        initial.session = this;
         this.SetSettings(initial);
         this.SetLastAccess(DateTime.Now);
     }
@@ -280,12 +280,12 @@ public sealed class ClientSession
     /// </summary>
     public bool IsSameConnection(ClientSession other)
     {
-        FPSettings b = other.GetSettings();
-        FPSettings c = GetSettings();
-        bool d = b.tcp && c.tcp && b.ip == c.ip && b.port == c.port;
-        bool e = !b.tcp && !c.tcp && b.com.ToLower() == c.com.ToLower();
+        FPSettings theirs = other.GetSettings();
+        FPSettings mine = GetSettings();
+        bool sameTcp = theirs.tcp && mine.tcp && theirs.ip == mine.ip && theirs.port == mine.port;
+        bool sameCom = !theirs.tcp && !mine.tcp && theirs.com.ToLower() == mine.com.ToLower();
 
-        return b.Initialized == c.Initialized && b.Valid == c.Valid && (d || e);
+        return theirs.Initialized == mine.Initialized && theirs.Valid == mine.Valid && (sameTcp || sameCom);
     }
     internal ClientSession AcquireFromPeer()
     {
@@ -404,7 +404,7 @@ public sealed class ClientSession
         {
             if (fp.tcp || fp.keepPortOpen)
             {
-                transport.hb = true;
+                transport.KeepPortOpen = true;
                 return transport;
             }
         }
@@ -418,10 +418,10 @@ public sealed class ClientSession
         if (!fp.tcp)
         {
             CloseTransport();
-            this.transport = new ClientTransport() { ha = fp.test, PortName = fp.com, BaudRate = fp.baud };
+            this.transport = new ClientTransport() { TestMode = fp.test, PortName = fp.com, BaudRate = fp.baud };
             this.AttachTransport(transport);
 
-            this.transport.hb = fp.keepPortOpen;
+            this.transport.KeepPortOpen = fp.keepPortOpen;
 
         }
         else
@@ -440,8 +440,8 @@ public sealed class ClientSession
             while (true)
             {
                 var sock = new System.Net.Sockets.Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                SocketHelper.wm(sock);
-                SocketHelper.wk(sock, fp.ip, fp.port, 6666);
+                SocketHelper.SetNoDelay(sock);
+                SocketHelper.Connect(sock, fp.ip, fp.port, 6666);
                 Logger.Info(this + " socket " + fp.ip + ":" + fp.port);
 
                 if (sock.Connected)
@@ -451,23 +451,23 @@ public sealed class ClientSession
 
                     // This checks the socket after connecting and closes it before throwing, so a
                     // failed handshake leaves no socket open.
-                    if (!SocketHelper.wk(sock))
+                    if (!SocketHelper.IsConnected(sock))
                     {
-                        SocketHelper.wl(sock);
+                        SocketHelper.Close(sock);
                         throw new ProtocolException(ErrorCode2.ServSockConnectionFailed, "(1345)!");
                     }
 
 
-                    SocketHelper.amo(sock); //wait for answer
-                    SocketHelper.wk(sock, new byte[] { 9 }); //send handshake
+                    SocketHelper.DiscardAvailable(sock); //wait for answer
+                    SocketHelper.Send(sock, handshake); //send handshake
 
 
                     Logger.Info(this + " wait for data service...");
                     // Zero means nothing arrived within the wait. The static setting on
                     // ClientTransport overrides the default when it is set.
-                    if (SocketHelper.wk(sock, ClientTransport.gp ?? 4222) == 0)
+                    if (SocketHelper.WaitForData(sock, ClientTransport.AttemptPauseMs ?? 4222) == 0)
                     {
-                        SocketHelper.wl(sock);
+                        SocketHelper.Close(sock);
                         throw new ProtocolException(ErrorCode2.ServTCPAuth, "(2025)!");
                     }
 
@@ -490,12 +490,12 @@ public sealed class ClientSession
                         if (Debugger.IsAttached)
                             Logger.Info(this + " authorization request :[***]");
                         sock.Send(Encoding.ASCII.GetBytes(str));
-                        SocketHelper.wk(sock, new byte[] { 9 }); //send handshake
+                        SocketHelper.Send(sock, handshake); //send handshake
 
                         Logger.Info(this + " wait for service answer...");
-                        if (SocketHelper.wk(sock, ClientTransport.gp ?? 4222) == 0)
+                        if (SocketHelper.WaitForData(sock, ClientTransport.AttemptPauseMs ?? 4222) == 0)
                         {
-                            SocketHelper.wl(sock);
+                            SocketHelper.Close(sock);
                             throw new ProtocolException(ErrorCode2.ServTCPAuth, "(2112).");
                         }
 
@@ -534,14 +534,14 @@ public sealed class ClientSession
                             Logger.Info(this + " connection established.");
                             break;
                         case 0x50:
-                            SocketHelper.wl(sock);
+                            SocketHelper.Close(sock);
                             throw new ProtocolException(ErrorCode2.ServTCPAuth, "user incorrect" + auth_resultstr);
                         // An expired license is only logged, and the connection is still accepted.
                         case 0x60:
                             Logger.Info(this + " your license is expired." + auth_resultstr);
                             break;
                         case 0x70:
-                            SocketHelper.wl(sock);
+                            SocketHelper.Close(sock);
                             throw new ProtocolException(ErrorCode2.ServTCPAuth, "service error" + auth_resultstr);
                         default:
                             Logger.Info(this + " obsolete service!");
@@ -551,15 +551,15 @@ public sealed class ClientSession
 
                     // The socket is handed to the transport only after the handshake succeeds, and
                     // a TCP transport is always kept open.
-                    this.transport = new ClientTransport() { ha = fp.test, gy = sock };
+                    this.transport = new ClientTransport() { TestMode = fp.test, LoggedInSocket = sock };
                     this.AttachTransport(transport);
 
-                    this.transport.hb = true;
+                    this.transport.KeepPortOpen = true;
 
                     break;
                 }
 
-                SocketHelper.wl(sock);
+                SocketHelper.Close(sock);
 
                 // The counter starts at 0, so the first failed connect already throws and the log
                 // line below is not reached.
@@ -638,7 +638,7 @@ public sealed class ClientSession
                 Logger.LogDebug("   Close/drop socket for " + this + "...");
                 // The keep-open flag is cleared before dispose so that the transport is not
                 // treated as reusable while it is being closed.
-                transport.hb = false;
+                transport.KeepPortOpen = false;
                 try
                 {
                     transport.Dispose();
@@ -662,7 +662,7 @@ public sealed class ClientSession
     {
         // Buffered received bytes are written as one block: a header, the hex line, then the text
         // line. The buffers are emptied afterwards.
-        if (Logger.yz && pendingHex.Length > 0)
+        if (Logger.LogFrames && pendingHex.Length > 0)
         {
             WriteLog("{ #" + this);
             WriteLog(pendingHex);
@@ -681,18 +681,18 @@ public sealed class ClientSession
         // one's log.
         pendingText = string.Empty;
         pendingHex = string.Empty;
-        value.he(new ClientTransport.FrameHandler(this.OnTransportData));
+        value.SetFrameHandler(new ClientTransport.FrameHandler(this.OnTransportData));
     }
 
     private void OnTransportData(byte[] data, int codePage, FrameArgs kind)
     {
         // Nothing is formatted or buffered while device logging is off.
-        if (!Logger.yz)
+        if (!Logger.LogFrames)
             return;
 
         try
         {
-            string available_ascii = string.Empty;
+            string available_hex = string.Empty;
             string available_port_row_strings = string.Empty;
 
             if (data != null)
@@ -703,7 +703,7 @@ public sealed class ClientSession
                 var m_str = m.GetString(data, 0, data.Length).Replace("\0", string.Empty);
                 // Each byte is written as uppercase hex padded to 3 characters. For example, bytes
                 // 0x05 and 0x1B become "5  1B ".
-                available_ascii = string.Concat(data.Select(x => x.ToString("X").PadRight(3, ' ')).ToArray());
+                available_hex = string.Concat(data.Select(x => x.ToString("X").PadRight(3, ' ')).ToArray());
                 available_port_row_strings = string.Concat(m_str.Select(x => x.ToString().Trim().PadRight(3, ' ')).ToArray());
             }
 
@@ -711,21 +711,21 @@ public sealed class ClientSession
             {
                 case FrameArgs.out_:
                     WriteLog("{ #" + this);
-                    WriteLog(available_ascii);
+                    WriteLog(available_hex);
                     break;
                 case FrameArgs.in_p:
-                    pendingHex += available_ascii;
+                    pendingHex += available_hex;
                     pendingText += available_port_row_strings;
                     break;
                 case FrameArgs.end:
                     FlushLog();//write everything in queue
                     WriteLog("} #" + this); //write last result
-                    WriteLog(available_ascii);
+                    WriteLog(available_hex);
                     break;
                 case FrameArgs.in_a:
                     FlushLog();
                     WriteLog("} #" + this);
-                    WriteLog(available_ascii);
+                    WriteLog(available_hex);
                     WriteLog("  " + available_port_row_strings);
                     break;
             }

@@ -18,7 +18,7 @@ internal static partial class CommandHandler
     private static string errorConnectionText = "Error connection";
     private static string serverVersionText = "Server version";
     private static string inUseText = "is in use";
-    private static string wrongPortValuesText = "COMPortName" + ConfigPaths.zn + "BaudRate values passed are wrong!";
+    private static string wrongPortValuesText = "COMPortName" + ConfigPaths.LineFeed + "BaudRate values passed are wrong!";
     private static string okText = "OK";
     private static string errorText = "Error";
     private static string portComText = "Port COM";
@@ -58,7 +58,7 @@ internal static partial class CommandHandler
                 return null;
             
             if (EnvironmentInfo.IsPortable())
-                Logging.ud.ui(path);
+                Logging.Urls.Add(path);
             Logger.Info(session + path);
 
             path = Regex.Replace(path, "/.+!dynamic", string.Empty);
@@ -101,18 +101,18 @@ internal static partial class CommandHandler
                     args == null
                             ? null
                             : new XElement("Args",
-                                    args.Select<string, XElement>(holder.nh).ToArray())
+                                    args.Select<string, XElement>(holder.ParseArg).ToArray())
             );
         }
         catch (Exception e)
         {
             throw new ProtocolException(ErrorCode2.ClientInvalidGetFormat,
                     e,
-                    "format : 192.168.1.1/COMMAND(ARG1,ARG2...)" + ConfigPaths.zn +
+                    "format : 192.168.1.1/COMMAND(ARG1,ARG2...)" + ConfigPaths.LineFeed +
                             "command exmaple : 192.168.1.1/LOGIN(PASSWORD)");
         }
 
-        var command = SocketHelper.wk(commandElement,
+        var command = SocketHelper.readXAttribute(commandElement,
                 "Name");
 
         switch (command)
@@ -166,7 +166,7 @@ internal static partial class CommandHandler
         }
 
         if (EnvironmentInfo.IsPortable())
-            Logging.ud.ui(path + ConfigPaths.zn + "get withOUT operation!" + ConfigPaths.zn + commandElement);
+            Logging.Urls.Add(path + ConfigPaths.LineFeed + "get withOUT operation!" + ConfigPaths.LineFeed + commandElement);
 
         return commandElement;
     }
@@ -179,16 +179,16 @@ internal static partial class CommandHandler
         {
             foreach (var arg in args)
             {
-                var value = SocketHelper.wk(arg,
+                var value = SocketHelper.readXAttribute(arg,
                         "Value");
 
-                var name = SocketHelper.wk(arg,
+                var name = SocketHelper.readXAttribute(arg,
                         "Name");
 
                 switch (name)
                 {
                     case "GetDetails":
-                        Logger.yz =
+                        Logger.LogFrames =
                                 value != "0";
 
                         break;
@@ -209,14 +209,14 @@ internal static partial class CommandHandler
 
         return args.Any()
                 ? null
-                : (XElement)SocketHelper.wk(Logger.zb(),
+                : SocketHelper.ToXElement(Logger.GetLogFrames(),
                         "Licensed");
     }
     private static XElement GetLicenseInfo()
     {
-        var urls = from command in Command.wn.Values
-        select command.anh();
-        var result = SocketHelper.wk(new [] {
+        var urls = from command in Command.Definitions.Values
+        select command.GetUrl();
+        var result = SocketHelper.ToXElement(new [] {
                 serverVersionText,
                 inUseText,
                 errorConnectionText,
@@ -229,7 +229,7 @@ internal static partial class CommandHandler
                 : portComText
         },
                 "Result");
-        var serverData = SocketHelper.wk(
+        var serverData = SocketHelper.ToXElement(
                 urls,
                 "ServerData");
         return new XElement("License",
@@ -239,12 +239,8 @@ internal static partial class CommandHandler
 
     private static string GetCommandsJson()
     {
-        var commands = from command in Command.wn.Values
-            select command;
-       
-
         return JsonConvert.SerializeObject(
-            from command in commands where !string.IsNullOrEmpty(command.ana())
+            from command in Command.Definitions.Values where !string.IsNullOrEmpty(command.GetDefinitionXml())
                 select CreateCommandInfo(command)
         );
     }
@@ -253,7 +249,7 @@ internal static partial class CommandHandler
     {
         try
         {
-            var doc = XElement.Parse(command.ana());
+            var doc = XElement.Parse(command.GetDefinitionXml());
             string args = null;
             string results = null;
 
@@ -263,7 +259,7 @@ internal static partial class CommandHandler
                 args += arg.Element("Value") != null
                         ? ";" + arg.Element("Value").Value
                         : string.Empty;
-                args += ConfigPaths.zn;
+                args += ConfigPaths.LineFeed;
             }
 
             foreach (var res in doc.Descendants("RES").Where(item => item.Attribute("PassedValuesFormat") != null && item.Attribute("PassedValuesFormat").Value != "NA"))
@@ -272,14 +268,14 @@ internal static partial class CommandHandler
                 results += res.Element("Value") != null
                         ? ";" + res.Element("Value").Value
                         : string.Empty;
-                results += ConfigPaths.zn;
+                results += ConfigPaths.LineFeed;
             }
 
             return new Cmdjson()
             {
                 Name = command.GetName(),
-                Url = command.anh(),
-                Doc = command.ana(),
+                Url = command.GetUrl(),
+                Doc = command.GetDefinitionXml(),
                 FpOperation = doc.Element("Operation") != null ? doc.Element("Operation").Value : string.Empty,
                 Args = args ?? "Result are emptyArgs.",
                 Reses = results ?? "Result are emptyArgs."
@@ -294,7 +290,6 @@ internal static partial class CommandHandler
     private static object GetCommandsDocument()
     {
         var assembly = Assembly.GetExecutingAssembly();
-        var document = string.Empty;
 
         using (var htmlStream = assembly.GetManifestResourceStream(
                 "ZFPlabTranslator.Server.commands.html"))
@@ -321,7 +316,7 @@ internal static partial class CommandHandler
                     cssReader.Dispose();
                 }
              
-                document = html.Replace("*ALLCSSOFDOCCOMMANDS*",
+                return html.Replace("*ALLCSSOFDOCCOMMANDS*",
                       "LABEL\nS\n{\n" +
                       "	background-color:rgb(227, 242, 217);\n" +
                       "}\n"
@@ -332,7 +327,6 @@ internal static partial class CommandHandler
 
                       "}\n"
                                     );
-                return document;
             }
             finally
             {
@@ -353,11 +347,11 @@ internal static partial class CommandHandler
             foreach (var arg in args)
             {
                 var value =
-                        SocketHelper.wl(arg,
+                        SocketHelper.readXElement(arg,
                                 "Value");
 
                 var name =
-                        SocketHelper.wk(arg,
+                        SocketHelper.readXAttribute(arg,
                                 "Name");
 
                 switch (name)
@@ -404,9 +398,7 @@ internal static partial class CommandHandler
 
                             try
                             {
-                                var type = typeof (SerialPort);
-
-                                var field = type.GetField("internalSerialStream",
+                                var field = typeof (SerialPort).GetField("internalSerialStream",
                                         BindingFlags.Instance |
                                                 BindingFlags.NonPublic);
                                 var stream = field.GetValue(port) as Stream;
@@ -491,7 +483,7 @@ internal static partial class CommandHandler
                         }
 
                         return
-                                SocketHelper.wk(
+                                SocketHelper.ToXElement(
                                         new PortSettings<string, int>(
                                                 portNames[i],
                                                 bauds[j]),
@@ -512,7 +504,7 @@ internal static partial class CommandHandler
         );
 
         return
-                SocketHelper.wk(
+                SocketHelper.ToXElement(
                         new PortSettings<string, int>(
                                 string.Empty,
                                 0));
@@ -533,11 +525,11 @@ internal static partial class CommandHandler
             foreach (var arg in args)
             {
                 var value =
-                        SocketHelper.wl(arg,
+                        SocketHelper.readXElement(arg,
                                 "Value");
 
                 var name =
-                        SocketHelper.wk(arg,
+                        SocketHelper.readXAttribute(arg,
                                 "Name");
 
                 switch (name.Trim())
@@ -601,19 +593,19 @@ internal static partial class CommandHandler
                         break;
 
                     case "FPNackAttempts":
-                        ClientTransport.gn =
+                        ClientTransport.NackAttempts =
                                 int.Parse(
                                         value);
 
                         break;
                     case "FPAttemptPauseMs":
-                        ClientTransport.gp =
+                        ClientTransport.AttemptPauseMs =
                                 int.Parse(
                                         value);
 
                         break;
                     case "FPUsePinIntChessBoardNoEcho":
-                        ClientTransport.gq =
+                        ClientTransport.UsePinIntChessBoardNoEcho =
                                 int.Parse(
                                         value) >
                                         0;
@@ -681,11 +673,11 @@ internal static partial class CommandHandler
             foreach (var arg in args)
             {
                 var value =
-                        SocketHelper.wk(arg,
+                        SocketHelper.readXAttribute(arg,
                                 "Value").Trim();
 
                 var name =
-                        SocketHelper.wk(arg,
+                        SocketHelper.readXAttribute(arg,
                                 "Name").Trim();
 
                 switch (name)
@@ -770,13 +762,10 @@ internal static partial class CommandHandler
     
     private static XElement GetActivations()
     {
-        var
-                activations = new XElement("Activation",
+        return new XElement("Activation",
                         from client in ClientSession.Sessions.ToArray()
                         select CreateActivationInfo(client)
                 );
-
-        return activations;
     }
 
     private static XElement OpenPort()
@@ -785,7 +774,7 @@ internal static partial class CommandHandler
             throw new ProtocolException(ErrorCode2.ServInvalidInstruction,
                     "Close instruction is not allowed by application!");
 
-        AppState.rf.rt();
+        AppState.Ports.OpenAll();
 
         return null;
     }
@@ -820,13 +809,13 @@ internal static partial class CommandHandler
                     Thread.Sleep(
                             200);
 
-                    AppState.rf.rs();
+                    AppState.Ports.CloseAll();
                 });
     }
 
     private static XElement CreateActivationInfo(ClientSession client)
     {
-        return SocketHelper.wk(
+        return SocketHelper.ToXElement(
                 new DeviceStatus<string, DateTime, FPSettings, bool>(
                         client.ToString(),
                         client.GetLastAccess(),

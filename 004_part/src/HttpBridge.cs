@@ -122,7 +122,7 @@ internal sealed class HttpBridge
             {
                 try
                 {
-                    ServiceElevation.RestartAsAdmin(HttpBridge.listenerPrefix);
+                    ServiceElevation.RunElevatedHelper(HttpBridge.listenerPrefix);
                     this.StartListener();
                     result = true;
                 }
@@ -186,7 +186,7 @@ internal sealed class HttpBridge
                 xElemCommand = result as XElement;
                 // A handler result that is not the command element is sent back as is. Only the
                 // command element falls through to device execution.
-                if (xElemCommand == null || xElemCommand.Name != (XName)StringDecryptor.Decrypt(456194488))
+                if (xElemCommand == null || xElemCommand.Name != StringDecryptor.Decrypt(456194488))
                     return this.SendResult(null, null, xElemCommand);
             }
             else
@@ -194,7 +194,7 @@ internal sealed class HttpBridge
                 xElemCommand = this.ReadCommand(null, request);
                 // A version element only updates the version settings and is answered with the ok
                 // reply. It never reaches the device.
-                if (xElemCommand.Name == (XName)StringDecryptor.Decrypt(456134195))
+                if (xElemCommand.Name == StringDecryptor.Decrypt(456134195))
                 {
                     Command.ApplyVersion(xElemCommand);
                     connectionProps.GetSettings().defVer = ConfigPaths.DefaultVersion;
@@ -207,8 +207,7 @@ internal sealed class HttpBridge
             string reqRes = this.ExecuteCommand(commandObj, connectionProps);
             if (!commandObj.IsWithoutAnswer())
             {
-                IEnumerable<XElement> xElem = commandObj.BuildAnswer(reqRes);
-                return this.SendResult(null, null, xElem);
+                return this.SendResult(null, null, commandObj.BuildAnswer(reqRes));
             }
             else
                 return this.SendResult(null, null, this.okElement);
@@ -278,7 +277,7 @@ internal sealed class HttpBridge
                     return;
                 }
                 xElemCommand = result as XElement;
-                if (xElemCommand == null || xElemCommand.Name != (XName)StringDecryptor.Decrypt(456194488))
+                if (xElemCommand == null || xElemCommand.Name != StringDecryptor.Decrypt(456194488))
                 {
                     this.SendResult(response, null, xElemCommand);
                     return;
@@ -287,7 +286,7 @@ internal sealed class HttpBridge
             else
             {
                 xElemCommand = this.ReadCommand(request, null);
-                if (xElemCommand.Name == (XName)StringDecryptor.Decrypt(456134195))
+                if (xElemCommand.Name == StringDecryptor.Decrypt(456134195))
                 {
                     Command.ApplyVersion(xElemCommand);
                     connectionProps.GetSettings().defVer = ConfigPaths.DefaultVersion;
@@ -298,11 +297,10 @@ internal sealed class HttpBridge
             Command commandObj = Command.Parse(xElemCommand);
             if (EnvironmentInfo.IsPortable())
                 Logging.Trace.LogCommand(commandObj.Describe());
-            string str2 = this.ExecuteCommand(commandObj, connectionProps);
+            string answer = this.ExecuteCommand(commandObj, connectionProps);
             if (!commandObj.IsWithoutAnswer())
             {
-                IEnumerable<XElement> xElem = commandObj.BuildAnswer(str2);
-                this.SendResult(response, null, xElem);
+                this.SendResult(response, null, commandObj.BuildAnswer(answer));
             }
             else
             {
@@ -397,7 +395,7 @@ internal sealed class HttpBridge
         response.StatusCode = (int)HttpStatusCode.OK;
         // KeepAlive is false, so every connection carries exactly one command.
         response.KeepAlive = false;
-        response.ContentLength64 = (long)obj.Length;
+        response.ContentLength64 = obj.Length;
         response.ContentEncoding = Encoding.UTF8;
         response.ContentType = contentType;
         Stream output = response.OutputStream;
@@ -466,7 +464,7 @@ internal sealed class HttpBridge
             session.WaitForPreviousCommand();
             session.isBusy = true;
             Logger.Info(session + StringDecryptor.Decrypt(456133885) + ConfigPaths.Timestamp());
-            string str2 = string.Empty;
+            string answer = string.Empty;
             try
             {
                 // Takes the device over from another session that holds it. That peer is only
@@ -485,19 +483,18 @@ internal sealed class HttpBridge
             if (command.IsSimulated())
             {
                 Logger.Info(StringDecryptor.Decrypt(456133717) + command.GetData());
-                char c = '\u0083';
-                str2 = StringDecryptor.Decrypt(456133730) + c + StringDecryptor.Decrypt(456133506);
-                Logger.Info(StringDecryptor.Decrypt(456133601) + str2);
-                return str2;
+                answer = StringDecryptor.Decrypt(456133730) + '\u0083' + StringDecryptor.Decrypt(456133506);
+                Logger.Info(StringDecryptor.Decrypt(456133601) + answer);
+                return answer;
             }
             ClientTransport access = session.Connect();
             Logger.Info(session + StringDecryptor.Decrypt(456133630) + command.GetName() + StringDecryptor.Decrypt(456192414) + session.GetSettings());
-            string hexStr = command.GetData();
-            Logger.Info(session + StringDecryptor.Decrypt(456133398) + hexStr + StringDecryptor.Decrypt(456133423) + (HttpBridge.commandCounter = HttpBridge.commandCounter + 1));
+            string commandData = command.GetData();
+            Logger.Info(session + StringDecryptor.Decrypt(456133398) + commandData + StringDecryptor.Decrypt(456133423) + (HttpBridge.commandCounter = HttpBridge.commandCounter + 1));
             using (access)
             {
                 // An empty data string is rejected before the port is locked.
-                if (hexStr.Length == 0)
+                if (commandData.Length == 0)
                     throw new ProtocolException(ErrorCode2.ClientArgValueWrongFormat, null, StringDecryptor.Decrypt(456133445));
                 try
                 {
@@ -514,17 +511,16 @@ internal sealed class HttpBridge
                                 byte[] data = null;
                                 // A raw prefix means the payload is text in the transport
                                 // encoding; otherwise it is base64.
-                                if (Command.StripRawPrefix(ref hexStr) > 0)
+                                if (Command.StripRawPrefix(ref commandData) > 0)
                                 {
-                                    data = ClientTransport.TextEncoding.GetBytes(hexStr);
+                                    data = ClientTransport.TextEncoding.GetBytes(commandData);
                                 }
                                 else
                                 {
                                     // Pads the string to a multiple of 4 with '=' before decoding.
                                     // For example, 6 characters get 2 padding characters, making
                                     // 8.
-                                    string hex = hexStr.PadRight(hexStr.Length + (4 - hexStr.Length % 4) % 4, '=');
-                                    data = Convert.FromBase64String(hex);
+                                    data = Convert.FromBase64String(commandData.PadRight(commandData.Length + (4 - commandData.Length % 4) % 4, '='));
                                 }
                                 access.Port.Write(data, 0, data.Length);
                                 Logger.Info(session + StringDecryptor.Decrypt(456133473));
@@ -573,12 +569,12 @@ internal sealed class HttpBridge
                                                 {
                                                     session.SetLastAccess(DateTime.Now);
                                                     lastRead = DateTime.Now;
-                                                    IEnumerable<byte> buffHex = buff.Take(read);
-                                                    returnByteA.AddRange(buffHex);
+                                                    IEnumerable<byte> received = buff.Take(read);
+                                                    returnByteA.AddRange(received);
                                                     if (read % 2 == 0)
                                                         Logger.Info(StringDecryptor.Decrypt(456133302) + read + StringDecryptor.Decrypt(456133311) + returnByteA.Count);
 
-                                                    if (buffHex.Contains((byte)startReadChar[0]))
+                                                    if (received.Contains((byte)startReadChar[0]))
                                                     {
                                                         lastIndex = returnByteA.LastIndexOf((byte)startReadChar[0]);
                                                         // For '@' the terminator is accepted only if
@@ -658,7 +654,7 @@ internal sealed class HttpBridge
                                 {
                                     if (access.AsyncMode)
                                     {
-                                        access.SendCommand(false, hexStr);
+                                        access.SendCommand(false, commandData);
                                     }
                                     else
                                     {
@@ -673,7 +669,7 @@ internal sealed class HttpBridge
                                                 access.Port.ReadTimeout = ClientTransport.ReadTimeoutOverride ?? 60000;
                                             }
 
-                                            str2 = access.Send(hexStr);
+                                            answer = access.Send(commandData);
                                         }
                                         finally
                                         {
@@ -698,7 +694,7 @@ internal sealed class HttpBridge
                                                 catch { }
                                             }
                                         }
-                                        return str2;
+                                        return answer;
                                     }
                                 }
                             }
