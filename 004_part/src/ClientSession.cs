@@ -9,7 +9,6 @@ using System.Text;
 using System.Linq;
 using System.Threading;
 using ZFPlabTranslator.Server;
-using Port;
 
 
 public sealed class ClientSession

@@ -9,7 +9,6 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml.Linq;
 using Newtonsoft.Json;
-using Port;
 using ZFPlabTranslator.Server;
 
 internal static partial class CommandHandler

@@ -1,9 +1,5 @@
 using System.Globalization;
 
-namespace Port
-{
-}
-
 namespace ZFPlabTranslator.Server
 {
     /// <summary>
