@@ -46,11 +46,11 @@ public sealed partial class FiscalPrinter {
 			h(c, TextEncoding.CodePage, p);
 	}
 
-	void jb(string c) {
+	void SetLanguage(string c) {
 		name = c;
 		FiscalException.Language = c;
 	}
-	void jq() {
+	void ClosePort() {
 		if (Port != null && Port.IsOpen) {
 			Port.Close();
 			Log(new byte[0], FrameArgs.end);
@@ -64,7 +64,7 @@ public sealed partial class FiscalPrinter {
 	}
 
 	public void Connect() {
-		jq();
+		ClosePort();
 		try {
 			if (Host == null) {
 				Port = new SerialLink(PortName, BaudRate);
@@ -93,7 +93,7 @@ public sealed partial class FiscalPrinter {
 		if (s == null)
 			throw new FiscalException(ErrorCode.NoResponde);
 		if ((s[0] & 0xF0) == 0x50 || (s[0] & 0xF0) == 0x70) {
-			jq();
+			ClosePort();
 			throw new FiscalException(ErrorCode.WrongSocketPort);
 		}
 	}
@@ -251,40 +251,40 @@ public sealed partial class FiscalPrinter {
 	}
 
 	/// <summary>Dates in replies: dd-MM-yyyy HH:mm:ss; amounts: invariant decimals.</summary>
-	public static DateTime bmk(string c) { return DateTime.ParseExact(c, "dd-MM-yyyy HH:mm:ss", CultureInfo.InvariantCulture); }
-	public static decimal bml(string c) { return decimal.Parse(c, CultureInfo.InvariantCulture); }
+	public static DateTime ParseDate(string c) { return DateTime.ParseExact(c, "dd-MM-yyyy HH:mm:ss", CultureInfo.InvariantCulture); }
+	public static decimal ParseDecimal(string c) { return decimal.Parse(c, CultureInfo.InvariantCulture); }
 
 	public sealed partial class SaleRecord {
-		void bem(int c) { code = c; }
-		void bem(string c) { name = c; }
-		void bem(decimal c) { price = c; }
-		void bem(char c) { taxGroup = c; }
+		void SetCode(int c) { code = c; }
+		void SetName(string c) { name = c; }
+		void SetPrice(decimal c) { price = c; }
+		void SetTaxGroup(char c) { taxGroup = c; }
 	}
 	public sealed partial class DateResponse {
-		void bet(int c) { number = c; }
-		void beu(int c) { count = c; }
-		void bev(int c) { total = c; }
-		void bet(DateTime c) { date = c; }
+		void SetNumber(int c) { number = c; }
+		void SetCount(int c) { count = c; }
+		void SetTotal(int c) { total = c; }
+		void SetDate(DateTime c) { date = c; }
 	}
 	public sealed partial class ReceiptHeader {
-		void bfi(bool c) { opened = c; }
-		void bfi(decimal[] c) { amounts = c; }
-		void bfi(int c) { number = c; }
-		void bfi(decimal c) { amount = c; }
-		void bfi(FiscalMode c) { mode = c; }
-		void bfj(bool c) { option1 = c; }
-		void bfk(bool c) { option2 = c; }
-		void bfl(bool c) { option3 = c; }
-		void bfm(bool c) { option4 = c; }
-		void bfn(bool c) { option5 = c; }
-		void bfp(bool c) { option6 = c; }
-		void bfo(bool c) { option7 = c; }
-		public bool brs() { return opened; }
-		public decimal[] bru() { return amounts; }
+		void SetOpened(bool c) { opened = c; }
+		void SetAmounts(decimal[] c) { amounts = c; }
+		void SetNumber(int c) { number = c; }
+		void SetAmount(decimal c) { amount = c; }
+		void SetMode(FiscalMode c) { mode = c; }
+		void SetOption1(bool c) { option1 = c; }
+		void SetOption2(bool c) { option2 = c; }
+		void SetOption3(bool c) { option3 = c; }
+		void SetOption4(bool c) { option4 = c; }
+		void SetOption5(bool c) { option5 = c; }
+		void SetOption6(bool c) { option6 = c; }
+		void SetOption7(bool c) { option7 = c; }
+		public bool IsOpened() { return opened; }
+		public decimal[] GetAmounts() { return amounts; }
 	}
 	public sealed partial class ClockReply {
-		void bft(DateTime c) { date = c; }
-		void bft(int c) { number = c; }
-		void bfu(int c) { count = c; }
+		void SetDate(DateTime c) { date = c; }
+		void SetNumber(int c) { number = c; }
+		void SetCount(int c) { count = c; }
 	}
 }

@@ -8,11 +8,11 @@ using Tremol;
 public sealed partial class FiscalPrinter : IDisposable {
 	public sealed partial class SaleRecord {
         public SaleRecord() { }
-        public SaleRecord(int c, string p, decimal t, char ac) {
-            bem(c);
-            bem(p);
-            bem(t);
-            bem(ac);
+        public SaleRecord(int code, string name, decimal price, char taxGroup) {
+            SetCode(code);
+            SetName(name);
+            SetPrice(price);
+            SetTaxGroup(taxGroup);
         }
 		int code;
 		string name;
@@ -34,10 +34,10 @@ public sealed partial class FiscalPrinter : IDisposable {
                 throw new FiscalException(ErrorCode.CommandCodeIsNotDecimal);
             // Parsing starts at index 1 because index 0 holds the marker that was checked above.
             int p = 1;
-            bet(int.Parse(c[p++]));
-            beu(int.Parse(c[p++]));
-            bev(int.Parse(c[p++]));
-            bet(bmk(c[p++]));
+            SetNumber(int.Parse(c[p++]));
+            SetCount(int.Parse(c[p++]));
+            SetTotal(int.Parse(c[p++]));
+            SetDate(ParseDate(c[p++]));
         }
 		int number;
 		int count;
@@ -50,11 +50,11 @@ public sealed partial class FiscalPrinter : IDisposable {
                 int p = 0;
                 // The first field is compared with the same lookup string that
                 // StatusFlags.SetFlag1 writes for true; any other value gives false.
-                bfi(c[p++] == ResourceTextLookup.LookupString(1106193340));
-                bfi(new decimal[MaxAmounts]);
+                SetOpened(c[p++] == ResourceTextLookup.LookupString(1106193340));
+                SetAmounts(new decimal[MaxAmounts]);
                 // When that first flag comes back false, the method returns here, and only the
                 // flag and an all-zero amounts array of MaxAmounts entries are set.
-                if (!brs())
+                if (!IsOpened())
                     return;
                 // t counts the fields after the first one. Only 11, 15, 16 or 18 are accepted, and
                 // any other count throws.
@@ -76,25 +76,25 @@ public sealed partial class FiscalPrinter : IDisposable {
                     default:
                         throw new FiscalException(ErrorCode.CommandCodeIsNotDecimal);
                 }
-                bfi(int.Parse(c[p++]));
+                SetNumber(int.Parse(c[p++]));
                 int index = 0;
                 // index keeps going after this loop, so the trailing loop below carries on filling
                 // amounts where this one stopped.
                 for (; index < ac; index++)
-                    bru()[index] = bml(c[p++]);
-                bfj(c[p++] == ResourceTextLookup.LookupString(1106193340));
-                bfk(c[p++] == ResourceTextLookup.LookupString(1106193340));
-                bfl(c[p++] == ResourceTextLookup.LookupString(1106193340));
-                bfm(c[p++] == ResourceTextLookup.LookupString(1106193340));
-                bfn(c[p++] == ResourceTextLookup.LookupString(1106193340));
-                bfp(c[p++] == ResourceTextLookup.LookupString(1106193340));
-                bfo(c[p++] == ResourceTextLookup.LookupString(1106193340));
-                bfi(bml(c[p++]));
-                bfi((FiscalMode)int.Parse(c[p++]));
+                    GetAmounts()[index] = ParseDecimal(c[p++]);
+                SetOption1(c[p++] == ResourceTextLookup.LookupString(1106193340));
+                SetOption2(c[p++] == ResourceTextLookup.LookupString(1106193340));
+                SetOption3(c[p++] == ResourceTextLookup.LookupString(1106193340));
+                SetOption4(c[p++] == ResourceTextLookup.LookupString(1106193340));
+                SetOption5(c[p++] == ResourceTextLookup.LookupString(1106193340));
+                SetOption6(c[p++] == ResourceTextLookup.LookupString(1106193340));
+                SetOption7(c[p++] == ResourceTextLookup.LookupString(1106193340));
+                SetAmount(ParseDecimal(c[p++]));
+                SetMode((FiscalMode)int.Parse(c[p++]));
                 // Any leftover fields fill the rest of the amounts array. This stops at
                 // MaxAmounts, so surplus fields are dropped rather than overflowing the array.
                 while (p < c.Length && index < MaxAmounts)
-                    bru()[index++] = bml(c[p++]);
+                    GetAmounts()[index++] = ParseDecimal(c[p++]);
             } else
                 throw new FiscalException(ErrorCode.CommandCodeIsNotDecimal);
         }
@@ -120,9 +120,9 @@ public sealed partial class FiscalPrinter : IDisposable {
             if (c.Length < 3)
                 throw new FiscalException(ErrorCode.CommandCodeIsNotDecimal);
             int p = 0;
-            bft(bmk(c[p++]));
-            bft(int.Parse(c[p++]));
-            bfu(int.Parse(c[p++]));
+            SetDate(ParseDate(c[p++]));
+            SetNumber(int.Parse(c[p++]));
+            SetCount(int.Parse(c[p++]));
         }
 		DateTime date;
 		int number;
@@ -257,11 +257,11 @@ public sealed partial class FiscalPrinter : IDisposable {
                 throw new FiscalException(ErrorCode.CommandCodeIsNotDecimal);
             SetKind(int.Parse(c[p++]));
             SetNumber(int.Parse(c[p++]));
-            SetPrice(bml(c[p++]));
+            SetPrice(ParseDecimal(c[p++]));
             SetQuantity(int.Parse(c[p++]));
-            SetDiscount(bml(c[p++]));
+            SetDiscount(ParseDecimal(c[p++]));
             SetDepartment(int.Parse(c[p++]));
-            SetVat(bml(c[p++]));
+            SetVat(ParseDecimal(c[p++]));
         }
         public int GetKind() { return kind; }
         public void SetKind(int c) { kind = c; }
@@ -368,16 +368,16 @@ public sealed partial class FiscalPrinter : IDisposable {
 	public IPort Port = null;
 
 	public FiscalPrinter() {
-		jb(ResourceTextLookup.LookupString(1106193301));
+		SetLanguage(ResourceTextLookup.LookupString(1106193301));
 	}
 	bool? pendingState = null;
 	/// <summary>
-	/// Disposed is never set here, so a second call runs jq and disposes the port again.
+	/// Disposed is never set here, so a second call runs ClosePort and disposes the port again.
 	/// </summary>
 	public void Dispose() {
 		if (Disposed)
 			return;
-		jq();
+		ClosePort();
 		if (Port != null)
 			((IDisposable)Port).Dispose();
 	}

@@ -70,8 +70,8 @@ public class FiscalPrinterTests {
 			printer.Send("O7");
 			printer.Execute("SBread;{0};1.25;{1}", "B", 4);
 			var header = new FiscalPrinter.ReceiptHeader(printer.Send("R").Split(printer.Delimiter));
-			Assert.True(header.brs());
-			Assert.Equal(new decimal[] { 0, 5, 0, 0, 0, 0, 0, 0 }, header.bru());
+			Assert.True(header.IsOpened());
+			Assert.Equal(new decimal[] { 0, 5, 0, 0, 0, 0, 0, 0 }, header.GetAmounts());
 		}
 	}
 
@@ -79,7 +79,7 @@ public class FiscalPrinterTests {
 	public void ReceiptHeaderOfTwelveFieldsHasOneAmount() {
 		using (var printer = Tcp(new FakePrinter())) {
 			var header = new FiscalPrinter.ReceiptHeader(printer.Send("XS1106193340;7;1.50;F;F;F;F;F;F;F;1.50;0").Split(printer.Delimiter));
-			Assert.Equal(new decimal[] { 1.50m, 0, 0, 0, 0, 0, 0, 0 }, header.bru());
+			Assert.Equal(new decimal[] { 1.50m, 0, 0, 0, 0, 0, 0, 0 }, header.GetAmounts());
 		}
 	}
 
