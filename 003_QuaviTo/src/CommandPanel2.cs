@@ -94,7 +94,7 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 
 		if (!DesignMode)
 		{
-			ControlHelper.Setup((Button)b1);
+			ControlHelper.Setup(b1);
 		}
 
 		#endregion
@@ -205,7 +205,7 @@ internal sealed partial class CommandPanel2 : CtrlCmdBase
 		{
 			if (connection != null)
 			{
-				((IDisposable)connection).Dispose();
+				connection.Dispose();
 			}
 		}
 

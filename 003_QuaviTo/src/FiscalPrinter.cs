@@ -379,7 +379,7 @@ public sealed partial class FiscalPrinter : IDisposable {
 			return;
 		ClosePort();
 		if (Port != null)
-			((IDisposable)Port).Dispose();
+			Port.Dispose();
 	}
 	internal int ReadTimeoutMs = 2000;
 
