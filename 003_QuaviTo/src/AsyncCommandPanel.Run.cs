@@ -4,7 +4,7 @@ using QuaviTo;
 /// <summary>The free-text command's run: the typed text is sent as it is and the reply shown.</summary>
 internal sealed partial class AsyncCommandPanel {
     private sealed partial class ExecuteContext {
-        public void nw(Action<string, int> progress) {
+        public void Run(Action<string, int> progress) {
             using (FiscalPrinter printer = CommandRunner.Connect(progress)) {
                 try {
                     var reply = new StringCallbackState { Context = this, Message = printer.Send(Text) };

@@ -41,7 +41,7 @@ internal sealed partial class AsyncCommandPanel : CtrlCmdBase {
         context.Owner = this;
         base.Execute();
         context.Text = inputTextBox.Text;
-        runAsync(new Action<Action<string, int>>(context.nw));
+        runAsync(new Action<Action<string, int>>(context.Run));
         OnCmdFired();
     }
     void OnExecuteClick(object p, EventArgs t) {

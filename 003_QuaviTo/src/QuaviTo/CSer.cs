@@ -9,7 +9,7 @@ namespace QuaviTo
     /// </summary>
     class CSer
     {
-        static string json_res_name = SQ.ResourceName;
+        static string json_res_name = EmbeddedLibrary.ResourceName;
         static string this_exe_path = System.Reflection.Assembly.GetExecutingAssembly().Location;
         static System.IO.DirectoryInfo this_exe_dir = new System.IO.FileInfo(this_exe_path).Directory;
         static string jsonLastSaved = null;
@@ -86,8 +86,7 @@ namespace QuaviTo
             {
                 // Does not read the executable itself, so before GetJsonRes has loaded anything
                 // this deserializes the empty default.
-                var URb = jsonLastSaved ?? jsonLastGot;
-                var cmds_res = Newtonsoft.Json.JsonConvert.DeserializeObject<DTOApp>(URb);
+                var cmds_res = Newtonsoft.Json.JsonConvert.DeserializeObject<DTOApp>(jsonLastSaved ?? jsonLastGot);
                 return cmds_res;
             }
             catch (Exception ee) { new TextViewerForm(ee.StackTrace, "RESOURCE [" + json_res_name + "] :").ShowDialog(); }

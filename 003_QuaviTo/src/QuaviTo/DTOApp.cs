@@ -32,7 +32,7 @@ namespace QuaviTo
     /// The library a generated program carries in trailer slot 1 (read back by
     /// MainForm.ResolveEmbeddedAssembly), copied from beside this executable.
     /// </summary>
-    static class SQ
+    static class EmbeddedLibrary
     {
         internal const string ResourceName = "Mono.Cecil.dll";
     }
