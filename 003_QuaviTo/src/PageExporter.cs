@@ -206,11 +206,7 @@ internal static partial class PageExporter
             {
                 b = b + ResourceTextLookup.LookupString(1106206920) + Palette.NewLine + string.Join(Palette.NewLine, s.Select(m => m.ToString()).ToArray());
 
-                var s2 = b;
-
-                var s3 = new[] { s2, Palette.NewLine, ResourceTextLookup.LookupString(1106206742), Palette.NewLine, Palette.NewLine };
-
-                b = string.Concat(s3);
+                b = b + Palette.NewLine + ResourceTextLookup.LookupString(1106206742) + Palette.NewLine + Palette.NewLine;
             }
         }
 
@@ -231,15 +227,11 @@ internal static partial class PageExporter
                 if (firstw.Kind() > 240)
                     continue;
 
-                var s4 = b;
-
-                b = s4 + ResourceTextLookup.LookupString(1106206727) + dups.Key + ResourceTextLookup.LookupString(1106206761) + Palette.NewLine;
+                b = b + ResourceTextLookup.LookupString(1106206727) + dups.Key + ResourceTextLookup.LookupString(1106206761) + Palette.NewLine;
 
                 b = b + string.Join(ResourceTextLookup.LookupString(1106206803), wlssep.Select(s => s.Title()).ToArray<string>()) + Palette.NewLine;
 
-                var s5 = b;
-
-                b = s5 + Palette.NewLine + ResourceTextLookup.LookupString(1106206742) + Palette.NewLine + Palette.NewLine;
+                b = b + Palette.NewLine + ResourceTextLookup.LookupString(1106206742) + Palette.NewLine + Palette.NewLine;
             }
         }
 
@@ -247,18 +239,10 @@ internal static partial class PageExporter
         {
         }
 
-        var w32 = ResourceTextLookup.LookupString(1106206810);
-
-        var w321 = ResourceTextLookup.LookupString(1106208342);
-
-        var w322 = ResourceTextLookup.LookupString(1106208234);
-
-        var w323 = ResourceTextLookup.LookupString(1106213809);
-
         // The four strings are joined with no separator between them, so each piece must end or
         // begin with a comma to keep its last and the next piece's first word apart before the
         // split.
-        var reservedWords = w32 + w321 + w322 + w323;
+        var reservedWords = ResourceTextLookup.LookupString(1106206810) + ResourceTextLookup.LookupString(1106208342) + ResourceTextLookup.LookupString(1106208234) + ResourceTextLookup.LookupString(1106213809);
 
         var wordsstring = (from w in reservedWords.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries) select w).Distinct<string>();
 
@@ -282,9 +266,7 @@ internal static partial class PageExporter
         {
             b = b + ResourceTextLookup.LookupString(1106213792) + Palette.NewLine + string.Join(Palette.NewLine, wordsbyAstring.ToArray<string>());
 
-            var s6 = b;
-
-            b = s6 + Palette.NewLine + ResourceTextLookup.LookupString(1106206742) + Palette.NewLine + Palette.NewLine;
+            b = b + Palette.NewLine + ResourceTextLookup.LookupString(1106206742) + Palette.NewLine + Palette.NewLine;
         }
 
         try
@@ -317,9 +299,7 @@ internal static partial class PageExporter
                         {
                             b = b + ResourceTextLookup.LookupString(1106213640) + li.entries[i].article.Title() + Palette.NewLine;
 
-                            var s7 = b;
-
-                            b = s7 + li.entries[i].label.ToUpper() + ResourceTextLookup.LookupString(1106213684) + li.entries[i].value + Palette.NewLine;
+                            b = b + li.entries[i].label.ToUpper() + ResourceTextLookup.LookupString(1106213684) + li.entries[i].value + Palette.NewLine;
 
                             b = b + ResourceTextLookup.LookupString(1106213667) + li.entries[i].kind + Palette.NewLine;
 
@@ -328,17 +308,13 @@ internal static partial class PageExporter
                             b += Palette.NewLine;
                         }
 
-                        var s8 = b;
-
-                        b = s8 + Palette.NewLine + ResourceTextLookup.LookupString(1106206742) + Palette.NewLine + Palette.NewLine;
+                        b = b + Palette.NewLine + ResourceTextLookup.LookupString(1106206742) + Palette.NewLine + Palette.NewLine;
                     }
                 }
 
                 else
                 {
-                    var s9 = b;
-
-                    b = s9 + ResourceTextLookup.LookupString(1106213698) + Palette.NewLine;
+                    b = b + ResourceTextLookup.LookupString(1106213698) + Palette.NewLine;
 
                     b = b + ResourceTextLookup.LookupString(1106213527) + Palette.NewLine + Palette.NewLine;
 
@@ -346,9 +322,7 @@ internal static partial class PageExporter
                     {
                         b = b + ResourceTextLookup.LookupString(1106213640) + li.entries[i].article.Title() + Palette.NewLine;
 
-                        var s10 = b;
-
-                        b = s10 + li.entries[i].label.ToUpper() + ResourceTextLookup.LookupString(1106213684) + li.entries[i].value + Palette.NewLine;
+                        b = b + li.entries[i].label.ToUpper() + ResourceTextLookup.LookupString(1106213684) + li.entries[i].value + Palette.NewLine;
 
                         b = b + ResourceTextLookup.LookupString(1106213667) + li.entries[i].kind + Palette.NewLine;
 
@@ -357,9 +331,7 @@ internal static partial class PageExporter
                         b += Palette.NewLine;
                     }
 
-                    var s11 = b;
-
-                    b = s11 + Palette.NewLine + ResourceTextLookup.LookupString(1106206742) + Palette.NewLine + Palette.NewLine;
+                    b = b + Palette.NewLine + ResourceTextLookup.LookupString(1106206742) + Palette.NewLine + Palette.NewLine;
                 }
             }
 
@@ -411,9 +383,7 @@ internal static partial class PageExporter
                             {
                                 b = b + ResourceTextLookup.LookupString(1106213640) + pair.ElementAt(i).article.Title() + Palette.NewLine;
 
-                                var s12 = b;
-
-                                b = s12 + pair.ElementAt(i).label.ToUpper() + ResourceTextLookup.LookupString(1106213684) + pair.ElementAt(i).value + Palette.NewLine;
+                                b = b + pair.ElementAt(i).label.ToUpper() + ResourceTextLookup.LookupString(1106213684) + pair.ElementAt(i).value + Palette.NewLine;
 
                                 b = b + ResourceTextLookup.LookupString(1106213667) + pair.ElementAt(i).kind + Palette.NewLine;
 
@@ -422,9 +392,7 @@ internal static partial class PageExporter
                                 b += Palette.NewLine;
                             }
 
-                            var s13 = b;
-
-                            b = s13 + Palette.NewLine + ResourceTextLookup.LookupString(1106206742) + Palette.NewLine + Palette.NewLine;
+                            b = b + Palette.NewLine + ResourceTextLookup.LookupString(1106206742) + Palette.NewLine + Palette.NewLine;
 
                             continue;
                         }
@@ -437,9 +405,7 @@ internal static partial class PageExporter
                     {
                         b += ResourceTextLookup.LookupString(1106213412);
 
-                        var s14 = b;
-
-                        b = s14 + ResourceTextLookup.LookupString(1106213494) + levdist + ResourceTextLookup.LookupString(1106213483) + (int)lx + ResourceTextLookup.LookupString(1106213272) + (int)ldistx + ResourceTextLookup.LookupString(1106193155);
+                        b = b + ResourceTextLookup.LookupString(1106213494) + levdist + ResourceTextLookup.LookupString(1106213483) + (int)lx + ResourceTextLookup.LookupString(1106213272) + (int)ldistx + ResourceTextLookup.LookupString(1106193155);
 
                         b = b + Palette.NewLine + Palette.NewLine;
 
@@ -447,9 +413,7 @@ internal static partial class PageExporter
                         {
                             b = b + ResourceTextLookup.LookupString(1106213640) + pair.ElementAt(i).article.Title() + Palette.NewLine;
 
-                            var s15 = b;
-
-                            b = s15 + pair.ElementAt(i).label.ToUpper() + ResourceTextLookup.LookupString(1106213684) + pair.ElementAt(i).value + Palette.NewLine;
+                            b = b + pair.ElementAt(i).label.ToUpper() + ResourceTextLookup.LookupString(1106213684) + pair.ElementAt(i).value + Palette.NewLine;
 
                             b = b + ResourceTextLookup.LookupString(1106213667) + pair.ElementAt(i).kind + Palette.NewLine;
 
@@ -458,9 +422,7 @@ internal static partial class PageExporter
                             b += Palette.NewLine;
                         }
 
-                        var s16 = b;
-
-                        b = s16 + Palette.NewLine + ResourceTextLookup.LookupString(1106206742) + Palette.NewLine + Palette.NewLine;
+                        b = b + Palette.NewLine + ResourceTextLookup.LookupString(1106206742) + Palette.NewLine + Palette.NewLine;
                     }
                 }
             }
