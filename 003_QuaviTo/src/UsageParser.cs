@@ -38,9 +38,8 @@ public sealed class UsageParser
     {
         string text = string.Empty;
         this.SetCaption(text);
-        string text2 = text;
-        this.SetUsage(text2);
-        SetRemaining(text2);
+        this.SetUsage(text);
+        SetRemaining(text);
     }
 
     public string GetTag()
@@ -239,9 +238,9 @@ public sealed class UsageParser
             {
                 this.SetTag(ControlHelper.Between(text, null, ResourceTextLookup.LookupString(1106197637)).Trim().Replace(ResourceTextLookup.LookupString(1106197857), string.Empty));
                 SetRemaining(ControlHelper.Between(text, ResourceTextLookup.LookupString(1106197857), ResourceTextLookup.LookupString(1106197857)));
-                int num2;
-                this.SetMaximum(num2 = GetRemaining().Length);
-                this.SetMinimum(num2);
+                int length;
+                this.SetMaximum(length = GetRemaining().Length);
+                this.SetMinimum(length);
                 this.SetKind(ValueFormat.OptionHardcoded);
                 return;
             }
@@ -249,8 +248,8 @@ public sealed class UsageParser
             if (text.Contains(ResourceTextLookup.LookupString(1106197637)))
             {
                 this.SetTag(ControlHelper.Between(text, null, ResourceTextLookup.LookupString(1106197637)).Trim());
-                string text2 = ControlHelper.Between(text, ResourceTextLookup.LookupString(1106197637), ResourceTextLookup.LookupString(1106197645));
-                if (!text2.Contains(ResourceTextLookup.LookupString(1106197685)))
+                string lengthText = ControlHelper.Between(text, ResourceTextLookup.LookupString(1106197637), ResourceTextLookup.LookupString(1106197645));
+                if (!lengthText.Contains(ResourceTextLookup.LookupString(1106197685)))
                 {
                     this.SetKind(ValueFormat.Text);
                     if (this.GetTag().ToLower().StartsWith(ResourceTextLookup.LookupString(1106197692)))
@@ -258,19 +257,19 @@ public sealed class UsageParser
                         this.SetKind(ValueFormat.Flags);
                     }
 
-                    text2 = text2.ToLower().Trim();
+                    lengthText = lengthText.ToLower().Trim();
                     // Variable-length text gets 64 for both limits and is repeatable; a precision
                     // is read only from the part after the first '-', and int.Parse throws into
                     // the catch if that part is not a number.
-                    if (text2.Contains(ResourceTextLookup.LookupString(1106197672)) || text2.Contains(ResourceTextLookup.LookupString(1106197723)))
+                    if (lengthText.Contains(ResourceTextLookup.LookupString(1106197672)) || lengthText.Contains(ResourceTextLookup.LookupString(1106197723)))
                     {
-                        int num3;
-                        this.SetMinimum(num3 = 64);
-                        this.SetMaximum(num3);
+                        int bits;
+                        this.SetMinimum(bits = 64);
+                        this.SetMaximum(bits);
                         this.SetRepeatable(true);
-                        if (text2.Contains(ResourceTextLookup.LookupString(1106197707)))
+                        if (lengthText.Contains(ResourceTextLookup.LookupString(1106197707)))
                         {
-                            this.SetPrecision(int.Parse(text2.Split(new char[]
+                            this.SetPrecision(int.Parse(lengthText.Split(new char[]
                             {
                                 '-'
                             })[1].Trim()));
@@ -278,11 +277,11 @@ public sealed class UsageParser
                     }
                     else
                     {
-                        int num4;
+                        int length;
                         // A single number is a fixed length, so it becomes both limits;
                         // non-numeric text throws into the catch.
-                        this.SetMinimum(num4 = int.Parse(text2.Trim()));
-                        this.SetMaximum(num4);
+                        this.SetMinimum(length = int.Parse(lengthText.Trim()));
+                        this.SetMaximum(length);
                     }
                 }
                 else
@@ -290,12 +289,12 @@ public sealed class UsageParser
                     this.SetKind(ValueFormat.Decimal);
                     // The first number goes to Maximum and the second to Minimum; fewer than two
                     // entries makes the index throw, ending in the catch.
-                    string[] array = text2.Split(new string[]
+                    string[] bounds = lengthText.Split(new string[]
                     {
                         ResourceTextLookup.LookupString(1106197685)
                     }, StringSplitOptions.RemoveEmptyEntries);
-                    this.SetMaximum(int.Parse(array[0]));
-                    this.SetMinimum(int.Parse(array[1]));
+                    this.SetMaximum(int.Parse(bounds[0]));
+                    this.SetMinimum(int.Parse(bounds[1]));
                 }
             }
             else if (text.Contains(ResourceTextLookup.LookupString(1106193372)))
@@ -313,19 +312,19 @@ public sealed class UsageParser
                 SetSuffix(GetSuffix().Replace('S', 's'));
                 if (GetSuffix().IndexOfAny(new char[] { 'd', 'y' }) >= 0)
                     SetSuffix(GetSuffix().Replace('m', 'M'));
-                char[] array2 = GetSuffix().ToCharArray();
-                if (array2.Count((char ch) => ch == 'M') > 2)
+                char[] formatChars = GetSuffix().ToCharArray();
+                if (formatChars.Count((char ch) => ch == 'M') > 2)
                 {
-                    int num5 = 0;
-                    for (int i = 0; i < array2.Length; i++)
+                    int count = 0;
+                    for (int i = 0; i < formatChars.Length; i++)
                     {
-                        if (array2[i] == 'M' && ++num5 > 2)
+                        if (formatChars[i] == 'M' && ++count > 2)
                         {
-                            array2[i] = 'm';
+                            formatChars[i] = 'm';
                         }
                     }
 
-                    SetSuffix(new string(array2));
+                    SetSuffix(new string(formatChars));
                 }
 
                 // HasSign is set only when the pattern lacks that marker; when it is set, the
@@ -337,52 +336,52 @@ public sealed class UsageParser
                 }
             }
 
-            string text3 = editor.Notes();
-            // Cuts the note block for this tag out of text3 by reference, so text3 continues after
-            // it and feeds the option and flag loops below.
-            this.SetFormat(ControlHelper.Between(ref text3, ResourceTextLookup.LookupString(1106197733) + this.GetTag(), ResourceTextLookup.LookupString(1106197733), true, true));
-            string text4 = GetFormat();
-            string text5 = text3;
+            string remainingText = editor.Notes();
+            // Cuts the note block for this tag out of remainingText by reference, so remainingText
+            // continues after it and feeds the option and flag loops below.
+            this.SetFormat(ControlHelper.Between(ref remainingText, ResourceTextLookup.LookupString(1106197733) + this.GetTag(), ResourceTextLookup.LookupString(1106197733), true, true));
+            string firstNote = GetFormat();
+            string rest = remainingText;
             // Follow-on note lines are joined onto the format, at most 40 of them; a line stops
             // the join once it looks like another parameter's heading, a three-character
             // non-letter line, or a long repeat of the format's end.
             for (int j = 0; j < 40; j++)
             {
-                string text6 = ControlHelper.Between(ref text5, string.Empty, ResourceTextLookup.LookupString(1106197733), true, true);
-                if (string.IsNullOrEmpty(text6))
+                string line = ControlHelper.Between(ref rest, string.Empty, ResourceTextLookup.LookupString(1106197733), true, true);
+                if (string.IsNullOrEmpty(line))
                 {
                     break;
                 }
 
-                string text7 = ControlHelper.Between(text6, null, ResourceTextLookup.LookupString(1106193324)).Trim();
-                if (text7.ToLower().StartsWith(ResourceTextLookup.LookupString(1106197741)) || (text7.Trim().Length > 2 && char.IsUpper(text7[0]) && editor.HelpText().Contains(text7)) || (text7.Length == 3 && !char.IsLetter(text7[0])) || (text6.Length > 0xA && GetFormat().EndsWith(text6)))
+                string word = ControlHelper.Between(line, null, ResourceTextLookup.LookupString(1106193324)).Trim();
+                if (word.ToLower().StartsWith(ResourceTextLookup.LookupString(1106197741)) || (word.Trim().Length > 2 && char.IsUpper(word[0]) && editor.HelpText().Contains(word)) || (word.Length == 3 && !char.IsLetter(word[0])) || (line.Length > 0xA && GetFormat().EndsWith(line)))
                 {
                     break;
                 }
 
-                this.SetFormat(GetFormat() + text6);
+                this.SetFormat(GetFormat() + line);
             }
 
             this.SetFormat(GetFormat().Trim());
-            // text4 holds the format before joining, so the error and the kind checks below look
+            // firstNote holds the format before joining, so the error and the kind checks below look
             // only at the tag's own first note.
-            if (string.IsNullOrEmpty(text4))
+            if (string.IsNullOrEmpty(firstNote))
             {
                 SetHasError(true);
                 editor.AppendError(ResourceTextLookup.LookupString(1106197531) + this.GetTag(), ResourceTextLookup.LookupString(1106197553));
             }
 
-            if (!string.IsNullOrEmpty(text4))
+            if (!string.IsNullOrEmpty(firstNote))
             {
-                if (text4.Contains(ResourceTextLookup.LookupString(1106197547)) || text4.Contains(ResourceTextLookup.LookupString(1106197588)))
+                if (firstNote.Contains(ResourceTextLookup.LookupString(1106197547)) || firstNote.Contains(ResourceTextLookup.LookupString(1106197588)))
                 {
                     this.SetKind(ValueFormat.Decimal_plus_80h);
                     this.SetMinimum(2);
                 }
-                else if (text4.Contains(ResourceTextLookup.LookupString(1106197568)) && !text4.Contains(ResourceTextLookup.LookupString(1106197576)))
+                else if (firstNote.Contains(ResourceTextLookup.LookupString(1106197568)) && !firstNote.Contains(ResourceTextLookup.LookupString(1106197576)))
                 {
                     this.SetKind(ValueFormat.Decimal_with_format);
-                    SetPrefix((ResourceTextLookup.LookupString(1106197568) + ControlHelper.Between(text4, ResourceTextLookup.LookupString(1106197568), ResourceTextLookup.LookupString(1106197733))).Replace('#', '0').Trim());
+                    SetPrefix((ResourceTextLookup.LookupString(1106197568) + ControlHelper.Between(firstNote, ResourceTextLookup.LookupString(1106197568), ResourceTextLookup.LookupString(1106197733))).Replace('#', '0').Trim());
                 }
             }
 
@@ -408,30 +407,30 @@ public sealed class UsageParser
                 SetRemaining(ResourceTextLookup.LookupString(1106197618));
                 while (true)
                 {
-                    text3 = text3.TrimStart(new char[0]);
-                    if (!text3.StartsWith(ResourceTextLookup.LookupString(1106197626)))
+                    remainingText = remainingText.TrimStart(new char[0]);
+                    if (!remainingText.StartsWith(ResourceTextLookup.LookupString(1106197626)))
                     {
                         break;
                     }
 
-                    string text8 = ControlHelper.Between(ref text3, ResourceTextLookup.LookupString(1106197606), ResourceTextLookup.LookupString(1106197733), false, true);
-                    ControlHelper.Find(text8, ResourceTextLookup.LookupString(1106195349), 0, 2);
-                    string[] array3 = new string[2];
-                    array3[0] = ControlHelper.Between(text8, null, ResourceTextLookup.LookupString(1106195349));
-                    array3[1] = ControlHelper.Between(text8, ResourceTextLookup.LookupString(1106195349), ResourceTextLookup.LookupString(1106197733));
+                    string flagText = ControlHelper.Between(ref remainingText, ResourceTextLookup.LookupString(1106197606), ResourceTextLookup.LookupString(1106197733), false, true);
+                    ControlHelper.Find(flagText, ResourceTextLookup.LookupString(1106195349), 0, 2);
+                    string[] flagParts = new string[2];
+                    flagParts[0] = ControlHelper.Between(flagText, null, ResourceTextLookup.LookupString(1106195349));
+                    flagParts[1] = ControlHelper.Between(flagText, ResourceTextLookup.LookupString(1106195349), ResourceTextLookup.LookupString(1106197733));
                     // int.Parse throws on a non-numeric bit position, which ends all parsing in
                     // the catch.
-                    int num = int.Parse(array3[0].Trim());
-                    array3[1] = array3[1].Trim();
-                    if (array3[1].Length == 1 && char.IsDigit(array3[1][0]))
+                    int bit = int.Parse(flagParts[0].Trim());
+                    flagParts[1] = flagParts[1].Trim();
+                    if (flagParts[1].Length == 1 && char.IsDigit(flagParts[1][0]))
                     {
-                        ValueRange range = new ValueRange(num, int.Parse(array3[1]), string.Empty);
+                        ValueRange range = new ValueRange(bit, int.Parse(flagParts[1]), string.Empty);
                         range.SetNumeric(true);
                         this.ValueRanges.Add(range);
                     }
                     else
                     {
-                        this.ValueRanges.Add(new ValueRange(num, 0, array3[1].Trim()));
+                        this.ValueRanges.Add(new ValueRange(bit, 0, flagParts[1].Trim()));
                     }
                 }
             }
@@ -442,38 +441,38 @@ public sealed class UsageParser
                 // part then replaced by the marker and the third moved into the value.
                 while (true)
                 {
-                    text3 = text3.TrimStart(new char[0]);
-                    if (!text3.StartsWith(ResourceTextLookup.LookupString(1106197707)))
+                    remainingText = remainingText.TrimStart(new char[0]);
+                    if (!remainingText.StartsWith(ResourceTextLookup.LookupString(1106197707)))
                     {
                         break;
                     }
 
-                    string text9 = ControlHelper.Between(ref text3, ResourceTextLookup.LookupString(1106197707), ResourceTextLookup.LookupString(1106197733), false, true);
+                    string optionText = ControlHelper.Between(ref remainingText, ResourceTextLookup.LookupString(1106197707), ResourceTextLookup.LookupString(1106197733), false, true);
                     this.SetKind(ValueFormat.Option);
-                    string[] array4 = text9.Split(new char[]
+                    string[] optionParts = optionText.Split(new char[]
                     {
                         '-'
                     });
-                    if (array4.Length == 3)
+                    if (optionParts.Length == 3)
                     {
-                        if (Regex.Replace(text9, ResourceTextLookup.LookupString(1106195357), ResourceTextLookup.LookupString(1106197857)).Contains(ResourceTextLookup.LookupString(1106195376)))
+                        if (Regex.Replace(optionText, ResourceTextLookup.LookupString(1106195357), ResourceTextLookup.LookupString(1106197857)).Contains(ResourceTextLookup.LookupString(1106195376)))
                         {
-                            array4[0] = ResourceTextLookup.LookupString(1106197707);
-                            array4[1] = array4[2];
+                            optionParts[0] = ResourceTextLookup.LookupString(1106197707);
+                            optionParts[1] = optionParts[2];
                         }
                         else
                         {
-                            editor.AppendError(ResourceTextLookup.LookupString(1106195386) + text9, ResourceTextLookup.LookupString(1106195366));
+                            editor.AppendError(ResourceTextLookup.LookupString(1106195386) + optionText, ResourceTextLookup.LookupString(1106195366));
                         }
                     }
 
-                    array4[0] = Regex.Replace(array4[0], ResourceTextLookup.LookupString(1106195405), string.Empty);
+                    optionParts[0] = Regex.Replace(optionParts[0], ResourceTextLookup.LookupString(1106195405), string.Empty);
                     // The option is added before the value check, so a value that fails the regex
                     // still appears in Options next to its error.
-                    this.Options.Add(PairFactory.CreatePair2<string, string>(array4[0], array4[1].Trim()));
-                    if (Regex.IsMatch(array4[1], ResourceTextLookup.LookupString(1106195426)))
+                    this.Options.Add(PairFactory.CreatePair2<string, string>(optionParts[0], optionParts[1].Trim()));
+                    if (Regex.IsMatch(optionParts[1], ResourceTextLookup.LookupString(1106195426)))
                     {
-                        editor.AppendError(ResourceTextLookup.LookupString(1106195386) + text9, ResourceTextLookup.LookupString(1106195201));
+                        editor.AppendError(ResourceTextLookup.LookupString(1106195386) + optionText, ResourceTextLookup.LookupString(1106195201));
                     }
                 }
             }
@@ -482,9 +481,9 @@ public sealed class UsageParser
         {
             SetHasError(true);
             editor.AppendError(ResourceTextLookup.LookupString(1106195232) + this.GetTag(), ex.Message);
-            int num5;
-            this.SetMinimum(num5 = 6);
-            this.SetMaximum(num5);
+            int length;
+            this.SetMinimum(length = 6);
+            this.SetMaximum(length);
         }
     }
 
@@ -495,55 +494,55 @@ public sealed class UsageParser
     /// </summary>
     internal static void ParseDefinitions(ParameterEditor editor)
     {
-        string text = null;
-        string text2 = null;
-        bool flag = editor.HelpText().IndexOf(ResourceTextLookup.LookupString(1106192385)) > 0 && editor.HelpText().IndexOf(ResourceTextLookup.LookupString(1106195280)) > 0;
-        if (flag)
+        string requiredText = null;
+        string body = null;
+        bool hasRequired = editor.HelpText().IndexOf(ResourceTextLookup.LookupString(1106192385)) > 0 && editor.HelpText().IndexOf(ResourceTextLookup.LookupString(1106195280)) > 0;
+        if (hasRequired)
         {
-            text = ControlHelper.Between(editor.HelpText(), ResourceTextLookup.LookupString(1106192385), ResourceTextLookup.LookupString(1106195280), true);
-            text2 = ControlHelper.Between(editor.HelpText(), null, ResourceTextLookup.LookupString(1106192385) + text);
+            requiredText = ControlHelper.Between(editor.HelpText(), ResourceTextLookup.LookupString(1106192385), ResourceTextLookup.LookupString(1106195280), true);
+            body = ControlHelper.Between(editor.HelpText(), null, ResourceTextLookup.LookupString(1106192385) + requiredText);
         }
         else
         {
-            text2 = editor.HelpText();
+            body = editor.HelpText();
         }
 
-        string text3 = null;
-        bool flag2 = false;
-        if (text2.TrimStart(new char[0]).StartsWith(ResourceTextLookup.LookupString(1106195288)))
+        string marker = null;
+        bool separatorInserted = false;
+        if (body.TrimStart(new char[0]).StartsWith(ResourceTextLookup.LookupString(1106195288)))
         {
-            text3 = ResourceTextLookup.LookupString(1106195288);
+            marker = ResourceTextLookup.LookupString(1106195288);
         }
 
-        if (text2.TrimStart(new char[0]).StartsWith(ResourceTextLookup.LookupString(1106195272)))
+        if (body.TrimStart(new char[0]).StartsWith(ResourceTextLookup.LookupString(1106195272)))
         {
-            text3 = ResourceTextLookup.LookupString(1106195272);
+            marker = ResourceTextLookup.LookupString(1106195272);
         }
 
         // When the help starts with either heading and the text up to the end marker lacks the
         // expected part, a separator is inserted after the heading, so the first piece can be
         // marked singleton.
-        if (text3 != null)
+        if (marker != null)
         {
-            string text4 = ControlHelper.Between(text2, text3, ResourceTextLookup.LookupString(1106195326));
-            if (!text4.Contains(ResourceTextLookup.LookupString(1106193144)))
+            string head = ControlHelper.Between(body, marker, ResourceTextLookup.LookupString(1106195326));
+            if (!head.Contains(ResourceTextLookup.LookupString(1106193144)))
             {
-                text2 = text2.Insert(text2.IndexOf(text3) + text3.Length, ResourceTextLookup.LookupString(1106195302));
-                flag2 = true;
+                body = body.Insert(body.IndexOf(marker) + marker.Length, ResourceTextLookup.LookupString(1106195302));
+                separatorInserted = true;
             }
         }
 
-        string[] array = text2.Split(new string[]
+        string[] parts = body.Split(new string[]
         {
             ResourceTextLookup.LookupString(1106195302)
         }, StringSplitOptions.RemoveEmptyEntries);
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < parts.Length; i++)
         {
             UsageParser parser = new UsageParser();
-            string text5 = array[i].Trim();
-            if (text5.Length != 0 && text5.StartsWith(ResourceTextLookup.LookupString(1106195088)))
+            string part = parts[i].Trim();
+            if (part.Length != 0 && part.StartsWith(ResourceTextLookup.LookupString(1106195088)))
             {
-                if (flag2 && text5 == text3 && i == 0)
+                if (separatorInserted && part == marker && i == 0)
                 {
                     parser.SetSingleton(true);
                 }
@@ -553,60 +552,60 @@ public sealed class UsageParser
                 {
                     // Two or more '<' warns about a combined definition, except for editor kinds
                     // 70 and 77.
-                    if (text5.Count((char c2) => c2 == '<') >= 2 && text5.Count((char c2) => c2 == '<') >= 2 && editor.Kind() != 70 && editor.Kind() != 77)
+                    if (part.Count((char c2) => c2 == '<') >= 2 && part.Count((char c2) => c2 == '<') >= 2 && editor.Kind() != 70 && editor.Kind() != 77)
                     {
-                        editor.AppendError(ResourceTextLookup.LookupString(1106197531) + text5, ResourceTextLookup.LookupString(1106195096));
+                        editor.AppendError(ResourceTextLookup.LookupString(1106197531) + part, ResourceTextLookup.LookupString(1106195096));
                     }
                 }
 
                 // More than two angle brackets strip only the outer ones; otherwise the regex
                 // removes them.
-                if (text5.Count((char c2) => c2 == '<' || c2 == '>') > 2)
+                if (part.Count((char c2) => c2 == '<' || c2 == '>') > 2)
                 {
-                    string str = text5.Trim().TrimEnd(new char[]
+                    string str = part.Trim().TrimEnd(new char[]
                     {
                         '>'
                     });
-                    text5 = str.TrimStart(new char[]
+                    part = str.TrimStart(new char[]
                     {
                         '<'
                     });
                 }
                 else
                 {
-                    text5 = Regex.Replace(text5, ResourceTextLookup.LookupString(1106195108), string.Empty);
+                    part = Regex.Replace(part, ResourceTextLookup.LookupString(1106195108), string.Empty);
                 }
 
-                parser.Parse(text5, editor);
+                parser.Parse(part, editor);
                 editor.items.Add(parser);
             }
         }
 
         // Each required entry is a usage piece followed by its definition; the loop stops when
         // either is empty.
-        if (flag)
+        if (hasRequired)
         {
             while (true)
             {
-                string text6 = ControlHelper.Between(text, ResourceTextLookup.LookupString(1106195088), ResourceTextLookup.LookupString(1106195326));
-                if (text6 == string.Empty)
+                string usageText = ControlHelper.Between(requiredText, ResourceTextLookup.LookupString(1106195088), ResourceTextLookup.LookupString(1106195326));
+                if (usageText == string.Empty)
                 {
                     break;
                 }
 
-                text = ControlHelper.Between(text, text6, null);
-                string text7 = ControlHelper.Between(text, ResourceTextLookup.LookupString(1106195088), ResourceTextLookup.LookupString(1106195326));
-                if (text7 == string.Empty)
+                requiredText = ControlHelper.Between(requiredText, usageText, null);
+                string definitionText = ControlHelper.Between(requiredText, ResourceTextLookup.LookupString(1106195088), ResourceTextLookup.LookupString(1106195326));
+                if (definitionText == string.Empty)
                 {
                     break;
                 }
 
-                text = ControlHelper.Between(text, text7, null);
-                text6 = text6.Replace(ResourceTextLookup.LookupString(1106197857), string.Empty);
+                requiredText = ControlHelper.Between(requiredText, definitionText, null);
+                usageText = usageText.Replace(ResourceTextLookup.LookupString(1106197857), string.Empty);
                 UsageParser parser2 = new UsageParser();
                 parser2.SetOptional(false);
-                parser2.Parse(text7, editor);
-                parser2.SetUsage(text6);
+                parser2.Parse(definitionText, editor);
+                parser2.SetUsage(usageText);
                 editor.items.Add(parser2);
             }
         }
