@@ -50,7 +50,7 @@ public sealed partial class MainForm : Form {
 		// Mark data longer than 100 characters switches the form to Generated mode and covers it
 		// with the yellow panel; otherwise the warning popup is shown.
 		if (tmp.Length > 100) {
-			_MarkType = RunMode.Generated;
+			mode = RunMode.Generated;
 			Controls.Add(designTimeOnlyControl);
 			designTimeOnlyControl.BringToFront();
 		} else {
@@ -65,7 +65,7 @@ public sealed partial class MainForm : Form {
 			Palette.ProgramVersion=int.Parse(version.Replace(".", string.Empty));
 		} catch {
 		}
-		if (_MarkType == RunMode.Normal) {
+		if (mode == RunMode.Normal) {
 			InitializeModeControls();
 			try {
 				InitializeLayout();
@@ -96,14 +96,14 @@ public sealed partial class MainForm : Form {
 				comPort_select.SelectedIndex=0;
 			}
 			keepOpen_checkBox.Checked = formSettings.keep_comport_open;
-			if (_MarkType == RunMode.Normal) {
+			if (mode == RunMode.Normal) {
 				if (formSettings.comport_connection) {
 					// A true comport_connection setting selects TCP/IP, not UART.
 					tcpip.Checked = true;
                 } else {
 					uart.Checked=true;
                 }
-            } else if (_MarkType == RunMode.Generated) {
+            } else if (mode == RunMode.Generated) {
 				tcpip.Checked = true;
             }
 			tcp_log_in.Text = formSettings.tcp_ip;
@@ -113,7 +113,7 @@ public sealed partial class MainForm : Form {
 		}
 		UpdateConnectionControls();
 		terminalCopy_button.Visible = false;
-		if (_MarkType == RunMode.Normal) {
+		if (mode == RunMode.Normal) {
 			terminal_box.Text = string.Empty;
 			ControlHelper.SetToolTip(terminal_addLine_button, "Add line");
 			ControlHelper.SetToolTip(terminal_clear_button, "Clear all");

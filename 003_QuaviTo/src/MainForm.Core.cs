@@ -13,15 +13,15 @@ public sealed partial class MainForm {
 	/// </summary>
 	internal static bool IsKeyDown;
 	internal static bool IsClosing;
-	private RunMode _MarkType = RunMode.Normal;
+	private RunMode mode = RunMode.Normal;
 	private Action centralizeHandler;
 
 	/// <summary>
 	/// Normal, Design while the designer is in use, or Generated in a generated program.
 	/// </summary>
 	internal RunMode Mode {
-		get { return _MarkType; }
-		set { _MarkType = value; }
+		get { return mode; }
+		set { mode = value; }
 	}
 
 	private void InitializeShell() {
@@ -81,7 +81,7 @@ public sealed partial class MainForm {
 	/// start. A true comport_connection means TCP/IP, as the constructor reads it.
 	/// </summary>
 	internal void SaveConnectionSettings() {
-		if (_MarkType != RunMode.Normal) {
+		if (mode != RunMode.Normal) {
 			return;
 		}
 		connectionState.Read(this);

@@ -17,7 +17,7 @@ public sealed partial class MainForm {
 	/// tab is shown. A generated program shows only its saved pages, below the connection bar.
 	/// </summary>
 	private void InitializeDesigner() {
-		if (_MarkType == RunMode.Generated) {
+		if (mode == RunMode.Generated) {
 			DTOApp design = CSer.LoadAppSettingsFromResource();
 			// The saved commands are found again in the document text the design carries.
 			if (design != null && !string.IsNullOrEmpty(design.PdfTextOrig)) {

@@ -14,7 +14,7 @@ public sealed partial class MainForm {
 
 	protected override void OnLoad(EventArgs e) {
 		base.OnLoad(e);
-		if (_MarkType != RunMode.Normal)
+		if (mode != RunMode.Normal)
 			return;
 		toolStrip_main.Items.Add(new ToolStripButton("Export XML", QuaviTo.Properties.Resources.Data_Export_WF, (s, a) => PageExporter.Export()) { Name = "export_button" });
 		refreshTimer.Tick += RefreshTimer_Tick;
