@@ -161,9 +161,9 @@ public sealed class DocumentParser
         secondary = len;
         if (string.IsNullOrEmpty(secondary))
             ControlHelper.LogError("Ошибка второго договора");
-        string bmer = "Конвертация провалилась. Неверный формат первичного кода сравнения.";
+        string conversionError = "Конвертация провалилась. Неверный формат первичного кода сравнения.";
         if(ticks == null)
-            ControlHelper.LogError(bmer);
+            ControlHelper.LogError(conversionError);
         try
         {
             // The stamp is read as yyMMddHHmm and built only to check it forms a valid date; the
@@ -172,7 +172,7 @@ public sealed class DocumentParser
         }
         catch
         {
-            ControlHelper.LogError(bmer);
+            ControlHelper.LogError(conversionError);
         }
         long mins = 0;
         // The same 10 digits are returned as a number.
@@ -242,12 +242,12 @@ public sealed class DocumentParser
     {
         // The lookahead split keeps each *name* or **name** marker at the start of its piece; the
         // lookbehind keeps a **name** marker whole, and a "*name* = " line stays in its entry.
-        var csc = Regex.Split(CleanText, @"(?<!\*)(?=\*+\w+\*(?!\s=\s))");
-        var src_file = string.Join("\r\n", csc);
+        var blocks = Regex.Split(CleanText, @"(?<!\*)(?=\*+\w+\*(?!\s=\s))");
+        var src_file = string.Join("\r\n", blocks);
         SaveProcessShadow(src_file, "2.SRC.RestoreSource.Lines.cou");
         ItemRegistry registry = null; ParameterEditor editor = null;
         var _unselectedblock = string.Empty;
-        foreach (var _block in csc.Where(q => !string.IsNullOrEmpty(q)))
+        foreach (var _block in blocks.Where(q => !string.IsNullOrEmpty(q)))
         {
             try
             {
@@ -352,11 +352,11 @@ public sealed class DocumentParser
                     editor.Notes(ControlHelper.Take(_unselectedblock, ResourceTextLookup.Resolve(1106206610), ResourceTextLookup.Resolve(1106206597)).TrimStart(new char[] { ' ', ':' }));
                     editor.Category(ControlHelper.Take(_unselectedblock, ResourceTextLookup.Resolve(1106204744), "v011-AZ09 = "));
                     editor.Category(editor.Category().Replace(ResourceTextLookup.Resolve(1106197733), string.Empty));
-                    string QAXS = editor.Category().ToLower().Trim();
+                    string category = editor.Category().ToLower().Trim();
                     // Required and locked flags come from fixed phrases in the lower-cased
                     // category text.
-                    editor.IsRequired(QAXS.StartsWith(@"de rechtbank heeft het volgende overwogen"));
-                    editor.IsLocked(QAXS.Contains(@"gaat vonnis wijzen") || QAXS.Contains(@"gaat arrest wijzen") || QAXS.Contains(@"comparitiezitting hervatten"));
+                    editor.IsRequired(category.StartsWith(@"de rechtbank heeft het volgende overwogen"));
+                    editor.IsLocked(category.Contains(@"gaat vonnis wijzen") || category.Contains(@"gaat arrest wijzen") || category.Contains(@"comparitiezitting hervatten"));
                     editor.MaxValue(ControlHelper.Take(_unselectedblock, "states:", ResourceTextLookup.Resolve(1106204885)));
                     editor.Tooltip(ControlHelper.Take(_unselectedblock, ResourceTextLookup.Resolve(1106206597), new string[] { ResourceTextLookup.Resolve(1106204885), "states:" }));
                     UsageParser.ParseDefinitions(editor);
