@@ -24,8 +24,8 @@ Trace.WriteLine(ResourceStrings.bgf(-408494372));
     return VersionText;
     }
     byte[] data = null;
-    using (ee reader = new ee(AssemblyPath, true)) {
-        data = reader.atb(0);
+    using (TrailerFile reader = new TrailerFile(AssemblyPath, true)) {
+        data = reader.ReadEmbedded(0);
     }
     // The text is cached, so later calls skip the file read.
     VersionText = Encoding.UTF8.GetString(data);

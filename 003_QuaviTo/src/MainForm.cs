@@ -22,104 +22,104 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
 public MainForm() {
 
 Trace.WriteLine(ResourceStrings.bgf(-408507685));
-ake();
+InitializeComponent();
 string initLabel = ResourceStrings.bgf(-408507698);
-System.Action initStep = akg;
+System.Action initStep = InitializeShell;
 AppEnvironment.MeasureTime(initLabel, initStep);
-aiu.Visible = false;
+panel_warningPopup.Visible = false;
 string uiText = string.Empty;
 AppEnvironment.MeasureTime(ResourceStrings.bgf(-408507734), new System.Action(delegate () {
 uiText = bwq.GetString(QuaviTo.Properties.Resources.UI);
 }));
 // A UI text longer than 100 characters switches to Generated mode and covers the form below y=35
-// with the yellow overlay. Otherwise adz keeps the value it already held.
+// with the yellow overlay. Otherwise mode keeps the value it already held.
 if (uiText.Length > 100) {
-adz = BuildMode.Generated;
+mode = BuildMode.Generated;
 this.Controls.Add(overlayPanel);
 overlayPanel.BringToFront();
-aiu.Visible = true;
+panel_warningPopup.Visible = true;
 }
 else {
-aiu.Visible = true;
+panel_warningPopup.Visible = true;
 }
 Host = this;
 string versionText = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString(3);
-agr.Text = versionText;
+label_versionInfo.Text = versionText;
 try {
 // A parse failure is ignored and leaves StatusCode unchanged.
 AppEnvironment.StatusCode = int.Parse(versionText.Replace(ResourceStrings.bgf(-408507584), string.Empty));
 }
 catch { }
-if (adz == BuildMode.Normal) {
-ajw();
+if (mode == BuildMode.Normal) {
+InitializeModeControls();
 try {
-ajx();
-this.aji(settings.advanced_mode);
+InitializeLayout();
+Startup(settings.advanced_mode);
 }
 catch { }
 }
 // Index 4 of this list is 19200, which is chosen when no baud was saved (baud 0).
-aht.Items.AddRange(new object[] { 115200, 9600, 57600, 38400, 19200 });
-akc();
+dataBit_select.Items.AddRange(new object[] { 115200, 9600, 57600, 38400, 19200 });
+RefreshComPorts();
 try {
 if (settings.baud != 0) {
-aht.SelectedItem = settings.baud;
+dataBit_select.SelectedItem = settings.baud;
 }
 else {
-aht.SelectedIndex = 4;
+dataBit_select.SelectedIndex = 4;
 }
 // An empty saved port selects the first entry. If the list is empty, nothing is selected, and the
 // remaining restores still run.
 if (!string.IsNullOrEmpty(settings.port)) {
-ahs.SelectedItem = settings.port;
+comPort_select.SelectedItem = settings.port;
 }
-else if (ahs.Items.Count > 0) {
-ahs.SelectedIndex = 0;
+else if (comPort_select.Items.Count > 0) {
+comPort_select.SelectedIndex = 0;
 }
-ahv.Checked = settings.keep_comport_open;
-if (adz == BuildMode.Normal) {
-// In Normal mode the saved connection kind checks ahr or ahq. Generated mode always checks ahr,
+keepOpen_checkBox.Checked = settings.keep_comport_open;
+if (mode == BuildMode.Normal) {
+// In Normal mode the saved connection kind checks tcpip or uart. Generated mode always checks tcpip,
 // and Design mode checks neither.
 if (settings.comport_connection) {
-ahr.Checked = true;
+tcpip.Checked = true;
 }
 else {
-ahq.Checked = true;
+uart.Checked = true;
 }
 }
-else if (adz == BuildMode.Generated) {
-ahr.Checked = true;
+else if (mode == BuildMode.Generated) {
+tcpip.Checked = true;
 }
-ahw.Text = settings.tcp_ip;
-ahx.Text = settings.tcp_port.ToString();
-aie.Text = settings.tcp_psw;
+tcp_log_in.Text = settings.tcp_ip;
+tcp_port.Text = settings.tcp_port.ToString();
+password.Text = settings.tcp_psw;
 }
 catch { }
-aka();
-agh.Visible = false;
-if (adz == BuildMode.Normal) {
-age.Text = string.Empty;
-CollectionHelpers.acj(ahj, ResourceStrings.bgf(-408507746));
-CollectionHelpers.acj(ahi, ResourceStrings.bgf(-408508041));
-CollectionHelpers.acj(aix, ResourceStrings.bgf(-408494159));
-aey.TabPages.Remove(aez);
+UpdateConnectionControls();
+terminalCopy_button.Visible = false;
+if (mode == BuildMode.Normal) {
+terminal_box.Text = string.Empty;
+CollectionHelpers.SetToolTip(terminal_addLine_button, ResourceStrings.bgf(-408507746));
+CollectionHelpers.SetToolTip(terminal_clear_button, ResourceStrings.bgf(-408508041));
+CollectionHelpers.SetToolTip(aix, ResourceStrings.bgf(-408494159));
+outterTabControl.TabPages.Remove(tabPage_debugging);
 ajn();
 ajo();
 AppEnvironment.AllowDragDropMessages();
 if (MonoDetector.IsNotMono()) {
-Application.AddMessageFilter(new dz());
+Application.AddMessageFilter(new MessageFilter());
 }
 aju();
 ajp();
 ajm();
 ajv();
-afh.AfterCollapse += new TreeViewEventHandler(this.ajj);
-afh.AfterExpand += new TreeViewEventHandler(ajk);
-afh.AfterSelect += new TreeViewEventHandler(ajl);
-afh.MouseDown += new MouseEventHandler(this.aji);
-afh.NodeMouseClick += new TreeNodeMouseClickEventHandler(this.aji);
-this.aji(new System.Action(btt));
-DeviceConnection.ji(this.aji);
+treeview_modules.AfterCollapse += new TreeViewEventHandler(this.Treeview_AfterCollapse);
+treeview_modules.AfterExpand += new TreeViewEventHandler(Treeview_AfterExpand);
+treeview_modules.AfterSelect += new TreeViewEventHandler(Treeview_AfterSelect);
+treeview_modules.MouseDown += new MouseEventHandler(this.Treeview_MouseDown);
+treeview_modules.NodeMouseClick += new TreeNodeMouseClickEventHandler(this.Treeview_NodeMouseClick);
+this.RegisterCentralizeHandler(new System.Action(CentralizeForm));
+DeviceConnection.RegisterFrameHandler(this.OnPrinterFrame);
 }
 }
 private System.IO.FileSystemWatcher fileWatcher = new System.IO.FileSystemWatcher();
@@ -140,8 +140,8 @@ string requestedName = args.Name.Split(',')[0];
 System.Diagnostics.Trace.TraceError("AssemblyResolve: " + requestedName);
 if (requestedName == ResourceStrings.bgf(-408512607)) {
 // Assembly.Load receives the bytes before the using block disposes the reader.
-using (ee reader = new ee(System.Reflection.Assembly.GetExecutingAssembly().Location, true)) {
-return System.Reflection.Assembly.Load(reader.atb(1));
+using (TrailerFile reader = new TrailerFile(System.Reflection.Assembly.GetExecutingAssembly().Location, true)) {
+return System.Reflection.Assembly.Load(reader.ReadEmbedded(1));
 }
 }
 else if (embeddedAssemblies.ContainsKey(requestedName)) {
