@@ -1,5 +1,5 @@
 /*
- * A command panel that, when its button is pressed, runs a diagnostics job under BusyIndicator.aji
+ * A command panel that, when its button is pressed, runs a diagnostics job under BusyIndicator.Run
  * with progress reporting. The job reads a DiagnosticSnapshot from a device connection and prints
  * ten labelled values into a read-only box. Execute calls the base first, then runs the job, then
  * OnCmdFired. RunDiagnostics reports progress values 20 and 80 around obtaining the connection.
@@ -16,7 +16,7 @@ internal sealed class DiagnosticsPanel : CtrlCmdBase
 	{
 		InitializeComponent();
 		ClearResult();
-		CollectionHelpers.acj(txtBoxWarn16);
+		CollectionHelpers.Setup(txtBoxWarn16);
 	}
 
 	protected override void Dispose(bool disposing)
@@ -103,7 +103,7 @@ internal sealed class DiagnosticsPanel : CtrlCmdBase
 	public override void Execute()
 	{
 		base.Execute();
-		BusyIndicator.aji(new Action<Action<string, int>>(RunDiagnostics));
+		BusyIndicator.Run(new Action<Action<string, int>>(RunDiagnostics));
 		OnCmdFired();
 	}
 
@@ -115,7 +115,7 @@ internal sealed class DiagnosticsPanel : CtrlCmdBase
 	private void RunDiagnostics(Action<string, int> progress)
 	{
 		progress("Suche OWK-Dateien ...", 20);
-		DeviceConnection connection = BusyIndicator.aji(progress);
+		DeviceConnection connection = BusyIndicator.CreatePrinter(progress);
 		progress("Konvertierung und Anzeige Ergebnis ...", 80);
 		// The using block disposes the connection whether the snapshot succeeds or throws.
 		using (connection)
@@ -123,9 +123,9 @@ internal sealed class DiagnosticsPanel : CtrlCmdBase
 			try
 			{
 				DiagnosticSnapshot snapshot;
-				// jw is called on the connection before aqm reads the snapshot from it.
-				connection.jw();
-				snapshot = DiagnosticSnapshot.aqm(connection);
+				// Connect is called on the connection before Read reads the snapshot from it.
+				connection.Connect();
+				snapshot = DiagnosticSnapshot.Read(connection);
 				string text = string.Empty;
 				// PadRight(23) never truncates: this label is exactly 23 characters, and the
 				// longer ones below pass through unchanged.

@@ -1,10 +1,10 @@
 /*
- * Turns command help text into parameter descriptions. ParseHelpText splits the config.vi() text
+ * Turns command help text into parameter descriptions. ParseHelpText splits the config.HelpText() text
  * into parts on a separator, optionally cutting off an appendix between two markers, and makes one
  * HelpEntry per part that starts with the entry marker. ParseOutput fills each entry with kind,
  * bounds, date or number format, label, and the option or flag lines that follow, reading them
- * from config.vj(). Entries go into config.tt; problems set HasError and are passed to config.vb
- * while parsing goes on.
+ * from config.Notes(). Entries go into config.items; problems set HasError and are passed to
+ * config.AppendError while parsing goes on.
  */
 using System;
 using System.Collections.Generic;
@@ -232,14 +232,14 @@ public sealed class HelpEntry
 				'\"'
 			}) < 0)
 			{
-				CollectionHelpers.bte("Square brackets as well as single and double quotation marks are no longer allowed in the display instructions. Text from a data frame must no longer be output as 'ASCII:...'");
+				CollectionHelpers.LogError("Square brackets as well as single and double quotation marks are no longer allowed in the display instructions. Text from a data frame must no longer be output as 'ASCII:...'");
 			}
 			// A pipe means a fixed choice: Declaration and Value are cut out around the pipes,
 			// both bounds equal the value length, and the rest of the parsing is skipped.
 			if (output2.Contains("|"))
 			{
-				Declaration(CollectionHelpers.acj(output2, null, "\"").Trim().Replace("|", string.Empty));
-				Value(CollectionHelpers.acj(output2, "|", "|"));
+				Declaration(CollectionHelpers.Between(output2, null, "\"").Trim().Replace("|", string.Empty));
+				Value(CollectionHelpers.Between(output2, "|", "|"));
 				int length;
 				Maximum(length = Value().Length);
 				Minimum(length);
@@ -248,8 +248,8 @@ public sealed class HelpEntry
 			}
 			if (output2.Contains("\""))
 			{
-				Declaration(CollectionHelpers.acj(output2, null, "\"").Trim());
-				output2 = CollectionHelpers.acj(output2, "\"", "\"");
+				Declaration(CollectionHelpers.Between(output2, null, "\"").Trim());
+				output2 = CollectionHelpers.Between(output2, "\"", "\"");
 				// Without a semicolon the quoted text is a length; a declaration starting with
 				// "flags" in any case makes the kind Flags instead of Text.
 				if (!output2.Contains(";"))
@@ -302,8 +302,8 @@ public sealed class HelpEntry
 			else if (output2.Contains("#"))
 			{
 				Kind(ParameterType.DateTime);
-				Declaration(CollectionHelpers.acj(output2, null, "#").Trim());
-				DateFormat(CollectionHelpers.acj(output2, "#", "#"));
+				Declaration(CollectionHelpers.Between(output2, null, "#").Trim());
+				DateFormat(CollectionHelpers.Between(output2, "#", "#"));
 				// Letters are mapped to .NET format case; with a day or year part every m becomes M
 				// last, so month and minute both read M until the loop below, and a time of day
 				// alone keeps its m as minutes.
@@ -338,26 +338,26 @@ public sealed class HelpEntry
 					DateFormat().Replace("hh", "HH");
 				}
 			}
-			string remainingText = config.vj();
+			string remainingText = config.Notes();
 			// Remainder starts with the description line found after Declaration in the
-			// config.vj() text; remainingText is passed by reference, and rest below scans its own
+			// config.Notes() text; remainingText is passed by reference, and rest below scans its own
 			// copy.
-			Remainder(CollectionHelpers.acj(ref remainingText, ResourceStrings.bgf(-408493051) + Declaration(), ResourceStrings.bgf(-408493051), true, true));
+			Remainder(CollectionHelpers.Between(ref remainingText, ResourceStrings.bgf(-408493051) + Declaration(), ResourceStrings.bgf(-408493051), true, true));
 			string previousRemainder = Remainder();
 			string rest = remainingText;
 			// Up to 40 further lines are appended. The loop stops at an empty line, a stop word, a
-			// capitalised word of over two letters found in config.vi(), a three-character word
+			// capitalised word of over two letters found in config.HelpText(), a three-character word
 			// not starting with a letter, or a long line already ending the remainder.
 			for (int j = 0; j < 40; j++)
 			{
-				string line = CollectionHelpers.acj(ref rest, string.Empty, ResourceStrings.bgf(-408493051), true, true);
+				string line = CollectionHelpers.Between(ref rest, string.Empty, ResourceStrings.bgf(-408493051), true, true);
 				if (string.IsNullOrEmpty(line))
 				{
 					break;
 				}
-				string word = CollectionHelpers.acj(line, null, ResourceStrings.bgf(-408489140)).Trim();
+				string word = CollectionHelpers.Between(line, null, ResourceStrings.bgf(-408489140)).Trim();
 				bool stop = word.ToLower().StartsWith(ResourceStrings.bgf(-408493043));
-				if (stop || (word.Trim().Length > 2 && char.IsUpper(word[0]) && config.vi().Contains(word)) || (word.Length == 3 && !char.IsLetter(word[0])) || (line.Length > 10 && Remainder().EndsWith(line)))
+				if (stop || (word.Trim().Length > 2 && char.IsUpper(word[0]) && config.HelpText().Contains(word)) || (word.Length == 3 && !char.IsLetter(word[0])) || (line.Length > 10 && Remainder().EndsWith(line)))
 				{
 					break;
 				}
@@ -369,7 +369,7 @@ public sealed class HelpEntry
 			if (string.IsNullOrEmpty(previousRemainder))
 			{
 				HasError(true);
-				config.vb(ResourceStrings.bgf(-408492805) + Declaration(), ResourceStrings.bgf(-408492847));
+				config.AppendError(ResourceStrings.bgf(-408492805) + Declaration(), ResourceStrings.bgf(-408492847));
 			}
 			if (!string.IsNullOrEmpty(previousRemainder))
 			{
@@ -383,21 +383,21 @@ public sealed class HelpEntry
 					Kind(ParameterType.Decimal_with_format);
 					// The number format keeps its marker and turns each '#' into '0', so "##.#"
 					// becomes "00.0".
-					Format((ResourceStrings.bgf(-408492896) + CollectionHelpers.acj(previousRemainder, ResourceStrings.bgf(-408492896), ResourceStrings.bgf(-408493051))).Replace('#', '0').Trim());
+					Format((ResourceStrings.bgf(-408492896) + CollectionHelpers.Between(previousRemainder, ResourceStrings.bgf(-408492896), ResourceStrings.bgf(-408493051))).Replace('#', '0').Trim());
 				}
 			}
 			if (!string.IsNullOrEmpty(Remainder()))
 			{
 				// With a label the remainder keeps the text after the label's closing marker;
 				// without one it keeps the text after Declaration.
-				Label(CollectionHelpers.acj(Remainder(), ResourceStrings.bgf(-408488973), ResourceStrings.bgf(-408488989)));
+				Label(CollectionHelpers.Between(Remainder(), ResourceStrings.bgf(-408488973), ResourceStrings.bgf(-408488989)));
 				if (HasLabel())
 				{
-					Remainder(CollectionHelpers.acj(Remainder(), ResourceStrings.bgf(-408488989), null));
+					Remainder(CollectionHelpers.Between(Remainder(), ResourceStrings.bgf(-408488989), null));
 				}
 				else
 				{
-					Remainder(CollectionHelpers.acj(Remainder(), this.Declaration(), null));
+					Remainder(CollectionHelpers.Between(Remainder(), this.Declaration(), null));
 				}
 			}
 			if (Kind() == ParameterType.Flags)
@@ -412,23 +412,23 @@ public sealed class HelpEntry
 					{
 						break;
 					}
-					string flagText = CollectionHelpers.acj(ref remainingText, ResourceStrings.bgf(-408492922), ResourceStrings.bgf(-408493051), false, true);
-					CollectionHelpers.acj(flagText, ResourceStrings.bgf(-408491147), 0, 2);
+					string flagText = CollectionHelpers.Between(ref remainingText, ResourceStrings.bgf(-408492922), ResourceStrings.bgf(-408493051), false, true);
+					CollectionHelpers.Find(flagText, ResourceStrings.bgf(-408491147), 0, 2);
 					string[] flagParts = new string[]
 					{
-						CollectionHelpers.acj(flagText, null, ResourceStrings.bgf(-408491147)),
-						CollectionHelpers.acj(flagText, ResourceStrings.bgf(-408491147), ResourceStrings.bgf(-408493051))
+						CollectionHelpers.Between(flagText, null, ResourceStrings.bgf(-408491147)),
+						CollectionHelpers.Between(flagText, ResourceStrings.bgf(-408491147), ResourceStrings.bgf(-408493051))
 					};
 					int bit = int.Parse(flagParts[0].Trim());
 					flagParts[1] = flagParts[1].Trim();
-					// A single digit is stored as a number with adn(true); any other text is
+					// A single digit is stored as a number with SetNumeric(true); any other text is
 					// stored as a description with number 0. A non-numeric bit number throws into
 					// the catch.
 					if (flagParts[1].Length == 1 && char.IsDigit(flagParts[1][0]))
 					{
 						List<FlagDefinition> flagEntries = FlagEntries;
 						FlagDefinition item = new FlagDefinition(bit, int.Parse(flagParts[1]), string.Empty);
-						item.adn(true);
+						item.SetNumeric(true);
 						flagEntries.Add(item);
 					}
 					else
@@ -448,7 +448,7 @@ public sealed class HelpEntry
 					{
 						break;
 					}
-					string optionText = CollectionHelpers.acj(ref remainingText, ResourceStrings.bgf(-408493013), ResourceStrings.bgf(-408493051), false, true);
+					string optionText = CollectionHelpers.Between(ref remainingText, ResourceStrings.bgf(-408493013), ResourceStrings.bgf(-408493051), false, true);
 					Kind(ParameterType.Option);
 					string[] optionParts = optionText.Split(new char[]
 					{
@@ -456,7 +456,7 @@ public sealed class HelpEntry
 					});
 					// Three parts mean an extra hyphen; when the pattern check matches, the third
 					// part becomes the text under the option marker as key, otherwise a warning
-					// goes to config.vb.
+					// goes to config.AppendError.
 					if (optionParts.Length == 3)
 					{
 						if (Regex.Replace(optionText, ResourceStrings.bgf(-408491139), "|").Contains(ResourceStrings.bgf(-408491184)))
@@ -466,14 +466,14 @@ public sealed class HelpEntry
 						}
 						else
 						{
-							config.vb(ResourceStrings.bgf(-408491174) + optionText, ResourceStrings.bgf(-408491194));
+							config.AppendError(ResourceStrings.bgf(-408491174) + optionText, ResourceStrings.bgf(-408491194));
 						}
 					}
 					optionParts[0] = Regex.Replace(optionParts[0], ResourceStrings.bgf(-408491219), string.Empty);
 					Options.Add(Pairs.Create<string, string>(optionParts[0], optionParts[1].Trim()));
 					if (Regex.IsMatch(optionParts[1], ResourceStrings.bgf(-408491262)))
 					{
-						config.vb(ResourceStrings.bgf(-408491174) + optionText, ResourceStrings.bgf(-408491039));
+						config.AppendError(ResourceStrings.bgf(-408491174) + optionText, ResourceStrings.bgf(-408491039));
 					}
 				}
 			}
@@ -481,14 +481,14 @@ public sealed class HelpEntry
 		catch (Exception ex)
 		{
 			HasError(true);
-			config.vb(ResourceStrings.bgf(-408491072) + Declaration(), ex.Message);
+			config.AppendError(ResourceStrings.bgf(-408491072) + Declaration(), ex.Message);
 			int length;
 			Minimum(length = 6);
 			Maximum(length);
 		}
 	}
 	/// <summary>
-	/// Appendix parsing runs after the main parts, so appendix entries follow them in config.tt.
+	/// Appendix parsing runs after the main parts, so appendix entries follow them in config.items.
 	/// </summary>
 	internal static void ParseHelpText(CommandContext config)
 	{
@@ -496,15 +496,15 @@ public sealed class HelpEntry
 		string body = null;
 		// Both appendix markers must occur after position 0; the body is then the text before the
 		// opening marker.
-		bool hasAppendix = config.vi().IndexOf(ResourceStrings.bgf(-408489759)) > 0 && config.vi().IndexOf(ResourceStrings.bgf(-408491088)) > 0;
+		bool hasAppendix = config.HelpText().IndexOf(ResourceStrings.bgf(-408489759)) > 0 && config.HelpText().IndexOf(ResourceStrings.bgf(-408491088)) > 0;
 		if (hasAppendix)
 		{
-			appendix = CollectionHelpers.acj(config.vi(), ResourceStrings.bgf(-408489759), ResourceStrings.bgf(-408491088), true);
-			body = CollectionHelpers.acj(config.vi(), null, ResourceStrings.bgf(-408489759) + appendix);
+			appendix = CollectionHelpers.Between(config.HelpText(), ResourceStrings.bgf(-408489759), ResourceStrings.bgf(-408491088), true);
+			body = CollectionHelpers.Between(config.HelpText(), null, ResourceStrings.bgf(-408489759) + appendix);
 		}
 		else
 		{
-			body = config.vi();
+			body = config.HelpText();
 		}
 		string marker = null;
 		bool separatorInserted = false;
@@ -521,7 +521,7 @@ public sealed class HelpEntry
 		}
 		if (marker != null)
 		{
-			string head = CollectionHelpers.acj(body, marker, ResourceStrings.bgf(-408491106));
+			string head = CollectionHelpers.Between(body, marker, ResourceStrings.bgf(-408491106));
 			if (!head.Contains(ResourceStrings.bgf(-408489448)))
 			{
 				body = body.Insert(body.IndexOf(marker) + marker.Length, ResourceStrings.bgf(-408491130));
@@ -546,10 +546,10 @@ public sealed class HelpEntry
 				}
 				entry.IsOptional(true);
 				// Two or more '<' in one part produce a warning, except for the first-of-group
-				// part and when config.brs() returns 70 or 77.
-				if (!entry.IsFirstOfGroup() && part.Count(new Func<char, bool>(BeginsWithOpeningBracketLt)) >= 2 && part.Count(new Func<char, bool>(IsLessThanSign)) >= 2 && config.brs() != 70 && config.brs() != 77)
+				// part and when config.Kind() returns 70 or 77.
+				if (!entry.IsFirstOfGroup() && part.Count(new Func<char, bool>(BeginsWithOpeningBracketLt)) >= 2 && part.Count(new Func<char, bool>(IsLessThanSign)) >= 2 && config.Kind() != 70 && config.Kind() != 77)
 				{
-					config.vb(ResourceStrings.bgf(-408492805) + part, ResourceStrings.bgf(-408491400));
+					config.AppendError(ResourceStrings.bgf(-408492805) + part, ResourceStrings.bgf(-408491400));
 				}
 				// More than two angle brackets only lose the outer ones; otherwise a pattern
 				// removes them.
@@ -568,7 +568,7 @@ public sealed class HelpEntry
 					part = Regex.Replace(part, ResourceStrings.bgf(-408491452), string.Empty);
 				}
 				entry.ParseOutput(part, config);
-				config.tt.Add(entry);
+				config.items.Add(entry);
 			}
 		}
 		if (!hasAppendix)
@@ -579,18 +579,18 @@ public sealed class HelpEntry
 		{
 			// Appendix text alternates label and description between the same markers; each one
 			// found is cut off the front, and an empty match ends the loop.
-			string label = CollectionHelpers.acj(appendix, ResourceStrings.bgf(-408491408), ResourceStrings.bgf(-408491106));
+			string label = CollectionHelpers.Between(appendix, ResourceStrings.bgf(-408491408), ResourceStrings.bgf(-408491106));
 			if (label == string.Empty)
 			{
 				return;
 			}
-			appendix = CollectionHelpers.acj(appendix, label, null);
-			string description = CollectionHelpers.acj(appendix, ResourceStrings.bgf(-408491408), ResourceStrings.bgf(-408491106));
+			appendix = CollectionHelpers.Between(appendix, label, null);
+			string description = CollectionHelpers.Between(appendix, ResourceStrings.bgf(-408491408), ResourceStrings.bgf(-408491106));
 			if (description == string.Empty)
 			{
 				return;
 			}
-			appendix = CollectionHelpers.acj(appendix, description, null);
+			appendix = CollectionHelpers.Between(appendix, description, null);
 			label = label.Replace("|", string.Empty);
 			HelpEntry appendixEntry = new HelpEntry();
 			// Appendix entries are required and carry their pipe-free label in Source, set after
@@ -598,7 +598,7 @@ public sealed class HelpEntry
 			appendixEntry.IsOptional(false);
 			appendixEntry.ParseOutput(description, config);
 			appendixEntry.Source(label);
-			config.tt.Add(appendixEntry);
+			config.items.Add(appendixEntry);
 		}
 	}
 
