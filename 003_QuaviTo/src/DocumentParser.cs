@@ -208,7 +208,7 @@ public sealed class DocumentParser
             this.CleanText = RawText.Substring(k - 5);
         else
             ControlHelper.LogError("Пустой разбор. Документ не признан правильным. Возможно, тип не определён.");
-        CleanText = ParameterEditor.ZeroHex + ParameterEditor.FormatHint + CleanText;
+        CleanText = ParameterEditor.WriteSepEndText + ParameterEditor.WriteAutoGsnText + CleanText;
         // The text is cut at the first "ECLI:NL"; without it the text runs to its end.
         int end = CleanText.IndexOf("ECLI:NL", StringComparison.InvariantCultureIgnoreCase);
         if (end >= 0)

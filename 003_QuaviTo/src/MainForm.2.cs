@@ -10,7 +10,7 @@ using Newtonsoft.Json;
 using QuaviTo.Properties;
 
 public sealed partial class MainForm : Form {
-	public DocumentParser serialOptions = new DocumentParser();
+	public DocumentParser documentParser = new DocumentParser();
 	private ImageList modeControlsImageList = new ImageList();
 	private Settings formSettings = Settings.Default;
 	private Stack<TreeNode> treeviewOldNodeStack1 = new Stack<TreeNode>();

@@ -22,10 +22,10 @@ public sealed partial class MainForm {
 			// The saved commands are found again in the document text the design carries.
 			if (design != null && !string.IsNullOrEmpty(design.PdfTextOrig)) {
 				if (!string.IsNullOrEmpty(design.PdfFileName))
-					FiscalPrinter.TextEncoding = serialOptions.DetectEncoding(new System.IO.FileInfo(design.PdfFileName));
-				serialOptions.RawText = design.PdfTextOrig;
-				serialOptions.CleanExtractedText();
-				serialOptions.ParseEntries();
+					FiscalPrinter.TextEncoding = documentParser.DetectEncoding(new System.IO.FileInfo(design.PdfFileName));
+				documentParser.RawText = design.PdfTextOrig;
+				documentParser.CleanExtractedText();
+				documentParser.ParseEntries();
 			}
 			formDesigner = new FormDesigner { Dock = DockStyle.Fill };
 			designTimeOnlyControl.Controls.Add(formDesigner);

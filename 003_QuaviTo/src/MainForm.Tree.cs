@@ -74,10 +74,10 @@ public sealed partial class MainForm {
 		if (path != null) {
 			ItemRegistry.Registry.Clear();
 			try {
-				FiscalPrinter.TextEncoding = serialOptions.DetectEncoding(new FileInfo(path));
-				serialOptions.ExtractPdfText(path);
-				serialOptions.CleanExtractedText();
-				serialOptions.ParseEntries();
+				FiscalPrinter.TextEncoding = documentParser.DetectEncoding(new FileInfo(path));
+				documentParser.ExtractPdfText(path);
+				documentParser.CleanExtractedText();
+				documentParser.ParseEntries();
 			} catch (Exception ex) {
 				try {
 					Logger.Log(path + ": " + ex.Message);

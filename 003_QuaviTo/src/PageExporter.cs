@@ -200,7 +200,7 @@ internal static partial class PageExporter
         // duplicate-default section.
         if (FiscalPrinter.TextEncoding != null && FiscalPrinter.TextEncoding.CodePage != 1251)
         {
-            var s = MainForm.Instance.serialOptions.ExtractUniqueChars();
+            var s = MainForm.Instance.documentParser.ExtractUniqueChars();
 
             if (s != null)
             {

@@ -38,12 +38,12 @@ internal sealed partial class ParameterEditor  {
     protected List<ControlPair<HighlightLabel2, Control>> controlPairs;
 
 
-    internal static string HexPrefix = "Write File @";
-    internal static string DecimalSeparator = "Write Hex @";
-    internal static string PaddingText = "Write Plain @";
-    internal static string ValueSeparator = "Write Offset @";
-    internal static string ZeroHex = "Write Sep/End @";
-    internal static string FormatHint = "Write AutoGSN (not recommended) @";
+    internal static string WriteFileText = "Write File @";
+    internal static string WriteHexText = "Write Hex @";
+    internal static string WritePlainText = "Write Plain @";
+    internal static string WriteOffsetText = "Write Offset @";
+    internal static string WriteSepEndText = "Write Sep/End @";
+    internal static string WriteAutoGsnText = "Write AutoGSN (not recommended) @";
 
 
 

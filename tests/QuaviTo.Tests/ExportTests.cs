@@ -90,7 +90,7 @@ public class ExportTests
     {
         UseTempOutput();
         MainForm.Instance = (MainForm)FormatterServices.GetUninitializedObject(typeof(MainForm));
-        MainForm.Instance.serialOptions = new DocumentParser();
+        MainForm.Instance.documentParser = new DocumentParser();
         var a = new ItemRegistry(); a.Name("A"); a.Title("first");
         var b = new ItemRegistry(); b.Name("B"); b.Title("second");
         // Same default before the separator: duplicate names.
@@ -111,7 +111,7 @@ public class ExportTests
     public void ReportListsLookAlikeOptionsButNotConsistentOnes()
     {
         MainForm.Instance = (MainForm)FormatterServices.GetUninitializedObject(typeof(MainForm));
-        MainForm.Instance.serialOptions = new DocumentParser();
+        MainForm.Instance.documentParser = new DocumentParser();
         var a = new ItemRegistry(); a.Name("A"); a.Title("first");
         // Same keys and labels, same description: covered, nothing to report.
         Editor(a, 0x30, "One", "O1", "O1", Option("Mode", "mode", "0", "Off", "1", "On"));
