@@ -13,8 +13,8 @@ public sealed partial class MainForm : Form {
 	public DocumentParser documentParser = new DocumentParser();
 	private ImageList modeControlsImageList = new ImageList();
 	private Settings formSettings = Settings.Default;
-	private Stack<TreeNode> treeviewOldNodeStack1 = new Stack<TreeNode>();
-	private Stack<TreeNode> treeviewOldNodeStack2 = new Stack<TreeNode>();
+	private Stack<TreeNode> previousNodes = new Stack<TreeNode>();
+	private Stack<TreeNode> nextNodes = new Stack<TreeNode>();
 	private Panel designTimeOnlyControl=new Panel {
 			BackColor= Color.Yellow,
 			Location = new Point(0, 35),

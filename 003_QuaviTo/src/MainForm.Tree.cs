@@ -66,8 +66,8 @@ public sealed partial class MainForm {
 	private void InitializeModules() {
 		treeview_modules.Nodes.Clear();
 		panel_command.Controls.Clear();
-		treeviewOldNodeStack1.Clear();
-		treeviewOldNodeStack2.Clear();
+		previousNodes.Clear();
+		nextNodes.Clear();
 		string path = formSettings.pdf_curr;
 		if (string.IsNullOrEmpty(path) || !File.Exists(path))
 			path = Directory.GetFiles(Palette.AssemblyDataPath).OrderBy(f => f).FirstOrDefault(f => f.EndsWith(ResourceStrings.bgf(-408504878)));
@@ -127,8 +127,8 @@ public sealed partial class MainForm {
 			ShowCommandPanel(editor);
 		if (!navigating) {
 			if (lastSelectedNode != null && lastSelectedNode != e.Node)
-				treeviewOldNodeStack1.Push(lastSelectedNode);
-			treeviewOldNodeStack2.Clear();
+				previousNodes.Push(lastSelectedNode);
+			nextNodes.Clear();
 		}
 		lastSelectedNode = e.Node;
 	}
@@ -157,11 +157,11 @@ public sealed partial class MainForm {
 	}
 
 	internal void NavigateBack() {
-		Navigate(treeviewOldNodeStack1, treeviewOldNodeStack2);
+		Navigate(previousNodes, nextNodes);
 	}
 
 	internal void NavigateForward() {
-		Navigate(treeviewOldNodeStack2, treeviewOldNodeStack1);
+		Navigate(nextNodes, previousNodes);
 	}
 
 	private void Navigate(System.Collections.Generic.Stack<TreeNode> from, System.Collections.Generic.Stack<TreeNode> to) {
