@@ -63,7 +63,6 @@ internal static partial class ControlHelper
         }
         return best;
     }
-    internal static int Take(string s, string value, int startIndex, int comparison) { return Find(s, value, startIndex, comparison); }
     internal static string ExtractBetween(string s, string start, string end) { return Between(s, start, end); }
     internal static string ExtractBetween(ref string s, string start, string end, bool withMarkers, bool cut) { return Between(ref s, start, end, withMarkers, cut); }
 

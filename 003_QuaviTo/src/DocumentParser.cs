@@ -204,7 +204,7 @@ public sealed class DocumentParser
         int k = 0;
         // The clean text starts five characters before the found position, so the position must be
         // at least five.
-        if ((k = ControlHelper.Take(RawText, "Pagina 1 van 1", 0, 2)) > 0)
+        if ((k = ControlHelper.Find(RawText, "Pagina 1 van 1", 0, 2)) > 0)
             this.CleanText = RawText.Substring(k - 5);
         else
             ControlHelper.LogError("Пустой разбор. Документ не признан правильным. Возможно, тип не определён.");
@@ -257,8 +257,8 @@ public sealed class DocumentParser
                 if (_unselectedblock.StartsWith("**"))
                 {
                     registry = new ItemRegistry();
-                    string QA = ControlHelper.Take(_unselectedblock, null, ResourceTextLookup.Resolve(1106197733)).ToUpper();
-                    registry.Name(QA.Length > 0 ? QA : _unselectedblock.ToUpper());
+                    string name = ControlHelper.Take(_unselectedblock, null, ResourceTextLookup.Resolve(1106197733)).ToUpper();
+                    registry.Name(name.Length > 0 ? name : _unselectedblock.ToUpper());
                     registry.Title(ControlHelper.Take(_unselectedblock, ResourceTextLookup.Resolve(1106197733), (string)null).Trim());
                 }
                 else if (_unselectedblock.StartsWith("*"))
@@ -268,12 +268,12 @@ public sealed class DocumentParser
                     editor.Section(registry);
                     editor.FormatText(_unselectedblock);
                     this.ValidateEntry(editor);
-                    string QA = ControlHelper.Take(_unselectedblock, "*", "*").Trim();
+                    string code = ControlHelper.Take(_unselectedblock, "*", "*").Trim();
                     try
                     {
                         // The text between the first pair of asterisks is read as a hex byte; a
                         // failure is logged on the entry and parsing goes on.
-                        editor.Kind(byte.Parse(QA, NumberStyles.HexNumber));
+                        editor.Kind(byte.Parse(code, NumberStyles.HexNumber));
                     }
                     catch
                     {
