@@ -420,7 +420,7 @@ public sealed class Exporter
                     split[0] = System.Text.RegularExpressions.Regex.Replace(split[0], ResourceTextLookup.LookupString(1106195405), string.Empty);
                     // The key goes first and the label second; ControlPair.ToString returns the
                     // second, so lists show the label.
-                    Options.Add(PairFactory.CreatePair2(split[0], split[1].Trim()));
+                    Options.Add(PairFactory.CreatePair(split[0], split[1].Trim()));
                 }
         }
         catch (Exception ex)

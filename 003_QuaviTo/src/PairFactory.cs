@@ -11,9 +11,9 @@ public static class PairFactory
     /// <param name="item1"></param>
     /// <param name="item2"></param>
     /// <returns></returns>
-    public static ControlPair<T1, T2> CreatePair2<T1, T2>(T1 item1, T2 item2)
+    public static ControlPair<T1, T2> CreatePair<T1, T2>(T1 item1, T2 item2)
     {
-        // Type inference lets callers leave out the type arguments; CreatePair2("a", "b") gives a
+        // Type inference lets callers leave out the type arguments; CreatePair("a", "b") gives a
         // ControlPair<string, string>.
         return new ControlPair<T1, T2>(item1, item2);
     }

@@ -616,7 +616,7 @@ internal sealed partial class ParameterEditor  {
                     arcTextValues.TextChanged += editors.OnTextInputChanged;
                     arcTextValues.MouseEnter += itemHolder.OnTextInputMouseEnter;
 
-                    controlPairs.Add(PairFactory.CreatePair2<HighlightLabel2, Control>(textEditor, arcTextValues));
+                    controlPairs.Add(PairFactory.CreatePair<HighlightLabel2, Control>(textEditor, arcTextValues));
                     break;
                 case ValueFormat.Option:
                     ComboBox cmbComboItems = new ComboBox();
@@ -654,7 +654,7 @@ internal sealed partial class ParameterEditor  {
                         IsDirty(true);
                     }
 
-                    controlPairs.Add(PairFactory.CreatePair2<HighlightLabel2, Control>(textEditor, cmbComboItems));
+                    controlPairs.Add(PairFactory.CreatePair<HighlightLabel2, Control>(textEditor, cmbComboItems));
                     break;
                 case ValueFormat.Flags:
                     FlowLayoutPanel panValues = new FlowLayoutPanel();
@@ -717,7 +717,7 @@ internal sealed partial class ParameterEditor  {
                     // The starting value is one Cp1252 character holding all fixed set bits.
                     RowItem.SetRemaining(editors.encoder.GetString(new byte[] { _value }));
 
-                    controlPairs.Add(PairFactory.CreatePair2<HighlightLabel2, Control>(textEditor, panValues));
+                    controlPairs.Add(PairFactory.CreatePair<HighlightLabel2, Control>(textEditor, panValues));
                     break;
                 case ValueFormat.DateTime:
                     DatePicker dtpPicker = new DatePicker();
@@ -735,7 +735,7 @@ internal sealed partial class ParameterEditor  {
                     RowItem.SetRemaining(dtpPicker.Value.ToString(RowItem.GetSuffix()));
                     dtpPicker.ValueChanged += editors.OnDateValueChanged;
 
-                    controlPairs.Add(PairFactory.CreatePair2<HighlightLabel2, Control>(textEditor, dtpPicker));
+                    controlPairs.Add(PairFactory.CreatePair<HighlightLabel2, Control>(textEditor, dtpPicker));
                     break;
                 // Hardcoded options get no input control and are not added to the list, so no row
                 // is shown for them.

@@ -469,7 +469,7 @@ public sealed class UsageParser
                     optionParts[0] = Regex.Replace(optionParts[0], ResourceTextLookup.LookupString(1106195405), string.Empty);
                     // The option is added before the value check, so a value that fails the regex
                     // still appears in Options next to its error.
-                    this.Options.Add(PairFactory.CreatePair2<string, string>(optionParts[0], optionParts[1].Trim()));
+                    this.Options.Add(PairFactory.CreatePair<string, string>(optionParts[0], optionParts[1].Trim()));
                     if (Regex.IsMatch(optionParts[1], ResourceTextLookup.LookupString(1106195426)))
                     {
                         editor.AppendError(ResourceTextLookup.LookupString(1106195386) + optionText, ResourceTextLookup.LookupString(1106195201));

@@ -53,8 +53,8 @@ public class CommandPanelTests
     public void CommandWithEveryArgumentKindShowsNamedReplyFields()
     {
         var option = Item(ValueFormat.Option, "Op");
-        option.Options.Add(PairFactory.CreatePair2("1", "One"));
-        option.Options.Add(PairFactory.CreatePair2("2", "Two"));
+        option.Options.Add(PairFactory.CreatePair("1", "One"));
+        option.Options.Add(PairFactory.CreatePair("2", "Two"));
         var flags = Item(ValueFormat.Flags, "Fl");
         flags.ValueRanges.Add(new ValueRange(6, 1, "fixed"));
         flags.ValueRanges[0].SetNumeric(true);
@@ -79,8 +79,8 @@ public class CommandPanelTests
     public void ArgumentsAreFormattedByTheirKind()
     {
         var option = Item(ValueFormat.Option, "Op", true);
-        option.Options.Add(PairFactory.CreatePair2("1", "One"));
-        option.Options.Add(PairFactory.CreatePair2("2", "Two"));
+        option.Options.Add(PairFactory.CreatePair("1", "One"));
+        option.Options.Add(PairFactory.CreatePair("2", "Two"));
         var flags = Item(ValueFormat.Flags, "Fl");
         flags.ValueRanges.Add(new ValueRange(7, 1, "fixed"));
         flags.ValueRanges[0].SetNumeric(true);

@@ -30,7 +30,7 @@ public class ExportTests
         var p = new UsageParser();
         p.SetTag(tag); p.SetFormat(desc); p.SetKind(ValueFormat.Option);
         for (int i = 0; i < keyLabel.Length; i += 2)
-            p.Options.Add(PairFactory.CreatePair2(keyLabel[i], keyLabel[i + 1]));
+            p.Options.Add(PairFactory.CreatePair(keyLabel[i], keyLabel[i + 1]));
         return p;
     }
 
