@@ -39,7 +39,7 @@ public sealed partial class FiscalPrinter {
 	public string PortName;
 	public int BaudRate = 19200;
 
-	public static void RegisterFrameHandler(FrameHandler c) { frameHandler += c; }
+	public static void RegisterFrameHandler(FrameHandler handler) { frameHandler += handler; }
 	static void Log(byte[] c, FrameArgs p) {
 		var h = frameHandler;
 		if (h != null)
@@ -98,27 +98,27 @@ public sealed partial class FiscalPrinter {
 		}
 	}
 
-	public string Send(string c) { return SendCommand(true, c); }
-	public string SendCmdAndReceiveText(string c) { return Execute(c); }
-	/// <summary>The text is a format string (callers double literal braces), filled with p.</summary>
-	public string Execute(string c, params object[] p) { return SendCommand(true, string.Format(c, p)); }
+	public string Send(string command) { return SendCommand(true, command); }
+	public string SendCmdAndReceiveText(string command) { return Execute(command); }
+	/// <summary>The text is a format string (callers double literal braces), filled with args.</summary>
+	public string Execute(string format, params object[] args) { return SendCommand(true, string.Format(format, args)); }
 
 	/// <summary>
-	/// Sends one command frame; with c false the answer is left unread and an empty text returned,
-	/// otherwise the answer's DATA is returned.
+	/// Sends one command frame; with readAnswer false the answer is left unread and an empty text
+	/// returned, otherwise the answer's DATA is returned.
 	/// </summary>
-	public string SendCommand(bool c, string p) {
-		LastCommand = p;
+	public string SendCommand(bool readAnswer, string command) {
+		LastCommand = command;
 		sequence = (byte)(sequence < 0x20 || sequence >= 0x7F ? 0x20 : sequence + 1);
 		var frame = new List<byte> { 2, sequence };
-		frame.AddRange(TextEncoding.GetBytes(p));
+		frame.AddRange(TextEncoding.GetBytes(command));
 		AddSum(frame, 1);
 		frame.Add(3);
 		try {
 			for (Attempts = 1; ; Attempts++) {
 				Drain();
 				Write(frame.ToArray());
-				if (!c) {
+				if (!readAnswer) {
 					ResponsePending = true;
 					return string.Empty;
 				}
@@ -154,11 +154,12 @@ public sealed partial class FiscalPrinter {
 	}
 
 	/// <summary>
-	/// Pings every pollIntervalMs until the printer is no longer busy; c is the limit in ms, p also
-	/// raises a device error status. retryCount pings in a row without an answer end the wait.
+	/// Pings every pollIntervalMs until the printer is no longer busy; timeoutMs is the limit,
+	/// raiseStatus also raises a device error status. retryCount pings in a row without an answer
+	/// end the wait.
 	/// </summary>
-	public void WaitReady(int c, bool p) {
-		DateTime end = DateTime.Now.AddMilliseconds(c);
+	public void WaitReady(int timeoutMs, bool raiseStatus) {
+		DateTime end = DateTime.Now.AddMilliseconds(timeoutMs);
 		int silent = 0;
 		try {
 			while (true) {
@@ -170,7 +171,7 @@ public sealed partial class FiscalPrinter {
 					silent = 0;
 					pendingState = (s[0] & 0x08) != 0;
 					int status = (s[2] & 15) << 4 | s[3] & 15;
-					if (p && status != 0)
+					if (raiseStatus && status != 0)
 						throw new FiscalException(status);
 					if (pendingState == false)
 						return;

@@ -56,22 +56,22 @@ public sealed partial class FiscalPrinter : IDisposable {
                 // flag and an all-zero amounts array of MaxAmounts entries are set.
                 if (!IsOpened())
                     return;
-                // t counts the fields after the first one. Only 11, 15, 16 or 18 are accepted, and
-                // any other count throws.
-                int t = c.Length - 1;
-                int ac;
+                // fieldCount counts the fields after the first one. Only 11, 15, 16 or 18 are
+                // accepted, and any other count throws.
+                int fieldCount = c.Length - 1;
+                int amountCount;
                 // The count decides how many amounts come before the seven option flags. For
-                // example, with 12 fields in all, t is 11, so 1 amount is read.
-                switch (t) {
+                // example, with 12 fields in all, fieldCount is 11, so 1 amount is read.
+                switch (fieldCount) {
                     case 11:
-                        ac = 1;
+                        amountCount = 1;
                         break;
                     case 18:
-                        ac = 3;
+                        amountCount = 3;
                         break;
                     case 15:
                     case 16:
-                        ac = 5;
+                        amountCount = 5;
                         break;
                     default:
                         throw new FiscalException(ErrorCode.CommandCodeIsNotDecimal);
@@ -80,7 +80,7 @@ public sealed partial class FiscalPrinter : IDisposable {
                 int index = 0;
                 // index keeps going after this loop, so the trailing loop below carries on filling
                 // amounts where this one stopped.
-                for (; index < ac; index++)
+                for (; index < amountCount; index++)
                     GetAmounts()[index] = ParseDecimal(c[p++]);
                 SetOption1(c[p++] == ResourceTextLookup.LookupString(1106193340));
                 SetOption2(c[p++] == ResourceTextLookup.LookupString(1106193340));
@@ -146,10 +146,10 @@ public sealed partial class FiscalPrinter : IDisposable {
             SetCode(c[1].Trim());
             SetLabel(c[2]);
         }
-		public ItemEntry(int c, string p, string t) {
-            SetNumber(c);
-            SetCode(p);
-            SetLabel(t);
+		public ItemEntry(int number, string code, string label) {
+            SetNumber(number);
+            SetCode(code);
+            SetLabel(label);
         }
 
         public int GetNumber() { return number; }
@@ -211,10 +211,10 @@ public sealed partial class FiscalPrinter : IDisposable {
         }
 		byte[] bytes;
 		/// <summary>
-		/// Bit p of byte c, counted from the least significant bit. For example, HasBit(1, 5) tests
-		/// bytes[1] &amp; 0x20.
+		/// The given bit of bytes[index], counted from the least significant bit. For example,
+		/// HasBit(1, 5) tests bytes[1] &amp; 0x20.
 		/// </summary>
-		private bool HasBit(int c, int p) { return (bytes[c] & (1 << p)) != 0; }
+		private bool HasBit(int index, int bit) { return (bytes[index] & (1 << bit)) != 0; }
 		public bool HasByte1Bit2() { return HasBit(1, 2); }
 		public bool HasByte1Bit3() { return HasBit(1, 3); }
 		public bool HasByte1Bit5() { return HasBit(1, 5); }
@@ -300,9 +300,9 @@ public sealed partial class FiscalPrinter : IDisposable {
             Array.Copy(c, 1, Bytes, 0, Bytes.Length);
         }
         /// <summary>
-        /// The shift binds tighter than &amp;, so this reads as Bytes[c] &amp; (1 &lt;&lt; p).
+        /// The shift binds tighter than &amp;, so this reads as Bytes[index] &amp; (1 &lt;&lt; bit).
         /// </summary>
-        bool HasBit(int c, int p) { return (Bytes[c] & 1 << p) != 0; }
+        bool HasBit(int index, int bit) { return (Bytes[index] & 1 << bit) != 0; }
 		public bool HasByte0Bit0() { return HasBit(0, 0); }
 		public bool HasByte0Bit1() { return HasBit(0, 1); }
 		public bool HasByte0Bit2() { return HasBit(0, 2); }
@@ -341,7 +341,7 @@ public sealed partial class FiscalPrinter : IDisposable {
 	string name;
 
 
-	public delegate void FrameHandler(byte[] c, int p, FrameArgs t);
+	public delegate void FrameHandler(byte[] bytes, int codePage, FrameArgs kind);
 	static FrameHandler frameHandler = null;
 	public int SelectedCode = 38;
 	public bool Enabled = true;
@@ -393,10 +393,10 @@ public sealed class FiscalException : Exception {
     /// Every constructor also overwrites the static LastError, so it holds the code of the most
     /// recently created exception on any thread.
     /// </summary>
-    public FiscalException(int c) { Code = c; LastError = (ErrorCode)c; inner = null; }
-	public FiscalException(ErrorCode c) { Code = (int)c; LastError = c; inner = null; }
-	public FiscalException(int c, Exception p) { Code = c; LastError = (ErrorCode)c; inner = p; }
-	public FiscalException(ErrorCode c, Exception p) { Code = (int)c; LastError = c; inner = p; }
+    public FiscalException(int code) { Code = code; LastError = (ErrorCode)code; inner = null; }
+	public FiscalException(ErrorCode code) { Code = (int)code; LastError = code; inner = null; }
+	public FiscalException(int code, Exception innerException) { Code = code; LastError = (ErrorCode)code; inner = innerException; }
+	public FiscalException(ErrorCode code, Exception innerException) { Code = (int)code; LastError = code; inner = innerException; }
 	public static string Language = ResourceTextLookup.LookupString(1106193301);
 	/// <summary>
 	/// When no inner exception was given, this returns the exception itself.
@@ -413,12 +413,12 @@ public sealed class FiscalException : Exception {
 				if (Code == 0)
 					return ResourceTextLookup.LookupString(1106194382);
 				// Codes below 256 are split into two 4-bit halves: the high nibble picks the first
-				// text and the low nibble picks the second. For example, 0x23 gives c[2] and p[3].
+				// text and the low nibble picks the second. For example, 0x23 gives high[2] and low[3].
 				if (Code < 256) {
                     // Entries 10 to 15 of the second array all share one lookup, so those low
                     // nibbles produce the same text.
-                    string[] c = new[] { ResourceTextLookup.LookupString(1106194189), ResourceTextLookup.LookupString(1106194228), ResourceTextLookup.LookupString(1106194259), ResourceTextLookup.LookupString(1106194064), ResourceTextLookup.LookupString(1106194093), ResourceTextLookup.LookupString(1106194170), ResourceTextLookup.LookupString(1106194005), ResourceTextLookup.LookupString(1106194022), ResourceTextLookup.LookupString(1106193857), ResourceTextLookup.LookupString(1106193712), ResourceTextLookup.LookupString(1106193763), ResourceTextLookup.LookupString(1106193588), ResourceTextLookup.LookupString(1106193639), ResourceTextLookup.LookupString(1106193418), ResourceTextLookup.LookupString(1106193529), ResourceTextLookup.LookupString(1106191312) }, p = new[] { ResourceTextLookup.LookupString(1106194189), ResourceTextLookup.LookupString(1106191329), ResourceTextLookup.LookupString(1106191128), ResourceTextLookup.LookupString(1106191159), ResourceTextLookup.LookupString(1106191228), ResourceTextLookup.LookupString(1106190985), ResourceTextLookup.LookupString(1106190870), ResourceTextLookup.LookupString(1106190963), ResourceTextLookup.LookupString(1106190756), ResourceTextLookup.LookupString(1106190847), ResourceTextLookup.LookupString(1106194335), ResourceTextLookup.LookupString(1106194335), ResourceTextLookup.LookupString(1106194335), ResourceTextLookup.LookupString(1106194335), ResourceTextLookup.LookupString(1106194335), ResourceTextLookup.LookupString(1106194335) };
-					return string.Format(ResourceTextLookup.LookupString(1106190648), c[Code >> 4], p[Code & 15]);
+                    string[] high = new[] { ResourceTextLookup.LookupString(1106194189), ResourceTextLookup.LookupString(1106194228), ResourceTextLookup.LookupString(1106194259), ResourceTextLookup.LookupString(1106194064), ResourceTextLookup.LookupString(1106194093), ResourceTextLookup.LookupString(1106194170), ResourceTextLookup.LookupString(1106194005), ResourceTextLookup.LookupString(1106194022), ResourceTextLookup.LookupString(1106193857), ResourceTextLookup.LookupString(1106193712), ResourceTextLookup.LookupString(1106193763), ResourceTextLookup.LookupString(1106193588), ResourceTextLookup.LookupString(1106193639), ResourceTextLookup.LookupString(1106193418), ResourceTextLookup.LookupString(1106193529), ResourceTextLookup.LookupString(1106191312) }, low = new[] { ResourceTextLookup.LookupString(1106194189), ResourceTextLookup.LookupString(1106191329), ResourceTextLookup.LookupString(1106191128), ResourceTextLookup.LookupString(1106191159), ResourceTextLookup.LookupString(1106191228), ResourceTextLookup.LookupString(1106190985), ResourceTextLookup.LookupString(1106190870), ResourceTextLookup.LookupString(1106190963), ResourceTextLookup.LookupString(1106190756), ResourceTextLookup.LookupString(1106190847), ResourceTextLookup.LookupString(1106194335), ResourceTextLookup.LookupString(1106194335), ResourceTextLookup.LookupString(1106194335), ResourceTextLookup.LookupString(1106194335), ResourceTextLookup.LookupString(1106194335), ResourceTextLookup.LookupString(1106194335) };
+					return string.Format(ResourceTextLookup.LookupString(1106190648), high[Code >> 4], low[Code & 15]);
                 }
                 // Codes of 256 and above are matched by name, and unlisted ones get the default
                 // text. Unlike the second language, this table has no entries for Reserved273 to
@@ -458,9 +458,9 @@ public sealed class FiscalException : Exception {
 			if (Code == 0)
 				return ResourceTextLookup.LookupString(1106197438);
 			if (Code < 256) {
-                var t = new[] { ResourceTextLookup.LookupString(1106194189), ResourceTextLookup.LookupString(1106197446), ResourceTextLookup.LookupString(1106197494), ResourceTextLookup.LookupString(1106197271), ResourceTextLookup.LookupString(1106197299), ResourceTextLookup.LookupString(1106197293), ResourceTextLookup.LookupString(1106197369), ResourceTextLookup.LookupString(1106197143), ResourceTextLookup.LookupString(1106197153), ResourceTextLookup.LookupString(1106197184), ResourceTextLookup.LookupString(1106197228), ResourceTextLookup.LookupString(1106196994), ResourceTextLookup.LookupString(1106197030), ResourceTextLookup.LookupString(1106197087), ResourceTextLookup.LookupString(1106197070), ResourceTextLookup.LookupString(1106196881) };
-                var ac = new[] { ResourceTextLookup.LookupString(1106194189), ResourceTextLookup.LookupString(1106196913), ResourceTextLookup.LookupString(1106196927), ResourceTextLookup.LookupString(1106196909), ResourceTextLookup.LookupString(1106196983), ResourceTextLookup.LookupString(1106196968), ResourceTextLookup.LookupString(1106196742), ResourceTextLookup.LookupString(1106196773), ResourceTextLookup.LookupString(1106196806), ResourceTextLookup.LookupString(1106196834), ResourceTextLookup.LookupString(1106194335), ResourceTextLookup.LookupString(1106194335), ResourceTextLookup.LookupString(1106194335), ResourceTextLookup.LookupString(1106194335), ResourceTextLookup.LookupString(1106194335), ResourceTextLookup.LookupString(1106194335) };
-				return string.Format(ResourceTextLookup.LookupString(1106196636), t[Code >> 4], ac[Code & 15]);
+                var high = new[] { ResourceTextLookup.LookupString(1106194189), ResourceTextLookup.LookupString(1106197446), ResourceTextLookup.LookupString(1106197494), ResourceTextLookup.LookupString(1106197271), ResourceTextLookup.LookupString(1106197299), ResourceTextLookup.LookupString(1106197293), ResourceTextLookup.LookupString(1106197369), ResourceTextLookup.LookupString(1106197143), ResourceTextLookup.LookupString(1106197153), ResourceTextLookup.LookupString(1106197184), ResourceTextLookup.LookupString(1106197228), ResourceTextLookup.LookupString(1106196994), ResourceTextLookup.LookupString(1106197030), ResourceTextLookup.LookupString(1106197087), ResourceTextLookup.LookupString(1106197070), ResourceTextLookup.LookupString(1106196881) };
+                var low = new[] { ResourceTextLookup.LookupString(1106194189), ResourceTextLookup.LookupString(1106196913), ResourceTextLookup.LookupString(1106196927), ResourceTextLookup.LookupString(1106196909), ResourceTextLookup.LookupString(1106196983), ResourceTextLookup.LookupString(1106196968), ResourceTextLookup.LookupString(1106196742), ResourceTextLookup.LookupString(1106196773), ResourceTextLookup.LookupString(1106196806), ResourceTextLookup.LookupString(1106196834), ResourceTextLookup.LookupString(1106194335), ResourceTextLookup.LookupString(1106194335), ResourceTextLookup.LookupString(1106194335), ResourceTextLookup.LookupString(1106194335), ResourceTextLookup.LookupString(1106194335), ResourceTextLookup.LookupString(1106194335) };
+				return string.Format(ResourceTextLookup.LookupString(1106196636), high[Code >> 4], low[Code & 15]);
 			} else
 				switch ((ErrorCode)Code) {
                     case ErrorCode.PortTimeOut:

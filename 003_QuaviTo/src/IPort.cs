@@ -14,20 +14,20 @@ public interface IPort : IDisposable {
 	int ReadTimeout { get; set; }
 	int BytesToRead { get; }
 	bool IsOpen { get; }
-	int Read(byte[] c, int p, int t);
-	void Write(byte[] c, int p, int t);
+	int Read(byte[] buffer, int offset, int count);
+	void Write(byte[] buffer, int offset, int count);
 	void Open();
 	void Close();
 }
 
 public sealed class SerialLink : IPort {
 	readonly SerialPort port;
-	public SerialLink(string c, int p) { port = new SerialPort(c, p); }
+	public SerialLink(string portName, int baudRate) { port = new SerialPort(portName, baudRate); }
 	public int ReadTimeout { get { return port.ReadTimeout; } set { port.ReadTimeout = value; } }
 	public int BytesToRead { get { return port.BytesToRead; } }
 	public bool IsOpen { get { return port.IsOpen; } }
-	public int Read(byte[] c, int p, int t) { return port.Read(c, p, t); }
-	public void Write(byte[] c, int p, int t) { port.Write(c, p, t); }
+	public int Read(byte[] buffer, int offset, int count) { return port.Read(buffer, offset, count); }
+	public void Write(byte[] buffer, int offset, int count) { port.Write(buffer, offset, count); }
 	public void Open() { port.Open(); }
 	public void Close() { port.Close(); }
 	public void Dispose() { port.Dispose(); }
@@ -35,7 +35,7 @@ public sealed class SerialLink : IPort {
 
 public sealed class TcpLink : IPort {
 	readonly Socket socket;
-	public TcpLink(Socket c) { socket = c; }
+	public TcpLink(Socket socket) { this.socket = socket; }
 	public int ReadTimeout { get { return socket.ReceiveTimeout; } set { socket.ReceiveTimeout = value; } }
 	/// <summary>A socket that polls readable with nothing to read was closed by the other side.</summary>
 	public int BytesToRead {
@@ -46,9 +46,9 @@ public sealed class TcpLink : IPort {
 		}
 	}
 	public bool IsOpen { get { return socket.Connected; } }
-	public int Read(byte[] c, int p, int t) {
+	public int Read(byte[] buffer, int offset, int count) {
 		try {
-			int n = socket.Receive(c, p, t, SocketFlags.None);
+			int n = socket.Receive(buffer, offset, count, SocketFlags.None);
 			if (n == 0)
 				throw new IOException("connection closed");
 			return n;
@@ -56,7 +56,7 @@ public sealed class TcpLink : IPort {
 			throw new TimeoutException(e.Message, e);
 		}
 	}
-	public void Write(byte[] c, int p, int t) { socket.Send(c, p, t, SocketFlags.None); }
+	public void Write(byte[] buffer, int offset, int count) { socket.Send(buffer, offset, count, SocketFlags.None); }
 	public void Open() { }
 	public void Close() { socket.Close(); }
 	public void Dispose() { socket.Close(); }
