@@ -161,9 +161,9 @@ public sealed class DocumentParser
         secondary = len;
         if (string.IsNullOrEmpty(secondary))
             ControlHelper.LogError("Ошибка второго договора");
-        string bmer = "Конвертация провалилась. Неверный формат первичного кода сравнения.";
+        string conversionError = "Конвертация провалилась. Неверный формат первичного кода сравнения.";
         if(ticks == null)
-            ControlHelper.LogError(bmer);
+            ControlHelper.LogError(conversionError);
         try
         {
             // The stamp is read as yyMMddHHmm and built only to check it forms a valid date; the
@@ -172,7 +172,7 @@ public sealed class DocumentParser
         }
         catch
         {
-            ControlHelper.LogError(bmer);
+            ControlHelper.LogError(conversionError);
         }
         long mins = 0;
         // The same 10 digits are returned as a number.
@@ -204,11 +204,11 @@ public sealed class DocumentParser
         int k = 0;
         // The clean text starts five characters before the found position, so the position must be
         // at least five.
-        if ((k = ControlHelper.Take(RawText, "Pagina 1 van 1", 0, 2)) > 0)
+        if ((k = ControlHelper.Find(RawText, "Pagina 1 van 1", 0, 2)) > 0)
             this.CleanText = RawText.Substring(k - 5);
         else
             ControlHelper.LogError("Пустой разбор. Документ не признан правильным. Возможно, тип не определён.");
-        CleanText = ParameterEditor.ZeroHex + ParameterEditor.FormatHint + CleanText;
+        CleanText = ParameterEditor.WriteSepEndText + ParameterEditor.WriteAutoGsnText + CleanText;
         // The text is cut at the first "ECLI:NL"; without it the text runs to its end.
         int end = CleanText.IndexOf("ECLI:NL", StringComparison.InvariantCultureIgnoreCase);
         if (end >= 0)
@@ -242,12 +242,12 @@ public sealed class DocumentParser
     {
         // The lookahead split keeps each *name* or **name** marker at the start of its piece; the
         // lookbehind keeps a **name** marker whole, and a "*name* = " line stays in its entry.
-        var csc = Regex.Split(CleanText, @"(?<!\*)(?=\*+\w+\*(?!\s=\s))");
-        var src_file = string.Join("\r\n", csc);
+        var blocks = Regex.Split(CleanText, @"(?<!\*)(?=\*+\w+\*(?!\s=\s))");
+        var src_file = string.Join("\r\n", blocks);
         SaveProcessShadow(src_file, "2.SRC.RestoreSource.Lines.cou");
         ItemRegistry registry = null; ParameterEditor editor = null;
         var _unselectedblock = string.Empty;
-        foreach (var _block in csc.Where(q => !string.IsNullOrEmpty(q)))
+        foreach (var _block in blocks.Where(q => !string.IsNullOrEmpty(q)))
         {
             try
             {
@@ -257,8 +257,8 @@ public sealed class DocumentParser
                 if (_unselectedblock.StartsWith("**"))
                 {
                     registry = new ItemRegistry();
-                    string QA = ControlHelper.Take(_unselectedblock, null, ResourceTextLookup.Resolve(1106197733)).ToUpper();
-                    registry.Name(QA.Length > 0 ? QA : _unselectedblock.ToUpper());
+                    string name = ControlHelper.Take(_unselectedblock, null, ResourceTextLookup.Resolve(1106197733)).ToUpper();
+                    registry.Name(name.Length > 0 ? name : _unselectedblock.ToUpper());
                     registry.Title(ControlHelper.Take(_unselectedblock, ResourceTextLookup.Resolve(1106197733), (string)null).Trim());
                 }
                 else if (_unselectedblock.StartsWith("*"))
@@ -268,12 +268,12 @@ public sealed class DocumentParser
                     editor.Section(registry);
                     editor.FormatText(_unselectedblock);
                     this.ValidateEntry(editor);
-                    string QA = ControlHelper.Take(_unselectedblock, "*", "*").Trim();
+                    string code = ControlHelper.Take(_unselectedblock, "*", "*").Trim();
                     try
                     {
                         // The text between the first pair of asterisks is read as a hex byte; a
                         // failure is logged on the entry and parsing goes on.
-                        editor.Kind(byte.Parse(QA, NumberStyles.HexNumber));
+                        editor.Kind(byte.Parse(code, NumberStyles.HexNumber));
                     }
                     catch
                     {
@@ -352,11 +352,11 @@ public sealed class DocumentParser
                     editor.Notes(ControlHelper.Take(_unselectedblock, ResourceTextLookup.Resolve(1106206610), ResourceTextLookup.Resolve(1106206597)).TrimStart(new char[] { ' ', ':' }));
                     editor.Category(ControlHelper.Take(_unselectedblock, ResourceTextLookup.Resolve(1106204744), "v011-AZ09 = "));
                     editor.Category(editor.Category().Replace(ResourceTextLookup.Resolve(1106197733), string.Empty));
-                    string QAXS = editor.Category().ToLower().Trim();
+                    string category = editor.Category().ToLower().Trim();
                     // Required and locked flags come from fixed phrases in the lower-cased
                     // category text.
-                    editor.IsRequired(QAXS.StartsWith(@"de rechtbank heeft het volgende overwogen"));
-                    editor.IsLocked(QAXS.Contains(@"gaat vonnis wijzen") || QAXS.Contains(@"gaat arrest wijzen") || QAXS.Contains(@"comparitiezitting hervatten"));
+                    editor.IsRequired(category.StartsWith(@"de rechtbank heeft het volgende overwogen"));
+                    editor.IsLocked(category.Contains(@"gaat vonnis wijzen") || category.Contains(@"gaat arrest wijzen") || category.Contains(@"comparitiezitting hervatten"));
                     editor.MaxValue(ControlHelper.Take(_unselectedblock, "states:", ResourceTextLookup.Resolve(1106204885)));
                     editor.Tooltip(ControlHelper.Take(_unselectedblock, ResourceTextLookup.Resolve(1106206597), new string[] { ResourceTextLookup.Resolve(1106204885), "states:" }));
                     UsageParser.ParseDefinitions(editor);
