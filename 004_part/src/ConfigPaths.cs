@@ -17,7 +17,7 @@ internal static class ConfigPaths
     }
 }
 
-/// <summary>Names EnvironmentInfo (History.cs) probes.</summary>
+/// <summary>Names EnvironmentInfo probes.</summary>
 internal static class Datalocations
 {
     internal const string RegistryPath = @"SOFTWARE\Server";

@@ -1,6 +1,6 @@
 // Out of the build (README): ConfigSyncWatcher, a job-file runner of another program that nothing
 // calls, and CodedException, the twin of FiscalException (003_QuaviTo/src/FiscalPrinter.cs) that the
-// server catches instead. Moved here from History.cs.
+// server catches instead. Moved here from EnvironmentInfo.cs.
 using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
